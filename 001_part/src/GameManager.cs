@@ -2,13 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using AssemblyCSharp;
-using UnityEngine.Stats;
-using Ese.Persistence.Utilities;
-using Ese.Persistence;
-using Ese.Tools;
-using Ese.Utility;
-using Ese.Utility.Stats;
 
 /// <summary>
 /// Scene controller for one level; Awake publishes it as the static instance, so only one should be
@@ -305,6 +298,8 @@ public class GameManager : MonoBehaviour
 	}
 	
 	public int DefaultMission = 0;
+	// the dialogue node (dialogues.xml) of the mission LevelManager is about to play
+	public string CurrentScore { get { return "dialogue" + CoreGame.Instance.LevelManager.CurrentLevelDetail.CurrentMissionDetail.DialogueIndex; } }
 	
 	public void CheckRepairTutorial(float time)
 	{
@@ -583,7 +578,7 @@ public class GameManager : MonoBehaviour
 		}
 	}
 	
-	public PackedSprite AddSpriteFromPrefab(PackedSprite prefab, Transform parent, bool network)
+	public PackedSprite AddSpriteFromPrefab(PackedSprite prefab, Transform parent, bool network = false)
 	{
 		if (prefab == null)
 			return null;

@@ -1,5 +1,4 @@
 using System;
-using CommonStructures;
 using System.Xml.Serialization;
 
 /// <summary>

@@ -24,6 +24,9 @@ public class LevelMission
 	/// </summary>
 	public int DialogueIndex = -1;
 	public bool Available = true;
+	// the mission's data read from XML text (the dialogue data)
+	public System.Xml.XmlDocument XMLdoc;
+	public static LevelMission GetFromSerializedString(string xml) { LevelMission mission = new LevelMission(); mission.XMLdoc = new System.Xml.XmlDocument(); mission.XMLdoc.LoadXml(xml); return mission; }
 
 	public LevelMission()
 	{

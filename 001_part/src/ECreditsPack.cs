@@ -1,0 +1,8 @@
+// The credit packs the store offers.
+public enum ECreditsPack
+{
+	SMALL_PACK,
+	LARGE_PACK,
+	MEGA_PACK,
+	FREE_PACK,
+}

@@ -1,0 +1,85 @@
+/*
+ * Box showing a mm:ss clock in game time: either a countdown for a time limit or a counter of the
+ * time survived. It stops at zero, or when Stop or Zero is called.
+ */
+using UnityEngine;
+
+public class TimerBox : MonoBehaviour
+{
+	public SpriteText TimeText;
+	
+	private bool usingCounter = false;
+	private bool running = false;
+	private float elapsed;
+	private int limit;
+	
+	public bool UsingCounter
+	{
+		get { return usingCounter; }
+	}
+	
+	/// <summary>
+	/// Whole seconds counted so far.
+	/// </summary>
+	public int GetCounter
+	{
+		get { return (int)elapsed; }
+	}
+	
+	public void StartTimer(int seconds)
+	{
+		usingCounter = false;
+		limit = seconds;
+		elapsed = 0;
+		running = true;
+		ShowTime(seconds);
+	}
+	
+	public void StartCounter()
+	{
+		usingCounter = true;
+		elapsed = 0;
+		running = true;
+		ShowTime(0);
+	}
+	
+	public void Stop()
+	{
+		running = false;
+	}
+	
+	/// <summary>
+	/// The time limit ran out: the countdown stops showing 00:00.
+	/// </summary>
+	public void Zero()
+	{
+		running = false;
+		ShowTime(0);
+	}
+	
+	void Update()
+	{
+		if (!running)
+			return;
+		
+		elapsed += Time.deltaTime;
+		if (usingCounter)
+		{
+			ShowTime((int)elapsed);
+		}
+		else
+		{
+			// Rounding up keeps 00:00 from showing while time still remains.
+			int remaining = Mathf.CeilToInt(limit - elapsed);
+			if (remaining <= 0)
+				Zero();
+			else
+				ShowTime(remaining);
+		}
+	}
+	
+	private void ShowTime(int seconds)
+	{
+		TimeText.Text = string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60);
+	}
+}

@@ -1,0 +1,118 @@
+// The player's commands, one a line: click NAME, touch X,Y X,Y ..., key KEYCODE, wait SECONDS, screen, connect, quit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Commands
+{
+	// True once quit has run (by command, end of input or the game's own Application.Quit).
+	public static bool Finished { get; internal set; }
+
+	public static void Run(string line, TextWriter output)
+	{
+		string[] parts = line.Trim().Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+		if (parts.Length == 0 || Finished) return;
+		string arg = parts.Length > 1 ? parts[1].Trim() : "";
+		switch (parts[0])
+		{
+			case "click": Click(arg, output); break;
+			case "touch": Touch(arg, output); break;
+			case "key":
+				KeyCode key;
+				if (!Enum.TryParse(arg, true, out key)) { output.WriteLine("unknown key: " + arg); break; }
+				EngineHost.PressKey(key);
+				EngineHost.Frame();
+				break;
+			case "wait":
+				float seconds;
+				if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) { output.WriteLine("wait needs seconds"); break; }
+				EngineHost.Run(seconds);
+				break;
+			case "screen": Screen(output); break;
+			// A second player joins (the duel starts on it).
+			case "connect": EngineHost.ConnectPlayer(); EngineHost.Frame(); break;
+			case "quit": Quit(); break;
+			default: output.WriteLine("unknown command: " + parts[0]); break;
+		}
+		if (EngineHost.QuitRequested) Quit();
+	}
+
+	// Presses the EZ GUI control of the active object of that name (the first that takes input).
+	static void Click(string name, TextWriter output)
+	{
+		List<UIButton> found = UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>().Where(b => b.name == name).ToList();
+		UIButton button = found.FirstOrDefault(b => b.TakesInput()) ?? found.FirstOrDefault();
+		if (button == null) { output.WriteLine("no control named " + name); return; }
+		if (!button.TakesInput()) output.WriteLine(name + " does not take input now");
+		button.Click();
+		EngineHost.Frame();
+	}
+
+	// One finger: down at the first point, moved through the rest (about 15 pixels a frame), lifted at the last.
+	static void Touch(string arg, TextWriter output)
+	{
+		List<Vector2> points = new List<Vector2>();
+		foreach (string p in arg.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+		{
+			string[] xy = p.Split(',');
+			float x, y;
+			if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+				|| !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+			{ output.WriteLine("touch needs points X,Y"); return; }
+			points.Add(new Vector2(x, y));
+		}
+		if (points.Count == 0) { output.WriteLine("touch needs points X,Y"); return; }
+
+		Vector2 at = points[0];
+		EngineHost.SetTouches(new UnityEngine.Touch(0, at, TouchPhase.Began));
+		EngineHost.Frame();
+		foreach (Vector2 to in points.Skip(1))
+		{
+			Vector2 from = at;
+			int steps = Math.Max(1, (int)Math.Ceiling((to - from).magnitude / 15f));
+			for (int i = 1; i <= steps; i++)
+			{
+				Vector2 next = Vector2.Lerp(from, to, (float)i / steps);
+				EngineHost.SetTouches(new UnityEngine.Touch(0, next, TouchPhase.Moved) { deltaPosition = next - at });
+				at = next;
+				EngineHost.Frame();
+			}
+		}
+		EngineHost.SetTouches(new UnityEngine.Touch(0, at, TouchPhase.Ended));
+		EngineHost.Frame();
+		EngineHost.SetTouches();
+		EngineHost.Frame();
+	}
+
+	// What a player would see: the scene, the panels that are in, the shown texts and buttons, the credits.
+	static void Screen(TextWriter output)
+	{
+		output.WriteLine("scene: " + Application.loadedLevelName);
+		string panels = string.Join(", ", Found<UIPanelBase>().Select(p => p.name));
+		if (panels != "") output.WriteLine("panels: " + panels);
+		foreach (SpriteText t in Found<SpriteText>())
+			if (!t.IsHidden() && t.Text != "")
+				output.WriteLine("  " + t.name + ": " + t.Text.Replace("\n", " / "));
+		string buttons = string.Join(", ", Found<UIButton>().Where(b => !b.IsHidden()).Select(b => b.TakesInput() ? b.name : b.name + " (off)"));
+		if (buttons != "") output.WriteLine("buttons: " + buttons);
+		CoreGame core = (CoreGame)UnityEngine.Object.FindObjectOfType(typeof(CoreGame));
+		if (core != null && core.GameData != null) output.WriteLine("credits: " + core.GameData.Credits);
+	}
+
+	static IEnumerable<T> Found<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>();
+	}
+
+	// OnApplicationQuit to every object (the game saves there), then the host stops.
+	static void Quit()
+	{
+		if (Finished) return;
+		foreach (GameObject go in Found<GameObject>().ToList())
+			go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+		Finished = true;
+	}
+}
