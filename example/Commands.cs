@@ -98,8 +98,23 @@ public static class Commands
 				output.WriteLine("  " + t.name + ": " + t.Text.Replace("\n", " / "));
 		string buttons = string.Join(", ", Found<UIButton>().Where(b => !b.IsHidden()).Select(b => b.TakesInput() ? b.name : b.name + " (off)"));
 		if (buttons != "") output.WriteLine("buttons: " + buttons);
+		Battlefield(output);
 		CoreGame core = (CoreGame)UnityEngine.Object.FindObjectOfType(typeof(CoreGame));
 		if (core != null && core.GameData != null) output.WriteLine("credits: " + core.GameData.Credits);
+	}
+
+	// In a level: each team's silos and the missiles in flight, at their screen points.
+	static void Battlefield(TextWriter output)
+	{
+		Camera cam = Camera.main;
+		if (GameManager.instance == null || cam == null) return;
+		Func<Component, string> at = c => { Vector3 p = cam.WorldToScreenPoint(c.transform.position); return Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y); };
+		foreach (Team team in Found<Team>())
+			output.WriteLine("silos of " + team.name + ": " + string.Join(" | ", team.GetComponentsInChildren<RocketBase>().Select(b => at(b) + " "
+				+ (b.Nuked ? "destroyed" : b.Building ? "building" : !b.Deployed ? "empty" : b.Cooling ? "cooling" : "ready"))));
+		List<Missile> flying = Found<Missile>().Where(m => !m.Exploding && !(m is Barrier)).ToList();
+		if (flying.Count > 0)
+			output.WriteLine("missiles: " + string.Join(" ", flying.Select(m => at(m) + (m.TeamID == GameManager.instance.PlayerID ? " (yours)" : ""))));
 	}
 
 	static IEnumerable<T> Found<T>() where T : UnityEngine.Object

@@ -111,7 +111,8 @@ public static partial class Scenes
 		line.Arrow = kit.Arrow;
 		gm.messageManager = go.AddComponent<MessageManager>();
 		gm.ComboManager = go.AddComponent<ComboManager>();
-		gm.unitManager = go.AddComponent<UnitManager>();
+		// on an object of its own: StartGame reaches every object but the game manager's
+		gm.unitManager = Add<UnitManager>("UnitManager");
 		gm.buildManager = go.AddComponent<BuildManager>();
 		gm.buildManager.unitManager = gm.unitManager;
 		Units(gm.unitManager, kit);
@@ -277,7 +278,7 @@ public static partial class Scenes
 		{
 			HexTile tile = Add<HexTile>("Tile" + (i + 1), t.transform, 0, ys[i]);
 			tile.EssentialBase = essential[i];
-			tile.gameObject.AddComponent<Animation>();
+			tile.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { name = "TestJuice", length = 0.5f }, "TestJuice");
 			Body(tile.gameObject);
 			NewBase(tile.transform, id, k);
 		}
@@ -388,7 +389,9 @@ public static partial class Scenes
 	static void Slides(Kit k)
 	{
 		k.Slides["Tap"] = Slide<TapTutorialScreen>("TapSlide", "Tap your missile to boost it");
-		k.Slides["Launch"] = Slide<LaunchTutorialScreen>("LaunchSlide", "Drag from a launcher to fire along your path");
+		LaunchTutorialScreen launch = Slide<LaunchTutorialScreen>("LaunchSlide", "Drag from a launcher to fire along your path");
+		launch.BaseTarget = Go("BaseTarget", launch.transform, -130, 0).transform;
+		k.Slides["Launch"] = launch;
 		k.Slides["Time"] = Slide<TimeTutorialScreen>("TimeSlide", "Three fingers up speed the waves");
 		k.Slides["Build"] = Slide<BuildTutorialScreen>("BuildSlide", "Tap a silo to build a launcher");
 		k.Slides["Barrier"] = Slide<BarrierTutorialScreen>("BarrierSlide", "Break the enemy barriers");

@@ -1,0 +1,45 @@
+// Shared set-up for the tests: a fresh engine with its own temp persistentDataPath and the example's scenes.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+	protected readonly string DataPath;
+
+	protected GameTest()
+	{
+		DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(DataPath);
+		EngineHost.Reset();
+		EngineHost.PersistentDataPath = DataPath;
+		Scenes.RegisterAll();
+	}
+
+	// Loads the first scene, then runs that many seconds of frames.
+	protected static void Start(float seconds = 0)
+	{
+		Scenes.Start();
+		if (seconds > 0)
+			EngineHost.Run(seconds);
+	}
+
+	// Runs the example's commands, one a line, and returns what they printed.
+	protected static string Play(params string[] lines)
+	{
+		StringWriter output = new StringWriter();
+		foreach (string line in lines)
+			Commands.Run(line, output);
+		return output.ToString();
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		try { Directory.Delete(DataPath, true); } catch (IOException) { }
+	}
+}
