@@ -40,11 +40,15 @@ public static class Commands
 		if (EngineHost.QuitRequested) Quit();
 	}
 
-	// Presses the EZ GUI control of the active object of that name (the first that takes input).
-	static void Click(string name, TextWriter output)
+	// Presses the EZ GUI control of the active object of that name (the first that takes input); "click NAME N"
+	// presses the N-th shown control of that name (for the items of a list, which share one).
+	static void Click(string arg, TextWriter output)
 	{
-		List<UIButton> found = UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>().Where(b => b.name == name).ToList();
-		UIButton button = found.FirstOrDefault(b => b.TakesInput()) ?? found.FirstOrDefault();
+		string name = arg;
+		int nth = 0, space = arg.LastIndexOf(' ');
+		if (space > 0 && int.TryParse(arg.Substring(space + 1), out nth)) name = arg.Substring(0, space);
+		List<UIButton> found = Found<UIButton>().Where(b => b.name == name).ToList();
+		UIButton button = nth > 0 ? found.Where(b => !b.IsHidden()).ElementAtOrDefault(nth - 1) : found.FirstOrDefault(b => b.TakesInput()) ?? found.FirstOrDefault();
 		if (button == null) { output.WriteLine("no control named " + name); return; }
 		if (!button.TakesInput()) output.WriteLine(name + " does not take input now");
 		button.Click();

@@ -124,6 +124,18 @@ public static partial class Scenes
 		next.scriptWithMethodToInvoke = gm;
 		next.methodToInvoke = "ExitLevel";
 
+		// the field's edges: a missile that flies off it is gone (its border has no Barrier)
+		foreach (float[] wall in new[] { new float[] { 200, 0, 10, 300 }, new float[] { -185, 0, 10, 300 }, new float[] { 0, 125, 400, 10 }, new float[] { 0, -125, 400, 10 } })
+		{
+			GameObject edge = Go("Border", null, wall[0], wall[1]);
+			edge.tag = "Border";
+			edge.layer = 2;
+			BoxCollider box = edge.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(wall[2], wall[3], 20);
+			Body(edge);
+		}
+
 		SupplyManager supply = Add<SupplyManager>("SupplyManager");
 		supply.SupplySpawnInterval = new Vector2(20, 40);
 		supply.SupplyPlanePrefab = kit.Plane;
@@ -165,8 +177,10 @@ public static partial class Scenes
 		return k;
 	}
 
-	// A missile: the Rocket and its touch collider on the root, a child "Hit" collider tagged Rocket with the
-	// rigidbody (so a hit tells the other missile's root, whose parent finds the Missile), the exhaust trail.
+	// A missile: the Rocket, its body collider and rigidbody on the root (it meets the trigger colliders of silos,
+	// borders, barriers); a child "Touch" collider tagged RocketTouch (a finger's ray reaches the root through its
+	// rigidbody); a child "Hit" trigger tagged Rocket with its own rigidbody (so a hit tells the other missile's
+	// root, whose parent finds the Missile); the exhaust trail.
 	static Rocket RocketPrefab(string name, EPurchaseID id, float speed, float turn, Missile.ETapEffect tap, int cost, float build, float cooldown, Kit k)
 	{
 		GameObject go = Prefab(name);
@@ -183,9 +197,10 @@ public static partial class Scenes
 		r.LifeTime = 8;
 		r.WaitToExplode = 1;
 		r.IconPrefab = PSprite(name + "Icon");
-		SphereCollider body = go.AddComponent<SphereCollider>();
-		body.isTrigger = true;
-		body.radius = 4;
+		go.AddComponent<SphereCollider>().radius = 4;
+		Body(go);
+		Add<SphereCollider>("Touch", go.transform).radius = 6;
+		go.transform.Find("Touch").tag = "RocketTouch";
 		GameObject hit = Go("Hit", go.transform);
 		hit.tag = "Rocket";
 		hit.layer = 2;
@@ -223,7 +238,9 @@ public static partial class Scenes
 		Barrier b = go.AddComponent<Barrier>();
 		b.HitCount = 3;
 		b.LevelDataList.Add(new UpgradeLevelData { UpgradeCost = 0, BuildTime = 3 });
-		go.AddComponent<BoxCollider>().size = new Vector3(6, 40, 10);
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = new Vector3(6, 40, 10);
+		box.isTrigger = true;
 		Body(go);
 		return b;
 	}
@@ -302,7 +319,9 @@ public static partial class Scenes
 		b.DeployCountText.Hide(true);
 		b.RepairTime = 5;
 		b.RepairCost = 100;
-		go.AddComponent<SphereCollider>().radius = 10;
+		SphereCollider hitZone = go.AddComponent<SphereCollider>();
+		hitZone.radius = 10;
+		hitZone.isTrigger = true;
 		Body(go);
 		go.AddComponent<AudioSource>();
 		go.AddComponent<NetworkView>();
@@ -404,11 +423,17 @@ public static partial class Scenes
 		teleport.MatchUnit = EPurchaseID.MISSILE_3;
 		k.Slides["Teleport"] = teleport;
 		k.Slides["Supply"] = Slide<SupplyTutorialScreen>("SupplySlide", "Guard the supply plane");
-		k.Slides["Goodies"] = Slide<TutorialScreen>("GoodiesSlide", "Tap the crate for a bonus");
-		HighlightedTutorialScreen failed = Slide<HighlightedTutorialScreen>("FailedSlide", "");
-		failed.Text = Text("FailedText", failed.transform);
-		failed.Highlighter = Add<HighlightedPoint>("FailedHighlight", failed.transform);
-		k.Slides["Failed"] = failed;
+		k.Slides["Goodies"] = HighlightSlide("GoodiesSlide", "Tap the crate for a bonus");
+		k.Slides["Failed"] = HighlightSlide("FailedSlide", "");
+	}
+
+	// A slide that rings a point of the battlefield with its message.
+	static HighlightedTutorialScreen HighlightSlide(string name, string message)
+	{
+		HighlightedTutorialScreen s = Slide<HighlightedTutorialScreen>(name, message);
+		s.Text = Text(name + "Text", s.transform, message);
+		s.Highlighter = Add<HighlightedPoint>(name + "Highlight", s.transform);
+		return s;
 	}
 
 	static T Slide<T>(string name, string message) where T : TutorialScreen
@@ -417,8 +442,7 @@ public static partial class Scenes
 		s.Message = message;
 		s.SlideTime = 5;
 		s.MinSlideTime = 2;
-		s.StopGame = false;
-		s.BlockGame = false;
+		s.StopGame = s.BlockGame = s.BlockUI = false;
 		return s;
 	}
 

@@ -13,6 +13,9 @@ public static partial class Scenes
 		Menu menu = menuGo.AddComponent<Menu>();
 		menuGo.AddComponent<PurchaseManager>();
 		menu.missileCountText = Text("MissileCountText", menuGo.transform, "", 0, 150);
+		// the online count's address: the code's own unless SCORES_URL names another
+		string scores = System.Environment.GetEnvironmentVariable("SCORES_URL");
+		if (!string.IsNullOrEmpty(scores)) menu.highscoreUrl = scores;
 		menu.InputBlocker = Go("InputBlocker", menuGo.transform, 0, 0, -5);
 		menu.InputBlocker.SetActive(false);
 		menu.ScreenOverlay = Quad("ScreenOverlay", menuGo.transform, 0, 0, 5);
@@ -34,6 +37,8 @@ public static partial class Scenes
 		// the credits, always on top
 		GameObject credits = Text("CreditsText", null, "0", 80, 190).gameObject;
 		credits.AddComponent<CreditsText>();
+		// the money button beside them, on every panel: store and credit packs in turn
+		Button("StoreButton", credits.transform, menu, "ClickedMoneyButton");
 
 		// the panels are made first and then put under their manager, so their scripts start before the
 		// manager puts away all but the main panel (as their inspector-set objects would be ready in Unity)
@@ -51,6 +56,7 @@ public static partial class Scenes
 		menu.panelManager = panels;
 		menu.LevelSelectPanel = select;
 		menu.Store = store.GetComponent<Store>();
+		Add<AudioSource>("Music").gameObject.AddComponent<LevelMusic>();
 
 		Background();
 	}
@@ -75,7 +81,6 @@ public static partial class Scenes
 		// mode: the selected radio button of group 0 picks missions or the duel
 		Button<UIRadioBtn>("MissionsButton", t, null, null, -50, -70).Value = true;
 		Button<UIRadioBtn>("DuelButton", t, null, null, 50, -70);
-		Button("StoreButton", t, menu, "ClickedMoneyButton", 0, -110);
 
 		// the options, faded in and out together over whichever panel is in
 		MenuFader fader = Add<MenuFader>("Options", null, 0, -150);
@@ -104,7 +109,7 @@ public static partial class Scenes
 		UIPanel panel = select.GetComponent<UIPanel>();
 		PanelHooks(panel, select.PanelBegin, null, select.BeginOut, select.PanelEnd);
 		select.StartFinishPos = new Vector2(-400, 0);
-		select.UnlockButton = Button("UnlockButton", select.transform, select, "UnlockAllRegions", 0, -170);
+		select.UnlockButton = Button("UnlockAllButton", select.transform, select, "UnlockAllRegions", 0, -170);
 		Text("UnlockText", select.UnlockButton.transform, "UNLOCK ALL REGIONS");
 		Button("BackButton", select.transform, null, "MoveBack", -90, 170);
 
@@ -155,7 +160,7 @@ public static partial class Scenes
 		list.itemSpacing = 50;
 		StoreList storeList = list.gameObject.AddComponent<StoreList>();
 		PanelHooks(panel, storeList.PanelBegin, storeList.FinishedIn, null, storeList.PanelEnd);
-		StoreItem(list.transform, "Splitter", EPurchaseID.MISSILE_2, 1000, true, "Splitter Missile: tap it to split it in flight.");
+		StoreItem(list.transform, "Splitter", EPurchaseID.MISSILE_2, 750, true, "Splitter Missile: tap it to split it in flight.");
 		StoreItem(list.transform, "Teleporter", EPurchaseID.MISSILE_3, 1500, true, "Teleporter Missile: hold it to jump ahead.");
 		StoreItem(list.transform, "BigBoy", EPurchaseID.MISSILE_10, 2500, true, "BigBoy Missile: a blast that takes out all around it.");
 		StoreItem(list.transform, "Nuke", EPurchaseID.SPECIAL_NUKE, 500, false, "Nuke: destroys every missile in the sky, once.");
@@ -183,7 +188,7 @@ public static partial class Scenes
 		UIPanel panel = Add<UIPanel>("CreditsPanel");
 		Button("BackButton", panel.transform, null, "MoveBack", -90, 170);
 		int y = 60;
-		foreach (ECreditsPack pack in new[] { ECreditsPack.SMALL_PACK, ECreditsPack.LARGE_PACK, ECreditsPack.MEGA_PACK })
+		foreach (ECreditsPack pack in new[] { ECreditsPack.SMALL_PACK, ECreditsPack.LARGE_PACK, ECreditsPack.MEGA_PACK, ECreditsPack.FREE_PACK })
 		{
 			UIButton b = Add<UIButton>(pack.ToString(), panel.transform, 0, y -= 50);
 			BuyCreditsButton buy = b.gameObject.AddComponent<BuyCreditsButton>();

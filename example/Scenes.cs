@@ -163,15 +163,20 @@ public static partial class Scenes
 		l.loadingText = Add<GUIText>("LoadingText", l.transform);
 	}
 
-	// ---- dialogue: the speakers and the dialogue player with the game's dialogue text.
+	// ---- dialogue: the speakers (named as the dialogue text names them), the dialogue player with the game's
+	// dialogue text, and the game manager it asks which dialogue to play (switched off: no game runs here).
 	static void Dialogue()
 	{
 		Camera cam = Cam("Main Camera", null, "MainCamera", -100);
 		cam.gameObject.AddComponent<FadeInOut>();
 		UiRoot();
-		foreach (string who in new[] { "Commander", "Pilot" })
+		GameManager gm = Add<GameManager>("GameManager");
+		gm.gui = Add<GUIManager>("GUI");
+		gm.gui.gameObject.active = false;
+		gm.enabled = gm.GetComponent<MyLineManager>().enabled = false;
+		foreach (string who in new[] { "Character1", "Character2" })
 		{
-			Character c = Add<Character>(who, null, who == "Commander" ? -60 : 60, -40);
+			Character c = Add<Character>(who, null, who == "Character1" ? -60 : 60, -40);
 			c.Chat = Add<ChatBubble>("ChatBubble", c.transform, 0, 40);
 			Text("BubbleText", c.Chat.transform);
 		}

@@ -33,7 +33,7 @@ public class Menu : MonoBehaviour {
 	private Vector3 lastMouse;
 	private int lastTouchCount;
 	
-	private string highscoreUrl = "http://scores.example/getcount.php";
+	public string highscoreUrl = "http://scores.example/getcount.php";
 
 	void Awake() {
 		CoreGame.CheckResolution();

@@ -71,7 +71,7 @@ public class UnitManager : MonoBehaviour
     }
     public SpritePoolPair[] SpritePrefabs;
     [HideInInspector]
-    public Dictionary<PackedSprite, ObjectRecycler<PackedSprite>> SpritePools;
+    public Dictionary<PackedSprite, ObjectRecycler<PackedSprite>> SpritePools = new Dictionary<PackedSprite, ObjectRecycler<PackedSprite>>();
 
     [System.Serializable]
     public class RocketPoolPair

@@ -82,7 +82,8 @@ namespace UnityEngine
 		public Vector3 normal { get; internal set; }
 		public float distance { get; internal set; }
 		public Collider collider { get; internal set; }
-		public Transform transform => collider?.transform;
+		// as Unity: the transform of the rigidbody the collider belongs to, else of the collider
+		public Transform transform => collider == null ? null : collider.attachedRigidbody != null ? collider.attachedRigidbody.transform : collider.transform;
 		public Rigidbody rigidbody => collider?.attachedRigidbody;
 	}
 

@@ -25,6 +25,7 @@ public class SpriteRoot : MonoBehaviour
 }
 
 // A frame animation of a packed sprite: its length is its frame count over its frame rate.
+[System.Serializable]
 public class UVAnimation
 {
 	public string name;
