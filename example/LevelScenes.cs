@@ -11,7 +11,7 @@ public static partial class Scenes
 		public Barrier Barrier;
 		public PackedSprite Fx, Icon, Highlight, Cooldown;
 		public Transform Arrow;
-		public SupplyPlane Plane;
+		public SupplyPlane Plane, EnemyPlane;
 		public GameObject Gui;
 		public Dictionary<string, PackedSprite> MissileSprites = new Dictionary<string, PackedSprite>();
 		public Dictionary<string, TutorialScreen> Slides = new Dictionary<string, TutorialScreen>();
@@ -48,6 +48,12 @@ public static partial class Scenes
 			player.LaunchPoint = enemy.transform;
 			foreach (float y in new[] { -90f, 90f }) NewBarrier(kit, 1, 90, y);
 			NewPassingZone(-160);
+			// the enemy's own supply run, behind its barriers, for the player to shoot down
+			NewSupplyPath("EnemySupplyPath", 1, 105, 130, -130);
+			EnemySupplyManager enemySupply = Add<EnemySupplyManager>("EnemySupplyManager");
+			enemySupply.EnemyPlanePrefab = kit.EnemyPlane;
+			enemySupply.FirstSpawnTime = 15;
+			enemySupply.SupplySpawnInterval = new Vector2(20, 40);
 		}
 		else player.LaunchPoint = Go("LaunchPoint", player.transform, 300, 0).transform;
 		gm.teams = enemy == null ? new[] { player } : new[] { player, enemy };
@@ -169,6 +175,7 @@ public static partial class Scenes
 		k.Barrier = BarrierPrefab(k);
 		k.Arrow = PSprite("PathArrow").transform;
 		k.Plane = Plane("SupplyPlane", "Supply", Color.white);
+		k.EnemyPlane = Plane("EnemySupplyPlane", "EnemySupply", Color.red);
 		foreach (EPurchaseID id in new[] { EPurchaseID.NONE, EPurchaseID.MISSILE_2, EPurchaseID.MISSILE_3 })
 			foreach (string team in new[] { "Blue", "Red" })
 				k.MissileSprites[id + team] = MissileSprite(id + team);

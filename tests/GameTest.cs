@@ -1,6 +1,7 @@
 // Shared set-up for the tests: a fresh engine with its own temp persistentDataPath and the example's scenes.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,12 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(DataPath);
 		EngineHost.Reset();
 		EngineHost.PersistentDataPath = DataPath;
+		// As in a new process: no static instance or event subscriber of an earlier test is left.
+		foreach (Type type in typeof(CoreGame).Assembly.GetTypes())
+			if (!type.ContainsGenericParameters)
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!f.IsLiteral && !f.IsInitOnly && (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
+						f.SetValue(null, null);
 		Scenes.RegisterAll();
 	}
 

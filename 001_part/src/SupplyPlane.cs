@@ -68,6 +68,7 @@ public class SupplyPlane : MovementBase
         SupplyPath = path;
         if (SupplyPath != null && SupplyPath.Path.nodeCount > 1)
         {
+            TeamID = SupplyPath.TeamID;
             Vector3[] convertedPath = new Vector3[SupplyPath.Path.nodeCount];
             // The nodes are copied into a new array sized to nodeCount. The plane snaps to node 0
             // and heads toward node 1, which is why at least two nodes are required.
