@@ -1,4 +1,4 @@
-// The player's commands, one a line: click NAME, touch X,Y X,Y ..., key KEYCODE, wait SECONDS, screen, connect, quit.
+// The player's commands, one a line: click NAME, touch X,Y X,Y ..., key KEYCODE, wait SECONDS, screen, connect [client], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,8 +32,8 @@ public static class Commands
 				EngineHost.Run(seconds);
 				break;
 			case "screen": Screen(output); break;
-			// A second player joins (the duel starts on it).
-			case "connect": EngineHost.ConnectPlayer(); EngineHost.Frame(); break;
+			// A second player joins (the duel starts on it); "connect client": this device joins another's game.
+			case "connect": EngineHost.ConnectPlayer(arg == "client"); EngineHost.Frame(); break;
 			case "quit": Quit(); break;
 			default: output.WriteLine("unknown command: " + parts[0]); break;
 		}
@@ -91,7 +91,7 @@ public static class Commands
 		EngineHost.Frame();
 	}
 
-	// What a player would see: the scene, the panels that are in, the shown texts and buttons, the credits.
+	// What a player would see: the scene, the panels that are in, the shown texts and buttons, the credits, the achievements.
 	static void Screen(TextWriter output)
 	{
 		output.WriteLine("scene: " + Application.loadedLevelName);
@@ -105,6 +105,8 @@ public static class Commands
 		Battlefield(output);
 		CoreGame core = (CoreGame)UnityEngine.Object.FindObjectOfType(typeof(CoreGame));
 		if (core != null && core.GameData != null) output.WriteLine("credits: " + core.GameData.Credits);
+		// the platform's record of the achievements reported
+		if (Social.Reports.Count > 0) output.WriteLine("achievements: " + string.Join(", ", Social.Reports.Select(r => r.id + " " + r.progress + "%").Distinct()));
 	}
 
 	// In a level: each team's silos and the missiles in flight, at their screen points.

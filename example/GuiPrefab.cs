@@ -145,11 +145,23 @@ public static partial class Scenes
 		items.NukeButton.MegaNukePrefab = PSprite("MegaNuke").transform;
 		items.RepairButton = Special("RepairButton", items.transform, EPurchaseID.SPECIAL_REPAIR);
 		items.ResetButton = Special("ResetButton", items.transform, EPurchaseID.SPECIAL_RESET);
+		// in a row along the bottom in portrait, in a column at the right in landscape
+		SpecialButton[] specials = { items.NukeButton, items.RepairButton, items.ResetButton };
+		for (int i = 0; i < specials.Length; i++)
+			Place(specials[i].gameObject, new Vector3(-60 + 60 * i, -180, 0), new Vector3(130, -60 + 60 * i, 0));
 		items.NukeIconPrefab = PSprite("NukeIcon");
 		items.RepairIconPrefab = PSprite("RepairIcon");
 		items.ResetIconPrefab = PSprite("ResetIcon");
 		items.CoinsIconPrefab = PSprite("CoinsIcon");
 		return items;
+	}
+
+	// Where an object stands in each layout.
+	static void Place(GameObject go, Vector3 portrait, Vector3 landscape)
+	{
+		LayoutStorage s = go.AddComponent<LayoutStorage>();
+		s.storageList.Add(new LayoutStorage.Storage { id = (int)LayoutNames.PORTRAIT, StoredPosition = portrait, StoredRotation = Quaternion.identity });
+		s.storageList.Add(new LayoutStorage.Storage { id = (int)LayoutNames.LANDSCAPE_RIGHT, StoredPosition = landscape, StoredRotation = Quaternion.identity });
 	}
 
 	static SpecialButton Special(string name, Transform parent, EPurchaseID id)

@@ -7,7 +7,8 @@ public static partial class Scenes
 	// The assets a level uses: unit prefabs, effect sprites, the GUI prefab.
 	class Kit
 	{
-		public Rocket Missile, Splitter, Teleporter, Enemy, EnemyFast;
+		public Rocket Missile, Splitter, Teleporter, Enemy, EnemyFast, EnemySplitter;
+		public Warp Warp;
 		public Barrier Barrier;
 		public PackedSprite Fx, Icon, Highlight, Cooldown;
 		public Transform Arrow;
@@ -48,6 +49,13 @@ public static partial class Scenes
 			player.LaunchPoint = enemy.transform;
 			foreach (float y in new[] { -90f, 90f }) NewBarrier(kit, 1, 90, y);
 			NewPassingZone(-160);
+			// the frontier's middle enemy silo sends warp orbs that swallow the player's missiles
+			if (region3)
+			{
+				WarpGenerator warps = enemy.transform.Find("Tile2").gameObject.AddComponent<WarpGenerator>();
+				warps.WarpPrefab = kit.Warp;
+				warps.PowerFX = kit.Fx;
+			}
 			// the enemy's own supply run, behind its barriers, for the player to shoot down
 			NewSupplyPath("EnemySupplyPath", 1, 105, 130, -130);
 			EnemySupplyManager enemySupply = Add<EnemySupplyManager>("EnemySupplyManager");
@@ -72,9 +80,21 @@ public static partial class Scenes
 			p.targetSpread = 80;
 			p.UnitsToLaunch.Add(new Phase.LaunchCount { Count = 2 + i, Unit = kit.Enemy.transform });
 			if (i > 1) p.UnitsToLaunch.Add(new Phase.LaunchCount { Count = i - 1, Unit = kit.EnemyFast.transform });
+			if (region3 && i > 2) p.UnitsToLaunch.Add(new Phase.LaunchCount { Count = 1, Unit = kit.EnemySplitter.transform });
 			pairs.Add(new PhaseDurationPair { Wave = p, Duration = 12, Notify = true });
 		}
 		phases.Waves = pairs.ToArray();
+		if (!region1)
+		{
+			// an energy orb over the field: tapped, it holds back the waves' growth until it recharges
+			EnergyOrb orb = Sprite("EnergyOrb", null).gameObject.AddComponent<EnergyOrb>();
+			orb.transform.localPosition = new Vector3(0, 60, 0);
+			orb.Phaser = phases;
+			orb.gameObject.AddComponent<SphereCollider>().radius = 10;
+			UIButton tap = orb.gameObject.AddComponent<UIButton>();
+			tap.scriptWithMethodToInvoke = orb;
+			tap.methodToInvoke = "Deactivate";
+		}
 
 		Add<SupplyPlaneDetails>("SupplyPlaneDetails").SupplyIntervalOverride = new Vector2(20, 40);
 		NewSupplyPath("SupplyPath", 0, -60, -130, 130);
@@ -83,6 +103,13 @@ public static partial class Scenes
 			TutorialSlides slides = Add<TutorialSlides>("TutorialSlides");
 			slides.TutorialIndex = SaveGameData.ETutorial.LEVEL_1;
 			slides.TutorialSlidePrefabs = new[] { kit.Slides["Build"], kit.Slides["Launch"] };
+			// an enemy missile crossing mid-field before the player has fired brings the launch hint
+			GameObject band = Go("TutorialTrigger");
+			band.layer = 2;
+			band.AddComponent<TutorialTrigger>();
+			BoxCollider box = band.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(10, 240, 20);
 		}
 		else
 		{
@@ -106,7 +133,10 @@ public static partial class Scenes
 		Camera ui = UiRoot();
 		ui.gameObject.AddComponent<FadeInOut>();
 		Add<TouchManager>("TouchManager");
+		// the layout manager and its two layouts, found by their names (a layout's id is its LayoutNames value)
 		Add<LayoutManager>("LayoutManager");
+		foreach (LayoutNames n in new[] { LayoutNames.PORTRAIT, LayoutNames.LANDSCAPE_RIGHT }) Add<Layout>(n.ToString()).LayoutID = (int)n;
+		Text("OrientationText", null).gameObject.AddComponent<UpdateOrientation>();
 
 		GameObject go = Go("GameManager");
 		GameManager gm = go.AddComponent<GameManager>();
@@ -159,6 +189,8 @@ public static partial class Scenes
 		k.Highlight = PSprite("Highlight");
 		k.Cooldown = PSprite("CooldownCount", "count");
 		k.Missile = RocketPrefab("Missile", EPurchaseID.NONE, 70, 3, Missile.ETapEffect.BOOST, 100, 2, 2, k);
+		// its launcher upgrades once, to reload faster
+		k.Missile.LevelDataList.Add(new UpgradeLevelData { UpgradeCost = 150, BuildTime = 2, CoolDownTime = 1 });
 		k.Splitter = RocketPrefab("Splitter", EPurchaseID.MISSILE_2, 60, 3, Missile.ETapEffect.SPLIT, 150, 3, 3, k);
 		Rocket part = RocketPrefab("SplitPart", EPurchaseID.MISSILE_2, 70, 3, Missile.ETapEffect.NONE, 0, 0, 0, k);
 		k.Splitter.SplitPrefab = part;
@@ -172,6 +204,18 @@ public static partial class Scenes
 		k.EnemyFast = RocketPrefab("EnemyBooster", EPurchaseID.NONE, 22, 1, Missile.ETapEffect.NONE, 0, 4, 6, k);
 		k.EnemyFast.gameObject.AddComponent<EnemyBoostTrigger>();
 		k.EnemyFast.RewardForKill = 20;
+		// splits in two on its own after a while
+		k.EnemySplitter = RocketPrefab("EnemySplitter", EPurchaseID.NONE, 22, 1, Missile.ETapEffect.SPLIT, 0, 4, 6, k);
+		k.EnemySplitter.SplitPrefab = k.Enemy;
+		k.EnemySplitter.SplitCount = 2;
+		SplitEffect enemySplit = k.EnemySplitter.gameObject.AddComponent<SplitEffect>();
+		enemySplit.SplitCircles = split.SplitCircles;
+		enemySplit.SplitLine = split.SplitLine;
+		k.EnemySplitter.gameObject.AddComponent<EnemySplitTrigger>();
+		// a silo built with the basic missile fires by itself at an enemy missile that comes near
+		k.Missile.UseAutoLauncher = true;
+		k.Missile.AutoLaunchRadius = 30;
+		k.Warp = WarpPrefab();
 		k.Barrier = BarrierPrefab(k);
 		k.Arrow = PSprite("PathArrow").transform;
 		k.Plane = Plane("SupplyPlane", "Supply", Color.white);
@@ -250,6 +294,21 @@ public static partial class Scenes
 		box.isTrigger = true;
 		Body(go);
 		return b;
+	}
+
+	// A warp orb: drifts about, and a player's missile that meets it is swallowed.
+	static Warp WarpPrefab()
+	{
+		GameObject go = Prefab("Warp");
+		go.tag = "Warp";
+		go.AddComponent<PackedSprite>();
+		Warp w = go.AddComponent<Warp>();
+		w.WarpTrail = PSprite("WarpTrail").transform;
+		SphereCollider c = go.AddComponent<SphereCollider>();
+		c.radius = 8;
+		c.isTrigger = true;
+		Body(go);
+		return w;
 	}
 
 	static void NewBarrier(Kit k, int team, float x, float y)
@@ -418,7 +477,13 @@ public static partial class Scenes
 		LaunchTutorialScreen launch = Slide<LaunchTutorialScreen>("LaunchSlide", "Drag from a launcher to fire along your path");
 		launch.BaseTarget = Go("BaseTarget", launch.transform, -130, 0).transform;
 		k.Slides["Launch"] = launch;
-		k.Slides["Time"] = Slide<TimeTutorialScreen>("TimeSlide", "Three fingers up speed the waves");
+		TimeTutorialScreen time = Slide<TimeTutorialScreen>("TimeSlide", "Three fingers up speed the waves");
+		time.BaseTarget = new[] { Go("FastButtonTarget", time.transform).transform };
+		k.Slides["Time"] = time;
+		PassingTutorialScreen passing = Slide<PassingTutorialScreen>("PassingSlide", "Stop them before they pass");
+		passing.ArrowStartPoint = Go("PassingPoint", passing.transform, -160, -30).transform;
+		passing.StopGame = passing.BlockGame = true;
+		k.Slides["Passing"] = passing;
 		k.Slides["Build"] = Slide<BuildTutorialScreen>("BuildSlide", "Tap a silo to build a launcher");
 		k.Slides["Barrier"] = Slide<BarrierTutorialScreen>("BarrierSlide", "Break the enemy barriers");
 		k.Slides["Repair"] = Slide<RepairTutorialScreen>("RepairSlide", "Tap a destroyed silo to repair it");
@@ -429,7 +494,9 @@ public static partial class Scenes
 		TapTutorialScreen teleport = Slide<TapTutorialScreen>("TeleportSlide", "Hold the teleporter to jump");
 		teleport.MatchUnit = EPurchaseID.MISSILE_3;
 		k.Slides["Teleport"] = teleport;
-		k.Slides["Supply"] = Slide<SupplyTutorialScreen>("SupplySlide", "Guard the supply plane");
+		SupplyTutorialScreen supply = Slide<SupplyTutorialScreen>("SupplySlide", "Guard the supply plane");
+		supply.Highlighter = Go("SupplyMark", supply.transform).transform;
+		k.Slides["Supply"] = supply;
 		k.Slides["Goodies"] = HighlightSlide("GoodiesSlide", "Tap the crate for a bonus");
 		k.Slides["Failed"] = HighlightSlide("FailedSlide", "");
 	}
@@ -463,12 +530,17 @@ public static partial class Scenes
 		{
 			case "mission_defend_base": m = go.AddComponent<DefendBaseMission>(); break;
 			case "mission_survive_time": m = go.AddComponent<SurviveTimeMission>(); ((SurviveTimeMission)m).TargetTimeLength = 60; break;
-			case "mission_survive_waves": m = go.AddComponent<SurviveWavesMission>(); ((SurviveWavesMission)m).TargetCount = 3; break;
+			case "mission_survive_waves": m = go.AddComponent<SurviveWavesMission>(); ((SurviveWavesMission)m).TargetCount = 3;
+				go.AddComponent<TutorialTimeTrigger>().TimeToWait = 10; break;
 			case "mission_kill_units": m = go.AddComponent<KillUnitsMission>(); ((KillUnitsMission)m).TargetCount = 10; break;
 			case "mission_repair_bases": m = go.AddComponent<RepairBasesMission>(); break;
 			case "mission_destroy_defenses": m = go.AddComponent<DestroyDefensesMission>(); break;
 			case "mission_destroy_enemy_bases": m = go.AddComponent<DestroyEnemyBasesMission>(); break;
-			case "mission_prevent_passing": m = go.AddComponent<PreventPassingMission>(); break;
+			case "mission_prevent_passing": m = go.AddComponent<PreventPassingMission>();
+				TriggerTutorial hint = go.AddComponent<TriggerTutorial>();
+				hint.WaitTime = 5;
+				hint.TutorialSlidePrefab = TheKit().Slides["Passing"];
+				break;
 			case "mission_build_all_bases": m = go.AddComponent<BuildAllBasesMission>(); break;
 			case "mission_max_time": m = go.AddComponent<MaxTimeMission>(); ((MaxTimeMission)m).TimeLimit = 150; break;
 			case "mission_survive_all": m = go.AddComponent<SurviveAllMission>(); break;
@@ -500,8 +572,15 @@ public static partial class Scenes
 		gm.teams = new[] { left, right };
 		PhaseManager phases = Add<PhaseManager>("PhaseManager");
 		phases.Waves = new PhaseDurationPair[0];
+		// offline both sides play on this device: the other side's silos build the basic missile
+		foreach (HexTile tile in Object.FindObjectsOfType(typeof(HexTile))) tile.UnitToDeploy = kit.Missile;
 		GameObject net = Go("Network");
 		net.AddComponent<ConnectionGUI>();
 		net.AddComponent<NetworkManager>();
+		// once joined, the joining peer's presence is made over the network
+		net.AddComponent<Instantiate>().Target = Asset("RemotePlayer", () => {
+			GameObject p = Prefab("RemotePlayer");
+			p.AddComponent<NetworkView>();
+			return p.AddComponent<RigidAssign>().transform; });
 	}
 }

@@ -80,7 +80,7 @@ public static partial class Scenes
 
 		// mode: the selected radio button of group 0 picks missions or the duel
 		Button<UIRadioBtn>("MissionsButton", t, null, null, -50, -70).Value = true;
-		Button<UIRadioBtn>("DuelButton", t, null, null, 50, -70);
+		Button<UIRadioBtn>("DuelButton", t, menu, "Duel", 50, -70);
 
 		// the options, faded in and out together over whichever panel is in
 		MenuFader fader = Add<MenuFader>("Options", null, 0, -150);

@@ -1,73 +1,225 @@
-// Mission rules and the game-over screen, played as the game loads them.
+// Every mission type's rules, the game over screen, continue and replay: each mission loaded as the level select loads it.
 using System;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class MissionTests : GameTest
 {
-	readonly ITestOutputHelper log;
-	public MissionTests(ITestOutputHelper log) { this.log = log; }
+	// Loads a region's mission as the level select does (tutorials off, as the options toggle sets them).
+	static GameManager Begin(int region, int mission, Action setUp = null)
+	{
+		Start();
+		CoreGame.Instance.GameData.MarkAllTutorials(true);
+		CoreGame.Instance.LevelManager.LoadLevel(region, mission);
+		return Started(setUp);
+	}
+
+	// Frames until the game has started and the briefing has gone; setUp runs once the mission scene is in, before the start.
+	static GameManager Started(Action setUp = null)
+	{
+		for (int i = 0; i < 400; i++)
+		{
+			EngineHost.Frame(0.1f);
+			if (setUp != null && Find<Mission>() != null) { setUp(); setUp = null; }
+			GameManager g = GameManager.instance;
+			if (g != null && g.GameStarted && !g.gui.Info.gameObject.active) return g;
+		}
+		throw new Exception("no mission started in " + Application.loadedLevelName);
+	}
+
+	static T Find<T>() where T : UnityEngine.Object
+	{
+		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+	}
 
 	static void Wait(float seconds)
 	{
 		for (float t = 0; t < seconds; t += 0.1f) EngineHost.Frame(0.1f);
 	}
 
-	static GameManager Begin(int region, int mission)
+	// Does that every second until the game is over, then waits for the game over screen and returns what is shown.
+	static string PlayOut(Action each)
 	{
-		Start();
-		CoreGame.Instance.LevelManager.LoadLevel(region, mission);
-		for (int i = 0; i < 400; i++)
-		{
-			EngineHost.Frame(0.1f);
-			GameManager g = GameManager.instance;
-			if (g != null && g.GameStarted && !g.gui.Info.gameObject.active) return g;
-		}
-		throw new Exception("mission did not start: " + Application.loadedLevelName);
+		for (int i = 0; i < 150 && !GameManager.instance.GameEnded; i++) { each(); Wait(1); }
+		Wait(4);
+		return Play("screen");
 	}
 
-	static void KillEnemies()
+	// The player's interceptors: each enemy missile past the middle of the field is hit.
+	static void Intercept(GameManager g)
 	{
-		GameManager g = GameManager.instance;
 		foreach (Missile m in UnityEngine.Object.FindObjectsOfType(typeof(Missile)))
-			if (m.TeamID != g.PlayerID && !m.Exploding && !(m is Barrier) && m.Explode(false))
-				g.PlayerTeam.KilledUnit(m, true);
+			if (m.TeamID != g.PlayerID && !(m is Barrier) && m.transform.position.x < 0 && m.Explode(false))
+				g.PlayerTeam.KilledUnit(m, false);
 	}
 
+	// Enemy hits on every silo of the team that can be hit.
 	static void Nuke(Team t)
 	{
 		foreach (RocketBase b in t.GetComponentsInChildren<RocketBase>())
 			if (b.CanNuke(1 - t.TeamId, false)) b.TryNuke();
 	}
 
-	[Theory]
-	[InlineData(0, 0)]
-	
-	
-	
-	public void Explore(int r, int m)
+	static void Tap(Component c)
 	{
-		var sw = System.Diagnostics.Stopwatch.StartNew();
-		GameManager g = Begin(r, m);
-		log.WriteLine("started " + sw.ElapsedMilliseconds + " " + Time.time + " " + g.CurrentMission.GetType().Name);
-		string scene = g.CurrentMission.GetType().Name;
-		for (int i = 0; i < 200 && !g.GameEnded; i++)
+		Vector3 p = Camera.main.WorldToScreenPoint(c.transform.position);
+		Play("touch " + (int)p.x + "," + (int)p.y);
+	}
+
+	// What wins the current mission: its own goal, else beating the attack.
+	static void Win(GameManager g)
+	{
+		Mission m = g.CurrentMission;
+		if (m is DestroyDefensesMission)
 		{
-			switch (scene)
-			{
-				case "DefendBaseMission": g.PlayerTeam.transform.Find("Tile3/Silo").GetComponent<RocketBase>().TryNuke(); break;
-				case "PreventPassingMission": 
-					foreach (Missile x in UnityEngine.Object.FindObjectsOfType(typeof(Missile)))
-						if (x.TeamID != g.PlayerID && !(x is Barrier)) x.transform.position = GameObject.Find("PassingTrigger").transform.position;
-					break;
-				case "DefendSupplyPlaneMission": if (g.ActiveSupplyPlane != null) g.ActiveSupplyPlane.Explode(); break;
-				default: KillEnemies(); break;
-			}
-			Wait(1);
+			foreach (Barrier b in UnityEngine.Object.FindObjectsOfType(typeof(Barrier))) b.Impacted();
 		}
-		log.WriteLine("ended " + sw.ElapsedMilliseconds + " " + Time.time + " " + g.CurrentMission.Status + " " + g.UnitCount);
-		for (int k = 0; k < 8; k++) { Wait(0.5f); log.WriteLine(Time.time + " " + Time.timeScale + " " + Time.realtimeSinceStartup + " " + g.gui.GameOverObject.FinishedTransition + " " + g.gui.GameOverObject.gameObject.activeSelf); }
-		log.WriteLine(Play("screen"));
+		else if (m is DestroyEnemyBasesMission) Nuke(g.EnemyTeam);
+		else if (m is BuildAllBasesMission || m is RepairBasesMission)
+		{
+			foreach (RocketBase b in g.PlayerTeam.GetComponentsInChildren<RocketBase>())
+				if (!b.Building && (b.Nuked || !b.Deployed)) Tap(b);
+		}
+		else Intercept(g);
+	}
+
+	[Theory]
+	[InlineData(1, 0)] // DestroyDefenses: the enemy barriers fall
+	[InlineData(1, 1)] // DestroyEnemyBases: the enemy silos fall
+	[InlineData(1, 4)] // BuildAllBases: a launcher on every silo
+	[InlineData(0, 4)] // RepairBases: the ruined silo repaired
+	[InlineData(0, 1)] // SurviveTime: the clock runs down
+	[InlineData(0, 2)] // SurviveWaves: three waves wiped out
+	[InlineData(0, 3)] // KillUnits: ten interceptions
+	[InlineData(2, 0)] // SurviveAll: the whole attack wiped out, and with it any plain mission
+	[InlineData(2, 1)] // DefendSupplyPlane: the plane gets through
+	public void MissionSucceedsOnItsRule(int region, int mission)
+	{
+		GameManager g = Begin(region, mission);
+		Mission m = g.CurrentMission;
+		string screen = PlayOut(() => Win(g));
+		Assert.Contains("GameOverText: VICTORY!", screen);
+		Assert.NotEqual(EMissionStatus.FAILED, m.Status);
+	}
+
+	[Theory]
+	[InlineData(0, 0)] // DefendBase: the base it guards falls
+	[InlineData(1, 2)] // PreventPassing: five missiles get through
+	[InlineData(1, 5)] // MaxTime: the time limit (cut to 20 s) runs out
+	[InlineData(2, 1)] // DefendSupplyPlane: the plane is shot down
+	public void MissionFailsOnItsRule(int region, int mission)
+	{
+		GameManager g = Begin(region, mission, () => { MaxTimeMission t = Find<MaxTimeMission>(); if (t != null) t.TimeLimit = 20; });
+		Mission m = g.CurrentMission;
+		string screen = PlayOut(() =>
+		{
+			if (m is DefendBaseMission)
+			{
+				foreach (RocketBase b in g.PlayerTeam.GetComponentsInChildren<RocketBase>())
+					if (b.ParentTile.SpecialBase) b.TryNuke();
+			}
+			else if (m is PreventPassingMission)
+			{
+				foreach (Missile r in UnityEngine.Object.FindObjectsOfType(typeof(Missile)))
+					if (r.TeamID != g.PlayerID && !(r is Barrier)) r.transform.position = Find<PassingTigger>().transform.position;
+			}
+			else if (m is DefendSupplyPlaneMission) { if (g.ActiveSupplyPlane != null) g.ActiveSupplyPlane.Explode(); }
+			else Intercept(g);
+		});
+		Assert.Equal(EMissionStatus.FAILED, m.Status);
+		Assert.Contains("GameOverText: DEFEAT!", screen);
+	}
+
+	[Fact]
+	public void NextMissionTakesOverWithItsBriefingAndTheLastEndsTheGame()
+	{
+		Mission next = null;
+		GameManager g = Begin(1, 4, () =>
+		{
+			next = new GameObject("NextMission").AddComponent<Mission>();
+			next.MissionTitle = "Hold On";
+			next.MissionBrief = "Beat the attack.";
+			Find<BuildAllBasesMission>().NextMission = next;
+		});
+		for (int i = 0; i < 10 && g.CurrentMission != next; i++) { Win(g); Wait(1); }
+		Assert.Equal(EMissionStatus.ACTIVE, next.Status);
+		Assert.False(g.GameEnded);
+		Assert.Contains("InfoTitle: Foothold: / Complete!", Play("screen"));
+		Wait(4.5f);
+		Assert.Contains("InfoTitle: NEW MISSION! /   InfoMessage: Beat the attack.", Play("screen").Replace("\n", " / "));
+		string screen = PlayOut(() => Win(g));
+		Assert.Equal(EMissionStatus.SUCCESS, next.Status);
+		Assert.Contains("GameOverText: VICTORY!", screen);
+	}
+
+	[Fact]
+	public void VictoryShowsScoreRewardsAndPaysCredits()
+	{
+		GameManager g = Begin(1, 0);
+		Team player = g.PlayerTeam;
+		string screen = PlayOut(() => { Intercept(g); if (player.KillCount > 0) Win(g); });
+		int score = g.gui.ScoreBoard.CalculateFinalScore();
+		int earned = player.KillCount * 50 + (int)(player.fundsManager.Funds * 0.1f);
+		Assert.Contains("Total Score: " + score + " / NEW HIGH SCORE!! / [#FF0000]REWARD: Splitter Missile / [#FF0000]CASH BONUS: 250", screen);
+		Assert.Contains("CreditsEarnedText: " + earned, screen);
+		Assert.Equal(earned + 250, CoreGame.Instance.GameData.Credits);
+		Assert.True(CoreGame.Instance.CheckPurchase(EPurchaseID.MISSILE_2));
+
+		// again, without the kills: the standing high score, and no reward for what is owned
+		CoreGame.Instance.LevelManager.LoadLevel(1, 0);
+		g = Started();
+		screen = PlayOut(() => Win(g));
+		Assert.Contains("High Score: " + score + " / ", screen);
+		Assert.DoesNotContain("REWARD", screen);
+	}
+
+	[Fact]
+	public void SurvivalChallengeShowsSurvivalAndTheTimeSurvived()
+	{
+		GameManager g = Begin(2, 0, () => Find<PhaseManager>().SurvivalMode = true);
+		Wait(10);
+		string screen = PlayOut(() => Nuke(g.PlayerTeam));
+		int t = g.gui.TimerBox.GetCounter;
+		Assert.True(t >= 10);
+		Assert.Contains("GameOverText: SURVIVAL", screen);
+		Assert.Contains(string.Format("Survival Time: {0:00}:{1:00}", t / 60, t % 60), screen);
+	}
+
+	[Fact]
+	public void DefeatOffersQuitAndReplayPlaysTheMissionAgain()
+	{
+		GameManager g = Begin(1, 1);
+		string screen = PlayOut(() => Nuke(g.PlayerTeam));
+		Assert.Contains("GameOverText: DEFEAT!", screen);
+		Assert.Contains("ContinueButtonText: QUIT", screen);
+		Assert.Contains("CreditsEarnedText: 0", screen);
+		Assert.DoesNotContain("Total Score", screen);
+		Play("click ReplayButton");
+		GameManager again = Started();
+		Assert.NotSame(g, again);
+		Assert.IsType<DestroyEnemyBasesMission>(again.CurrentMission);
+	}
+
+	[Theory]
+	[InlineData(1, 2, 2, 4, "BuildAllBasesMission")] // the next mission, past one not available yet
+	[InlineData(2, 1, 1, 2, "level_select")] // the region's last mission
+	[InlineData(0, 4, 0, 0, "level_select")] // a mission behind the progress, played again
+	public void ContinueAdvancesProgressAndLoadsTheNextMission(int region, int mission, int progress, int next, string loaded)
+	{
+		LevelDetail level = null;
+		GameManager g = Begin(region, mission, () => (level = CoreGame.Instance.LevelManager.Data.Levels[region]).SetCurrentMission(progress));
+		PlayOut(() => Win(g));
+		Play("click ContinueButton");
+		Wait(3);
+		Assert.Equal(next, level.CurrentMissionProgress);
+		Mission m = Find<Mission>();
+		Assert.Equal(loaded, m != null ? m.GetType().Name : Application.loadedLevelName);
+	}
+	[Fact]
+	public void Dbg()
+	{
+		GameManager g = Begin(2, 1);
+		for (int i = 0; i < 8; i++) { Console.WriteLine(Time.time + " plane " + (g.ActiveSupplyPlane != null) + " " + g.CurrentMission.Status + " " + g.GameEnded); if (g.ActiveSupplyPlane != null) g.ActiveSupplyPlane.Explode(); Wait(1); }
+		Console.WriteLine(Play("screen"));
 	}
 }

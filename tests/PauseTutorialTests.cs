@@ -1,26 +1,26 @@
-// Pause menu, context help, time control and tutorials, from a level as a player reaches it.
+// Pause menu and context help, wave skip and fast-forward, and the tutorials, in the levels as a player meets them.
 using System;
-using System.Diagnostics;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class PauseTutorialTests : GameTest
 {
-	readonly ITestOutputHelper log;
-	public PauseTutorialTests(ITestOutputHelper log) { this.log = log; }
-
-	string F(object o, string n) { var f = o.GetType().GetField(n, System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.Public); return n + "=" + f.GetValue(o); }
-
-	// Plays a region's mission as the level select starts it, a tap closing its brief, until play runs.
+	// Starts a region's mission as the level select does, a tap closing its brief, and plays until play runs.
 	static void Enter(string level, string mission)
 	{
-		if (CoreGame.Instance == null) Start();
 		CoreGame.Instance.LevelManager.LoadLevel(level, mission);
 		Until(() => Application.loadedLevelName == level && GameManager.instance != null && GameManager.instance.gui.Info.Moving && Time.timeScale == 0);
 		EngineHost.Run(2);
 		Play("touch 240,400");
 		Until(() => GameManager.instance.TutorialAvailable);
+	}
+
+	// A player past the first region's tutorial.
+	static void EnterAfterTutorial(string level, string mission)
+	{
+		Start();
+		CoreGame.Instance.GameData.TutorialComplete(SaveGameData.ETutorial.LEVEL_1, true);
+		Enter(level, mission);
 	}
 
 	static void Until(Func<bool> done)
@@ -30,29 +30,32 @@ public class PauseTutorialTests : GameTest
 		Assert.True(done());
 	}
 
-	// A player who has seen the tutorials (as the options' tutorial button marks them), in region 1.
-	static void EnterPlayed()
+	static T[] All<T>() where T : UnityEngine.Object
 	{
-		Start();
-		CoreGame.Instance.GameData.MarkAllTutorials(true);
-		Enter("level_1", "mission_defend_base");
+		return (T[])UnityEngine.Object.FindObjectsOfType(typeof(T));
+	}
+
+	static int ArrowsAt(string target)
+	{
+		return Array.FindAll(All<HelperArrow>(), a => a.Target != null && a.Target.name == target).Length;
+	}
+
+	static Vector3 OnScreen(Component c)
+	{
+		return Camera.main.WorldToScreenPoint(c.transform.position);
 	}
 
 	[Fact]
 	public void PauseButtonPausesOnceItsMenuIsInAndResumesAtTheScaleItLeft()
 	{
-		EnterPlayed();
+		EnterAfterTutorial("level_1", "mission_defend_base");
 		PauseMenu menu = GameManager.instance.gui.PauseMenu;
-		Play("click FastButton");
-		Assert.Equal(2f, Time.timeScale);
-		log.WriteLine(Play("click PauseButton", "screen"));
+		Play("wait 6", "click FastButton", "click PauseButton");
 		Assert.True(menu.gameObject.active && menu.Moving && TouchManager.Instance.Disabled);
 		Assert.Equal(2f, Time.timeScale);
 		EngineHost.Run(1);
-		log.WriteLine(Play("screen"));
 		Assert.Equal(0f, Time.timeScale);
-		Assert.False(menu.Moving);
-		log.WriteLine(Play("click ResumeButton", "wait 1", "screen"));
+		Play("click PauseButton", "wait 1");
 		Assert.Equal(2f, Time.timeScale);
 		Assert.False(menu.gameObject.active || TouchManager.Instance.Disabled);
 	}
@@ -60,53 +63,53 @@ public class PauseTutorialTests : GameTest
 	[Fact]
 	public void ContextHelpPutsAButtonOverEachSiloThatShowsItsHelp()
 	{
-		EnterPlayed();
-		log.WriteLine(Play("click PauseButton", "wait 1", "click HelpButton", "screen"));
-		ContextHelpButton[] help = (ContextHelpButton[])UnityEngine.Object.FindObjectsOfType(typeof(ContextHelpButton));
-		Assert.Equal(5, help.Length);
-		log.WriteLine(Play("click ContextHelpButton(Clone)", "screen"));
+		EnterAfterTutorial("level_1", "mission_defend_base");
+		Play("click PauseButton", "wait 1", "click HelpButton");
+		ContextHelpButton[] help = All<ContextHelpButton>();
+		Assert.Equal(GameManager.instance.PlayerTeam.Bases.Length, help.Length);
+		Assert.All(help, h => Assert.Contains(Array.ConvertAll(GameManager.instance.PlayerTeam.Bases, b => (Vector2)b.transform.position), p => p == (Vector2)h.transform.position));
+		Assert.Contains("HelpTitle: SILO", Play("click ContextHelpButton(Clone)", "screen"));
 	}
 
 	[Fact]
 	public void SkipWaveStartsTheNextWaveAtOnce()
 	{
-		EnterPlayed();
-		log.WriteLine(Play("wait 0.3", "screen"));
-		log.WriteLine(Play("click SkipWaveButton", "wait 0.3", "screen"));
+		EnterAfterTutorial("level_1", "mission_defend_base");
+		Assert.DoesNotContain("missiles:", Play("wait 0.3", "screen"));
+		Assert.Contains("missiles:", Play("click SkipWaveButton", "wait 0.3", "screen"));
 	}
 
 	[Fact]
-	public void ThreeFingerSwipeUpSetsTheTimeScaleAndItsMultiplier()
+	public void ThreeFingersSwipedUpSetTheTimeScaleAndItsMultiplier()
 	{
-		EnterPlayed();
-		Fingers(400, TouchPhase.Began);
-		for (int y = 410; y <= 450; y += 10)
-			Fingers(y, TouchPhase.Moved);
-		log.WriteLine(Time.timeScale + Play("screen"));
+		EnterAfterTutorial("level_1", "mission_defend_base");
+		for (int y = 400; y <= 450; y += 10)
+			Fingers(y, y == 400 ? TouchPhase.Began : TouchPhase.Moved);
 		Fingers(450, TouchPhase.Ended);
-		EngineHost.SetTouches();
-		EngineHost.Frame();
-		log.WriteLine(Time.timeScale + Play("screen"));
+		// 50 pixels on a 480-wide screen are two steps up: 2^2
+		Assert.Equal(4f, Time.timeScale);
+		Assert.Contains("MultiplierText: 4x", Play("screen"));
 	}
 
-	static T[] All<T>() where T : UnityEngine.Object
+	static void Fingers(float y, TouchPhase phase)
 	{
-		return (T[])UnityEngine.Object.FindObjectsOfType(typeof(T));
+		EngineHost.SetTouches(new Touch(0, new Vector2(200, y), phase), new Touch(1, new Vector2(240, y), phase), new Touch(2, new Vector2(280, y), phase));
+		EngineHost.Frame();
 	}
 
 	[Fact]
 	public void Region1TutorialPausesBlocksAndPointsThroughItsSlidesThenIsSaved()
 	{
+		Start();
 		Enter("level_1", "mission_defend_base");
-		EngineHost.Frame();
-		log.WriteLine(Play("screen"));
+		EngineHost.Run(0.05f);
 		Assert.Single(All<BuildTutorialScreen>());
-		Assert.Equal(3, All<HelperArrow>().Length);
+		Assert.Equal(3, ArrowsAt("Silo"));
 		Assert.True(Time.timeScale == 0 && TouchManager.Instance.Disabled && UIManager.instance.blockInput);
 		EngineHost.Run(5);
 		Assert.Single(All<LaunchTutorialScreen>());
+		Assert.Equal(2, ArrowsAt("BaseTarget"));
 		EngineHost.Run(1.5f);
-		log.WriteLine(Play("screen"));
 		Assert.True(Time.timeScale == 1 && !TouchManager.Instance.Disabled && !UIManager.instance.blockInput);
 		Assert.Empty(All<TutorialScreen>());
 		Play("quit");
@@ -120,17 +123,88 @@ public class PauseTutorialTests : GameTest
 	[Fact]
 	public void TutorialsTurnedOffInTheOptionsDoNotStart()
 	{
-		Start(3);
-		log.WriteLine(Play("click OptionsButton", "wait 1.5", "click TutorialButton"));
+		Start(4);
+		Play("click OptionsButton", "wait 1.5", "click TutorialButton");
 		Enter("level_1", "mission_defend_base");
 		EngineHost.Run(1);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Empty(All<TutorialScreen>());
 	}
 
-	static void Fingers(float y, TouchPhase phase)
+	// A returning player's third launch with no missile tapped: arrows on the missile until a tap after
+	// the slide's least time.
+	[Fact]
+	public void LaunchingWithoutTappingShowsTheTapSlideUntilATap()
 	{
-		EngineHost.SetTouches(new Touch(0, new Vector2(200, y), phase), new Touch(1, new Vector2(240, y), phase), new Touch(2, new Vector2(280, y), phase));
+		Start();
+		CoreGame.Instance.GameData.MarkAllTutorials(true);
+		CoreGame.Instance.GameData.WasUsed(EPurchaseID.NONE);
+		CoreGame.Instance.GameData.WasUsed(EPurchaseID.NONE);
+		Enter("level_1", "mission_defend_base");
+		Play("touch 415,116", "wait 2.5", "touch 415,116 415,300 300,500", "wait 0.6");
+		Assert.Single(All<TapTutorialScreen>());
+		Rocket mine = Array.Find(All<Rocket>(), r => r.TeamID == 0 && r.gameObject.active);
+		Assert.All(All<HelperArrow>(), a => Assert.Equal(mine.transform, a.Target));
+		EngineHost.Run(2.5f);
+		Assert.Single(All<TapTutorialScreen>());
+		Play("touch 100,600");
+		Assert.Empty(All<TapTutorialScreen>());
+	}
+
+	// The slides that come on their own: an enemy missile crossing mid-field before any launch, the
+	// waves mission's time hint, a mission's own timed slide (it stops the game), the defences' barriers.
+	[Theory]
+	[InlineData("level_1", "mission_defend_base", "BaseTarget", 2, false)]
+	[InlineData("level_1", "mission_survive_waves", "FastButtonTarget", 1, false)]
+	[InlineData("level_2", "mission_prevent_passing", "PassingPoint", 3, true)]
+	[InlineData("level_2", "mission_destroy_defenses", "Barrier", 2, false)]
+	public void SlidesComeOnTheirEventsPointingAtTheirTargets(string level, string mission, string target, int arrows, bool stops)
+	{
+		EnterAfterTutorial(level, mission);
+		Until(() => ArrowsAt(target) == arrows);
+		Assert.Equal(stops, Time.timeScale == 0 && TouchManager.Instance.Disabled);
+	}
+
+	// The first launch of a bought missile points at it until it is tapped.
+	[Theory]
+	[InlineData(EPurchaseID.MISSILE_2, "SplitterButton")]
+	[InlineData(EPurchaseID.MISSILE_3, "TeleporterButton")]
+	public void FirstLaunchOfABoughtMissileShowsItsSlideUntilItIsTapped(EPurchaseID unit, string button)
+	{
+		Start();
+		CoreGame.Instance.GameData.AddPurchase(unit);
+		CoreGame.Instance.GameData.TutorialComplete(SaveGameData.ETutorial.LEVEL_1, true);
+		Enter("level_2", "mission_destroy_defenses");
+		Play("click " + button, "touch 415,116", "wait 4", "touch 415,116 415,300 300,500", "wait 1.2");
+		Rocket mine = Array.Find(All<Rocket>(), r => r.TeamID == 0 && r.PuchaseID == unit && r.gameObject.active);
+		Assert.Single(All<TapTutorialScreen>());
+		Assert.Equal(2, ArrowsAt(mine.name));
+		Vector3 p = OnScreen(mine);
+		Play("touch " + (int)p.x + "," + (int)p.y);
+		Assert.Empty(All<TapTutorialScreen>());
+	}
+
+	[Fact]
+	public void ALostSiloBringsTheRepairSlide()
+	{
+		EnterAfterTutorial("level_1", "mission_defend_base");
+		GameManager.instance.PlayerTeam.Bases[0].TryNuke();
+		EngineHost.Run(9);
+		Assert.Empty(All<RepairTutorialScreen>());
+		Until(() => All<RepairTutorialScreen>().Length == 1);
 		EngineHost.Frame();
+		// a pair of arrows on each destroyed silo: the one lost and the one the region starts with
+		Assert.Equal(4, ArrowsAt("Silo"));
+	}
+
+	[Fact]
+	public void TheFirstSupplyPlaneIsMarkedOnceAndSaved()
+	{
+		Start();
+		Enter("level_3", "mission_defend_supply_plane");
+		Until(() => All<SupplyTutorialScreen>().Length == 1);
+		EngineHost.Frame();
+		Assert.Equal((Vector2)GameManager.instance.ActiveSupplyPlane.transform.position, (Vector2)GameObject.Find("SupplyMark").transform.position);
+		Assert.True(CoreGame.Instance.GameData.TutorialComplete(SaveGameData.ETutorial.SUPPLY_PLANE));
 	}
 }

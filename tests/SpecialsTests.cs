@@ -14,8 +14,8 @@ public class SpecialsTests : GameTest
 		foreach (EPurchaseID id in owned)
 			CoreGame.Instance.GameData.AddPurchase(id);
 		CoreGame.Instance.LevelManager.LoadLevel(level, mission);
-		Until(() => GameManager.instance != null && GameManager.instance.GameStarted, 6);
-		EngineHost.Frame();
+		Until(() => GameManager.instance != null && GameManager.instance.GameStarted
+			&& GameManager.instance.CurrentMission.Status == EMissionStatus.ACTIVE, 8);
 		return GameManager.instance.gui.Items;
 	}
 
@@ -53,7 +53,7 @@ public class SpecialsTests : GameTest
 		Assert.Equal(0, Flying());
 
 		Assert.Equal(0, Owned(EPurchaseID.SPECIAL_NUKE) + Owned(EPurchaseID.SPECIAL_REPAIR) + Owned(EPurchaseID.SPECIAL_RESET));
-		Assert.DoesNotContain("Button", Play("screen").Split('\n').Single(l => l.StartsWith("buttons:")).Replace("FastButton", "").Replace("SkipWaveButton", "").Replace("PauseButton", ""));
+		Assert.Empty(items.GetComponentsInChildren<SpecialButton>());
 	}
 
 	[Fact]
@@ -138,6 +138,7 @@ public class SpecialsTests : GameTest
 		InLevel("level_2", "mission_destroy_defenses");
 		EnemySupplyManager enemySupply = Find<EnemySupplyManager>();
 		Until(() => Find<SupplyPlane>() != null, 16, 0.1f);
+		EngineHost.Frame();
 		SupplyPlane plane = Find<SupplyPlane>();
 		Assert.Equal(1, plane.TeamID);
 		Assert.Null(Find<SupplyManager>().ActivePlane);
@@ -146,5 +147,20 @@ public class SpecialsTests : GameTest
 		Assert.True(plane == null);
 		Assert.Null(Find<Goodies>());
 		Assert.True(enemySupply.IsInvoking("SpawnSupplyPlane"));
+	}
+
+	[Fact]
+	public void TappedEnergyOrbHoldsBackTheWavesUntilItRecharges()
+	{
+		InLevel("level_2", "mission_destroy_defenses");
+		EnergyOrb orb = Find<EnergyOrb>();
+		PhaseManager phases = Find<PhaseManager>();
+		Play("click EnergyOrb");
+		Assert.False(orb.Active);
+		Assert.False(orb.collider.enabled);
+		Assert.False(phases.Evolving);
+		Until(() => orb.Active, orb.CooldownTime + 1, 0.1f);
+		Assert.True(orb.collider.enabled);
+		Assert.True(phases.Evolving);
 	}
 }

@@ -75,7 +75,7 @@ public class CameraController : MonoBehaviour
 
             var start = (second.position - first.position).magnitude;
 
-            var now = (second.position - first.position).magnitude;
+            var now = (t.trackers[1].LastTouch.position - t.trackers[0].LastTouch.position).magnitude;
 
             var diff = start-now;
 

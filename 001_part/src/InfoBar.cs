@@ -67,6 +67,7 @@ public class InfoBar : MonoBehaviour {
 
 	private IEnumerator WaitToStartGame() {
 		if(GameManager.instance.GameMode != EGameMode.DEFENSE) {
+			TouchManager.Instance.Disabled = false;
 			gameObject.SetActiveRecursively(false);
 			yield break;
 		}

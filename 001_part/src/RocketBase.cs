@@ -654,7 +654,7 @@ public class RocketBase : MonoBehaviour
 				}
 				else
 				{
-					networkView.RPC("Delete", RPCMode.All);
+					networkView.RPC("Delete", RPCMode.All, true);
 				}
 				
 				GameManager.instance.gui.HUD.DeselectAll();
@@ -754,7 +754,7 @@ public class RocketBase : MonoBehaviour
 				}
 				else
 				{
-					networkView.RPC("Deploy", RPCMode.All);
+					networkView.RPC("Deploy", RPCMode.All, false);
 				}
 		    }
 		}
@@ -952,7 +952,14 @@ public class RocketBase : MonoBehaviour
 		return SpawnRocket(transform.position, Vector3.zero, null);
 	}
 	
+	// A peer hears of a launch by its position alone (no Transform goes over the network); the
+	// launch effect plays at this base.
 	[RPC]
+	void Cooldown(Vector3 position)
+	{
+		Cooldown(transform);
+	}
+	
 	public void Cooldown(Transform transform)
 	{
 		if(unit != null && !unit.OneUnitPerBuild)

@@ -316,6 +316,8 @@ public class Tutorial : MonoBehaviour
 
         tutorialActive = true;
 
+        startTime = Time.realtimeSinceStartup;
+
         SetActiveSlide(TapPrefab);
     }
 
@@ -553,6 +555,8 @@ public class Tutorial : MonoBehaviour
         OneOffSlide = true;
 
         tutorialActive = true;
+
+        startTime = Time.realtimeSinceStartup;
 
         SetActiveSlide(RepairPrefab);
     }

@@ -52,9 +52,11 @@ namespace UnityEngine
 			Engine.SendToAll("OnApplicationFocus", !paused);
 		}
 
-		// A second player joins: a server hears OnPlayerConnected, a client OnConnectedToServer. A peer not yet connected acts as the server.
-		public static void ConnectPlayer()
+		// A second player joins: a server hears OnPlayerConnected, a client OnConnectedToServer. A peer not yet connected acts as
+		// the server, or as the client (joining another's game) when asClient.
+		public static void ConnectPlayer(bool asClient = false)
 		{
+			if (asClient && Network.peerType == NetworkPeerType.Disconnected) Network.peerType = NetworkPeerType.Client;
 			if (Network.peerType == NetworkPeerType.Client) Engine.SendToAll("OnConnectedToServer");
 			else
 			{

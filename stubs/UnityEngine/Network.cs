@@ -63,18 +63,22 @@ namespace UnityEngine
 			if (mode == RPCMode.Others || mode == RPCMode.OthersBuffered) return;
 			if (mode == RPCMode.Server && Network.isClient) return;
 			var info = new NetworkMessageInfo(Network.player, this);
+			bool ran = false;
 			foreach (var mb in gameObject.GetComponents<MonoBehaviour>())
 				foreach (var m in Engine.Methods(mb.GetType(), name).Where(m => m.IsDefined(typeof(RPC), true)))
 				{
 					var ps = m.GetParameters();
 					object[] use = ps.Length == args.Length + 1 && ps[ps.Length - 1].ParameterType == typeof(NetworkMessageInfo) ? args.Append(info).ToArray() : args;
-					if (ps.Length != use.Length) continue;
+					// as Unity, an RPC whose values do not fit the method's parameters is not run
+					if (ps.Length != use.Length || ps.Where((p, i) => use[i] != null && !p.ParameterType.IsInstanceOfType(use[i])).Any()) continue;
+					ran = true;
 					object r;
 					try { r = m.Invoke(mb, use); }
 					catch (TargetInvocationException e) { Debug.LogException(e.InnerException); break; }
 					if (r is System.Collections.IEnumerator co) mb.StartCoroutine(co);
 					break;
 				}
+			if (!ran) Debug.LogError("RPC call failed: no [RPC] method " + name + " on " + gameObject.name + " takes these parameters");
 		}
 	}
 
