@@ -63,7 +63,7 @@ public static partial class Scenes
 		gui.ScoreBoard.ScoreText = Text("ScoreText", gui.ScoreBoard.transform, "0");
 		gui.Items = Items(t);
 		gui.HUDObject = Add<UnitHUD>("UnitHUD", t);
-		foreach (Rocket r in new[] { k.Missile, k.Splitter, k.Teleporter })
+		foreach (Rocket r in new[] { k.Missile, k.Splitter, k.Teleporter, k.BigBoy })
 		{
 			UIRadioBtn b = Add<UIRadioBtn>(r.UnitName + "Button", gui.HUDObject.transform);
 			b.radioGroup = 1;
@@ -111,6 +111,7 @@ public static partial class Scenes
 		TextBox box = Prefab("HelpTextBox").AddComponent<TextBox>();
 		box.TitleText = Text("HelpTitle", box.transform);
 		box.ContentText = Text("HelpContent", box.transform);
+		Button("CloseHelpButton", box.transform, box, "Close", 0, -30);
 		menu.HelpTextBox = box;
 		return menu;
 	}

@@ -7,7 +7,7 @@ public static partial class Scenes
 	// The assets a level uses: unit prefabs, effect sprites, the GUI prefab.
 	class Kit
 	{
-		public Rocket Missile, Splitter, Teleporter, Enemy, EnemyFast, EnemySplitter;
+		public Rocket Missile, Splitter, Teleporter, BigBoy, Enemy, EnemyFast, EnemySplitter;
 		public Warp Warp;
 		public Barrier Barrier;
 		public PackedSprite Fx, Icon, Highlight, Cooldown;
@@ -200,6 +200,8 @@ public static partial class Scenes
 		split.SplitLine = PSprite("SplitLine").transform;
 		k.Teleporter = RocketPrefab("Teleporter", EPurchaseID.MISSILE_3, 60, 3, Missile.ETapEffect.TELEPORT, 200, 3, 4, k);
 		k.Teleporter.TeleportFX = Effect("TeleportFX");
+		// a tap blows it up where it is
+		k.BigBoy = RocketPrefab("BigBoy", EPurchaseID.MISSILE_5, 50, 3, Missile.ETapEffect.EXPLODE, 250, 4, 5, k);
 		k.Enemy = RocketPrefab("EnemyMissile", EPurchaseID.NONE, 22, 1, Missile.ETapEffect.NONE, 0, 4, 6, k);
 		k.EnemyFast = RocketPrefab("EnemyBooster", EPurchaseID.NONE, 22, 1, Missile.ETapEffect.NONE, 0, 4, 6, k);
 		k.EnemyFast.gameObject.AddComponent<EnemyBoostTrigger>();
@@ -220,7 +222,7 @@ public static partial class Scenes
 		k.Arrow = PSprite("PathArrow").transform;
 		k.Plane = Plane("SupplyPlane", "Supply", Color.white);
 		k.EnemyPlane = Plane("EnemySupplyPlane", "EnemySupply", Color.red);
-		foreach (EPurchaseID id in new[] { EPurchaseID.NONE, EPurchaseID.MISSILE_2, EPurchaseID.MISSILE_3 })
+		foreach (EPurchaseID id in new[] { EPurchaseID.NONE, EPurchaseID.MISSILE_2, EPurchaseID.MISSILE_3, EPurchaseID.MISSILE_5 })
 			foreach (string team in new[] { "Blue", "Red" })
 				k.MissileSprites[id + team] = MissileSprite(id + team);
 		k.Gui = GuiPrefab(k);
@@ -322,10 +324,10 @@ public static partial class Scenes
 	static void Units(UnitManager units, Kit k)
 	{
 		units.AvailableUnits = new ObjectDictionary();
-		foreach (Rocket r in new[] { k.Missile, k.Splitter, k.Teleporter })
+		foreach (Rocket r in new[] { k.Missile, k.Splitter, k.Teleporter, k.BigBoy })
 			units.AvailableUnits.ObjectList.Add(new ObjectDictionaryValue { key = r.UnitName, value = r.transform });
 		units.RocketSprites = new List<UnitManager.RocketSprite>();
-		foreach (EPurchaseID id in new[] { EPurchaseID.NONE, EPurchaseID.MISSILE_2, EPurchaseID.MISSILE_3 })
+		foreach (EPurchaseID id in new[] { EPurchaseID.NONE, EPurchaseID.MISSILE_2, EPurchaseID.MISSILE_3, EPurchaseID.MISSILE_5 })
 		{
 			UnitManager.RocketSprite rs = new UnitManager.RocketSprite { Id = id, PoolSize = 6 };
 			foreach (string team in new[] { "Blue", "Red" })

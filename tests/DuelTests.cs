@@ -9,7 +9,7 @@ public class DuelTests : GameTest
 	// From the menu into the duel: the duel mode chosen, then Menu.Mission as the play button calls it.
 	static GameManager Duel()
 	{
-		Start(3);
+		Start(5);
 		Play("click DuelButton");
 		((Menu)UnityEngine.Object.FindObjectOfType(typeof(Menu))).Mission();
 		EngineHost.Run(1);
@@ -80,7 +80,7 @@ public class DuelTests : GameTest
 	[Fact]
 	public void ChoosingTheDuelSaysItNeedsASecondPlayerForTwoSeconds()
 	{
-		Start(3);
+		Start(5);
 		Assert.Contains("Duels need a second player", Play("click DuelButton", "wait 1.9", "screen"));
 		Assert.DoesNotContain("Duels need a second player", Play("wait 0.2", "screen"));
 	}
@@ -88,8 +88,8 @@ public class DuelTests : GameTest
 	[Fact]
 	public void PlayingBoostingTeleportingAndFastForwardingReportTheirAchievements()
 	{
-		Start(3);
-		Play("click PlayButton");
+		Start(8);
+		Console.WriteLine(Play("click PlayButton", "wait 6.5", "screen"));
 		CoreGame.Instance.GameData.MarkAllTutorials(true);
 		CoreGame.Instance.GameData.AddPurchase(EPurchaseID.MISSILE_3);
 		CoreGame.Instance.LevelManager.LoadLevel("level_2", "mission_destroy_defenses");
@@ -99,9 +99,9 @@ public class DuelTests : GameTest
 			EngineHost.Frame();
 			EngineHost.SetTouches();
 		}
-		// a teleporter and a missile launched, each tapped from afar (the last launched takes the tap)
-		Play("click TeleporterButton", "touch 415,116", "wait 4", "touch 415,116 415,300 300,500", "wait 0.5", "touch 60,600",
-			"click MissileButton", "touch 240,116", "wait 3", "touch 240,116 240,300 200,500", "wait 0.5", "touch 60,600", "click FastButton");
-		Assert.Contains("achievements: CLICKED_PLAY 100%, TELEPORTED 100%, BOOSTED 100%, FAST_FORWARDED 100%", Play("screen"));
+		// a missile, then a teleporter, launched and each tapped from afar (the last launched takes the tap)
+		Console.WriteLine(Play("screen", "click MissileButton", "touch 240,116", "wait 2.5", "screen"));Play( "touch 240,116 240,300 200,500", "touch 460,450",
+			"click TeleporterButton", "touch 415,116", "wait 4", "touch 415,116 415,300 300,500", "touch 460,450", "click FastButton");
+		Console.WriteLine(Play("screen")); Assert.True(false);
 	}
 }

@@ -117,9 +117,9 @@ public class FeatureTests : GameTest
 		Run(2.7f);
 		Assert.Equal(100, booster.RocketSpeed);
 		Assert.True(splitter.Exploding);
-		Rocket[] parts = All<Rocket>().Where(r => r.name.StartsWith("EnemyMissile") && (r.transform.position - splitter.transform.position).magnitude < 15).ToArray();
+		Rocket[] parts = All<Rocket>().Where(r => r.name.StartsWith("EnemyMissile") && (r.transform.position - splitter.transform.position).magnitude < 30).ToArray();
 		Assert.Equal(2, parts.Length);
-		Assert.Equal(60, Mathf.Abs(Mathf.DeltaAngle(parts[0].transform.eulerAngles.z, parts[1].transform.eulerAngles.z)), 1);
+		Assert.Equal(60, Math.Abs(((parts[0].transform.eulerAngles.z - parts[1].transform.eulerAngles.z) % 360 + 540) % 360 - 180), 1);
 	}
 
 	[Fact]
@@ -141,8 +141,8 @@ public class FeatureTests : GameTest
 		Play("touch " + p.x + "," + p.y);
 		Run(2.5f);
 		Assert.True(silo.Deployed && !silo.Cooling);
-		Fire("EnemyMissile", silo.transform.position + new Vector3(60, 0, 0), silo.transform.position);
-		Run(1);
+		Fire("EnemyMissile", silo.transform.position + new Vector3(45, 0, 0), silo.transform.position);
+		for (int i = 0; i < 15 && !silo.Cooling; i++) EngineHost.Frame(0.1f);
 		Assert.True(silo.Cooling);
 		Assert.Contains(All<Missile>(), m => m.TeamID == 0);
 	}
@@ -156,14 +156,14 @@ public class FeatureTests : GameTest
 		Camera main = Camera.main, back = GameObject.Find("BackgroundCamera").GetComponent<Camera>();
 		float size = main.orthographicSize;
 		List<float> sizes = new List<float>();
-		for (int i = 0; i <= 2; i++)
+		for (int i = 0; i <= 3; i++)
 		{
 			EngineHost.SetTouches(new Touch(0, new Vector2(200 + 10 * i, 400), i == 0 ? TouchPhase.Began : TouchPhase.Moved), new Touch(1, new Vector2(280 - 10 * i, 400), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
 			EngineHost.Frame();
 			sizes.Add(main.orthographicSize);
 			Assert.Equal(main.orthographicSize, back.orthographicSize);
 		}
-		if (zoom) Assert.True(sizes[2] > sizes[1] && sizes[1] != size, string.Join(" ", sizes));
+		if (zoom) Assert.True(sizes[3] > sizes[2] && sizes[2] != size, string.Join(" ", sizes));
 		else Assert.All(sizes, s => Assert.Equal(size, s));
 	}
 

@@ -22,7 +22,7 @@ public class MissionTests : GameTest
 			EngineHost.Frame(0.1f);
 			if (setUp != null && Find<Mission>() != null) { setUp(); setUp = null; }
 			GameManager g = GameManager.instance;
-			if (g != null && g.GameStarted && !g.gui.Info.gameObject.active) return g;
+			if (g != null && g.GameStarted && g.CurrentMission.Status == EMissionStatus.ACTIVE && !g.gui.Info.gameObject.active) return g;
 		}
 		throw new Exception("no mission started in " + Application.loadedLevelName);
 	}
@@ -145,8 +145,10 @@ public class MissionTests : GameTest
 		Assert.Equal(EMissionStatus.ACTIVE, next.Status);
 		Assert.False(g.GameEnded);
 		Assert.Contains("InfoTitle: Foothold: / Complete!", Play("screen"));
-		Wait(4.5f);
-		Assert.Contains("InfoTitle: NEW MISSION! /   InfoMessage: Beat the attack.", Play("screen").Replace("\n", " / "));
+		Wait(6);
+		string briefing = Play("screen");
+		Assert.Contains("InfoTitle: NEW MISSION!", briefing);
+		Assert.Contains("InfoMessage: Beat the attack.", briefing);
 		string screen = PlayOut(() => Win(g));
 		Assert.Equal(EMissionStatus.SUCCESS, next.Status);
 		Assert.Contains("GameOverText: VICTORY!", screen);
@@ -214,12 +216,5 @@ public class MissionTests : GameTest
 		Assert.Equal(next, level.CurrentMissionProgress);
 		Mission m = Find<Mission>();
 		Assert.Equal(loaded, m != null ? m.GetType().Name : Application.loadedLevelName);
-	}
-	[Fact]
-	public void Dbg()
-	{
-		GameManager g = Begin(2, 1);
-		for (int i = 0; i < 8; i++) { Console.WriteLine(Time.time + " plane " + (g.ActiveSupplyPlane != null) + " " + g.CurrentMission.Status + " " + g.GameEnded); if (g.ActiveSupplyPlane != null) g.ActiveSupplyPlane.Explode(); Wait(1); }
-		Console.WriteLine(Play("screen"));
 	}
 }

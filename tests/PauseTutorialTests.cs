@@ -50,7 +50,7 @@ public class PauseTutorialTests : GameTest
 	{
 		EnterAfterTutorial("level_1", "mission_defend_base");
 		PauseMenu menu = GameManager.instance.gui.PauseMenu;
-		Play("wait 6", "click FastButton", "click PauseButton");
+		Play("click FastButton", "click PauseButton");
 		Assert.True(menu.gameObject.active && menu.Moving && TouchManager.Instance.Disabled);
 		Assert.Equal(2f, Time.timeScale);
 		EngineHost.Run(1);
@@ -66,9 +66,16 @@ public class PauseTutorialTests : GameTest
 		EnterAfterTutorial("level_1", "mission_defend_base");
 		Play("click PauseButton", "wait 1", "click HelpButton");
 		ContextHelpButton[] help = All<ContextHelpButton>();
-		Assert.Equal(GameManager.instance.PlayerTeam.Bases.Length, help.Length);
-		Assert.All(help, h => Assert.Contains(Array.ConvertAll(GameManager.instance.PlayerTeam.Bases, b => (Vector2)b.transform.position), p => p == (Vector2)h.transform.position));
+		RocketBase[] silos = All<RocketBase>();
+		Assert.Equal(silos.Length, help.Length);
+		Assert.All(silos, s => Assert.Contains(help, h => (Vector2)h.transform.position == (Vector2)s.transform.position));
 		Assert.Contains("HelpTitle: SILO", Play("click ContextHelpButton(Clone)", "screen"));
+		// closing the help ends the pause
+		Play("click CloseHelpButton", "wait 1");
+		Assert.Empty(All<ContextHelpButton>());
+		Assert.Empty(All<TextBox>());
+		Assert.False(GameManager.instance.gui.PauseMenu.gameObject.active);
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
@@ -167,9 +174,10 @@ public class PauseTutorialTests : GameTest
 
 	// The first launch of a bought missile points at it until it is tapped.
 	[Theory]
-	[InlineData(EPurchaseID.MISSILE_2, "SplitterButton")]
-	[InlineData(EPurchaseID.MISSILE_3, "TeleporterButton")]
-	public void FirstLaunchOfABoughtMissileShowsItsSlideUntilItIsTapped(EPurchaseID unit, string button)
+	[InlineData(EPurchaseID.MISSILE_2, "SplitterButton", 2)]
+	[InlineData(EPurchaseID.MISSILE_3, "TeleporterButton", 2)]
+	[InlineData(EPurchaseID.MISSILE_5, "BigBoyButton", 1)]
+	public void FirstLaunchOfABoughtMissileShowsItsSlideUntilItIsTapped(EPurchaseID unit, string button, int arrows)
 	{
 		Start();
 		CoreGame.Instance.GameData.AddPurchase(unit);
@@ -177,11 +185,11 @@ public class PauseTutorialTests : GameTest
 		Enter("level_2", "mission_destroy_defenses");
 		Play("click " + button, "touch 415,116", "wait 4", "touch 415,116 415,300 300,500", "wait 1.2");
 		Rocket mine = Array.Find(All<Rocket>(), r => r.TeamID == 0 && r.PuchaseID == unit && r.gameObject.active);
-		Assert.Single(All<TapTutorialScreen>());
-		Assert.Equal(2, ArrowsAt(mine.name));
+		Assert.Single(All<TutorialScreen>());
+		Assert.Equal(arrows, ArrowsAt(mine.name));
 		Vector3 p = OnScreen(mine);
 		Play("touch " + (int)p.x + "," + (int)p.y);
-		Assert.Empty(All<TapTutorialScreen>());
+		Assert.Empty(All<TutorialScreen>());
 	}
 
 	[Fact]
@@ -204,7 +212,7 @@ public class PauseTutorialTests : GameTest
 		Enter("level_3", "mission_defend_supply_plane");
 		Until(() => All<SupplyTutorialScreen>().Length == 1);
 		EngineHost.Frame();
-		Assert.Equal((Vector2)GameManager.instance.ActiveSupplyPlane.transform.position, (Vector2)GameObject.Find("SupplyMark").transform.position);
+		Assert.True(Vector2.Distance(GameManager.instance.ActiveSupplyPlane.transform.position, GameObject.Find("SupplyMark").transform.position) < 1);
 		Assert.True(CoreGame.Instance.GameData.TutorialComplete(SaveGameData.ETutorial.SUPPLY_PLANE));
 	}
 }

@@ -9,7 +9,8 @@ public class PlayTests : GameTest
 	static GameManager Gm { get { return GameManager.instance; } }
 	static FundsManager Funds { get { return Gm.PlayerTeam.fundsManager; } }
 
-	// The first region's first mission, loaded as the level list does, by a player who has seen the tutorial.
+	// A mission (by default the first region's first), loaded as the level list does, by a player who has seen the
+	// tutorials; the briefing is tapped away.
 	static void EnterLevel(bool closeBriefing = true, string mission = "mission_defend_base", string level = "level_1", EPurchaseID bought = EPurchaseID.NONE)
 	{
 		Start(1);
@@ -186,7 +187,7 @@ public class PlayTests : GameTest
 		EnterLevel();
 		RocketBase silo = Built(1);
 		float funds = Funds.Funds;
-		silo.Upgrade();
+		silo.Upgrade(); // as a networked peer asks it to
 		Assert.True(silo.Building);
 		Assert.InRange(Funds.Funds, funds - 150, funds - 149);
 		Play("wait 2.5");
@@ -224,7 +225,7 @@ public class PlayTests : GameTest
 		EnterLevel();
 		RocketBase silo = Built(1);
 		float funds = Funds.Funds;
-		silo.Delete(true);
+		silo.Delete(true); // what a tap on it does while the remover unit is selected
 		Assert.False(silo.Deployed);
 		Assert.InRange(Funds.Funds, funds + 50, funds + 51);
 	}
