@@ -134,7 +134,9 @@ public static partial class Scenes
 		g.CreditsText = Text("CreditsEarnedText", gt, "", 0, 0);
 		UIButton next = AnimatedButton("ContinueButton", gt, null, null, -40);
 		g.ContinueButtonText = Text("ContinueButtonText", next.transform, "CONTINUE");
-		g.ReplayButton = AnimatedButton("ReplayButton", gt, null, null, -70).transform;
+		UIButton replay = AnimatedButton("ReplayButton", gt, null, "Clicked", -70);
+		replay.scriptWithMethodToInvoke = replay.gameObject.AddComponent<ReplayLevel>();
+		g.ReplayButton = replay.transform;
 		return g;
 	}
 

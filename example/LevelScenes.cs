@@ -531,7 +531,7 @@ public static partial class Scenes
 		switch (scene)
 		{
 			case "mission_defend_base": m = go.AddComponent<DefendBaseMission>(); break;
-			case "mission_survive_time": m = go.AddComponent<SurviveTimeMission>(); ((SurviveTimeMission)m).TargetTimeLength = 60; break;
+			case "mission_survive_time": m = go.AddComponent<SurviveTimeMission>(); ((SurviveTimeMission)m).TargetTimeLength = 40; break;
 			case "mission_survive_waves": m = go.AddComponent<SurviveWavesMission>(); ((SurviveWavesMission)m).TargetCount = 3;
 				go.AddComponent<TutorialTimeTrigger>().TimeToWait = 10; break;
 			case "mission_kill_units": m = go.AddComponent<KillUnitsMission>(); ((KillUnitsMission)m).TargetCount = 10; break;
@@ -544,7 +544,7 @@ public static partial class Scenes
 				hint.TutorialSlidePrefab = TheKit().Slides["Passing"];
 				break;
 			case "mission_build_all_bases": m = go.AddComponent<BuildAllBasesMission>(); break;
-			case "mission_max_time": m = go.AddComponent<MaxTimeMission>(); ((MaxTimeMission)m).TimeLimit = 150; break;
+			case "mission_max_time": m = go.AddComponent<MaxTimeMission>(); ((MaxTimeMission)m).TimeLimit = 60; break;
 			case "mission_survive_all": m = go.AddComponent<SurviveAllMission>(); break;
 			default: m = go.AddComponent<DefendSupplyPlaneMission>(); break;
 		}

@@ -86,22 +86,27 @@ public class DuelTests : GameTest
 	}
 
 	[Fact]
-	public void PlayingBoostingTeleportingAndFastForwardingReportTheirAchievements()
+	public void PlayingFirstBoostingTeleportingAndFastForwardingReportTheirAchievements()
 	{
 		Start(8);
-		Console.WriteLine(Play("click PlayButton", "wait 6.5", "screen"));
+		// a first play goes through the first mission's dialogue into its level
+		Play("click PlayButton", "wait 6.5");
 		CoreGame.Instance.GameData.MarkAllTutorials(true);
 		CoreGame.Instance.GameData.AddPurchase(EPurchaseID.MISSILE_3);
 		CoreGame.Instance.LevelManager.LoadLevel("level_2", "mission_destroy_defenses");
-		for (int i = 0; i < 1800 && !(GameManager.instance != null && GameManager.instance.TutorialAvailable); i++)
-		{
-			if (GameManager.instance != null && GameManager.instance.gui.Info.Moving) EngineHost.SetTouches(new Touch(0, new Vector2(240, 400), TouchPhase.Began));
-			EngineHost.Frame();
-			EngineHost.SetTouches();
-		}
+		Until(() => Application.loadedLevelName == "level_2" && GameManager.instance.gui.Info.Moving && Time.timeScale == 0);
+		Play("wait 2", "touch 240,400");
+		Until(() => GameManager.instance.TutorialAvailable);
 		// a missile, then a teleporter, launched and each tapped from afar (the last launched takes the tap)
-		Console.WriteLine(Play("screen", "click MissileButton", "touch 240,116", "wait 2.5", "screen"));Play( "touch 240,116 240,300 200,500", "touch 460,450",
+		Play("wait 0.5", "touch 240,116", "wait 2.5", "touch 240,116 240,300 200,500", "touch 460,450",
 			"click TeleporterButton", "touch 415,116", "wait 4", "touch 415,116 415,300 300,500", "touch 460,450", "click FastButton");
-		Console.WriteLine(Play("screen")); Assert.True(false);
+		Assert.Contains("achievements: CLICKED_PLAY 100%, BOOSTED 100%, TELEPORTED 100%, FAST_FORWARDED 100%", Play("screen"));
+	}
+
+	static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 1800 && !done(); i++)
+			EngineHost.Frame();
+		Assert.True(done());
 	}
 }

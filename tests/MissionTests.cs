@@ -84,32 +84,33 @@ public class MissionTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(1, 0)] // DestroyDefenses: the enemy barriers fall
-	[InlineData(1, 1)] // DestroyEnemyBases: the enemy silos fall
-	[InlineData(1, 4)] // BuildAllBases: a launcher on every silo
-	[InlineData(0, 4)] // RepairBases: the ruined silo repaired
-	[InlineData(0, 1)] // SurviveTime: the clock runs down
-	[InlineData(0, 2)] // SurviveWaves: three waves wiped out
-	[InlineData(0, 3)] // KillUnits: ten interceptions
-	[InlineData(2, 0)] // SurviveAll: the whole attack wiped out, and with it any plain mission
-	[InlineData(2, 1)] // DefendSupplyPlane: the plane gets through
-	public void MissionSucceedsOnItsRule(int region, int mission)
+	[InlineData(1, 0, true)] // DestroyDefenses: the enemy barriers fall
+	[InlineData(1, 1, true)] // DestroyEnemyBases: the enemy silos fall
+	[InlineData(1, 4, true)] // BuildAllBases: a launcher on every silo
+	[InlineData(0, 4, true)] // RepairBases: the ruined silo repaired
+	[InlineData(0, 1, true)] // SurviveTime: the clock runs down
+	[InlineData(0, 2, true)] // SurviveWaves: three waves wiped out
+	[InlineData(0, 3, true)] // KillUnits: ten interceptions
+	[InlineData(2, 1, true)] // DefendSupplyPlane: the plane gets through
+	[InlineData(2, 0, false)] // SurviveAll (as any mission): the whole attack wiped out
+	public void MissionSucceedsOnItsRule(int region, int mission, bool beforeTheAttackEnds)
 	{
 		GameManager g = Begin(region, mission);
 		Mission m = g.CurrentMission;
 		string screen = PlayOut(() => Win(g));
 		Assert.Contains("GameOverText: VICTORY!", screen);
 		Assert.NotEqual(EMissionStatus.FAILED, m.Status);
+		Assert.Equal(beforeTheAttackEnds, g.UnitCount > 0);
 	}
 
 	[Theory]
 	[InlineData(0, 0)] // DefendBase: the base it guards falls
 	[InlineData(1, 2)] // PreventPassing: five missiles get through
-	[InlineData(1, 5)] // MaxTime: the time limit (cut to 20 s) runs out
+	[InlineData(1, 5)] // MaxTime: the time limit runs out
 	[InlineData(2, 1)] // DefendSupplyPlane: the plane is shot down
 	public void MissionFailsOnItsRule(int region, int mission)
 	{
-		GameManager g = Begin(region, mission, () => { MaxTimeMission t = Find<MaxTimeMission>(); if (t != null) t.TimeLimit = 20; });
+		GameManager g = Begin(region, mission);
 		Mission m = g.CurrentMission;
 		string screen = PlayOut(() =>
 		{
@@ -128,6 +129,7 @@ public class MissionTests : GameTest
 		});
 		Assert.Equal(EMissionStatus.FAILED, m.Status);
 		Assert.Contains("GameOverText: DEFEAT!", screen);
+		Assert.True(g.PlayerTeam.ActiveBaseCount > 0);
 	}
 
 	[Fact]
