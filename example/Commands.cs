@@ -51,6 +51,12 @@ public static class Commands
 		UIButton button = nth > 0 ? found.Where(b => !b.IsHidden()).ElementAtOrDefault(nth - 1) : found.FirstOrDefault(b => b.TakesInput()) ?? found.FirstOrDefault();
 		if (button == null) { output.WriteLine("no control named " + name); return; }
 		if (!button.TakesInput()) output.WriteLine(name + " does not take input now");
+		// The tap lands on the frontmost collider of the UI layer under it: a blocker in front of the control takes it.
+		Camera ui = UIManager.instance.uiCameras.Length > 0 ? UIManager.instance.uiCameras[0].camera : null;
+		RaycastHit hit;
+		if (ui != null && Physics.Raycast(ui.ScreenPointToRay(ui.WorldToScreenPoint(button.transform.position)), out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("ui"))
+			&& hit.transform != button.transform && hit.point.z < button.transform.position.z)
+		{ output.WriteLine(name + " is behind " + hit.transform.name); EngineHost.Frame(); return; }
 		button.Click();
 		EngineHost.Frame();
 	}

@@ -16,7 +16,10 @@ public static partial class Scenes
 		// the online count's address: the code's own unless SCORES_URL names another
 		string scores = System.Environment.GetEnvironmentVariable("SCORES_URL");
 		if (!string.IsNullOrEmpty(scores)) menu.highscoreUrl = scores;
+		// a screen-wide collider on the UI layer, between the question (brought to z -10) and the menu
 		menu.InputBlocker = Go("InputBlocker", menuGo.transform, 0, 0, -5);
+		menu.InputBlocker.layer = LayerMask.NameToLayer("ui");
+		menu.InputBlocker.AddComponent<BoxCollider>().size = new Vector3(2000, 2000, 1);
 		menu.InputBlocker.SetActive(false);
 		menu.ScreenOverlay = Quad("ScreenOverlay", menuGo.transform, 0, 0, 5);
 		menu.ScreenOverlay.gameObject.SetActive(false);

@@ -102,7 +102,7 @@ public class MenuTests : GameTest
 		Start(4);
 		Menu menu = TheMenu;
 		menu.AskQuestion("Sure?", "Title", false);
-		Assert.True(menu.InputBlocker.active);
+		Assert.Contains("StoreButton is behind InputBlocker", Play("click StoreButton"));
 		Assert.Contains("QuestionText: Sure?", Play("screen"));
 		Play("click NoButton");
 		Assert.True(menu.answered);
