@@ -37,10 +37,10 @@ public class MissionTests : GameTest
 		for (float t = 0; t < seconds; t += 0.1f) EngineHost.Frame(0.1f);
 	}
 
-	// Does that every second until the game is over, then waits for the game over screen and returns what is shown.
+	// Does that five times a second until the game is over, then waits for the game over screen; returns what is shown.
 	static string PlayOut(Action each)
 	{
-		for (int i = 0; i < 150 && !GameManager.instance.GameEnded; i++) { each(); Wait(1); }
+		for (int i = 0; i < 750 && !GameManager.instance.GameEnded; i++) { each(); Wait(0.2f); }
 		Wait(4);
 		return Play("screen");
 	}
@@ -97,10 +97,11 @@ public class MissionTests : GameTest
 	{
 		GameManager g = Begin(region, mission);
 		Mission m = g.CurrentMission;
+		int units = g.UnitCount;
 		string screen = PlayOut(() => Win(g));
 		Assert.Contains("GameOverText: VICTORY!", screen);
 		Assert.NotEqual(EMissionStatus.FAILED, m.Status);
-		Assert.Equal(beforeTheAttackEnds, g.UnitCount > 0);
+		Assert.Equal(beforeTheAttackEnds, g.PlayerTeam.KillCount < units);
 	}
 
 	[Theory]

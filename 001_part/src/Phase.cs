@@ -203,7 +203,10 @@ public class Phase : MonoBehaviour
 	}
 	public int SpawnedUnitCount(int index)
 	{
-		return spawnCounts[index];
+		// a wave still spawning has no count yet: all of it is still to come
+		if(index<spawnCounts.Count)
+			return spawnCounts[index];
+		return UnitCount();
 	}
 	public int KilledUnit(int index)
 	{
