@@ -189,6 +189,23 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void PaidPurchasesGrantWhatWasBought()
+	{
+		Start(4);
+		IABAndroid.testPaid = true;
+		try
+		{
+			Play("click StoreButton", "wait 1.5", "click StoreButton", "wait 1.5", "click SMALL_PACK", "wait 0.1");
+			Assert.Equal(PurchaseEventListener.instance.SmallPackCredits, Core.GameData.Credits);
+			TheMenu.Mission();
+			EngineHost.Run(1.5f);
+			Play("click UnlockAllButton", "wait 0.1");
+			Assert.False(Core.GameData.LevelsLocked);
+		}
+		finally { IABAndroid.testPaid = false; }
+	}
+
+	[Fact]
 	public void FreePackAddsFiftyThousandCredits()
 	{
 		Start(4);
