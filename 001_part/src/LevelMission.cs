@@ -26,7 +26,13 @@ public class LevelMission
 	public bool Available = true;
 	// the mission's data read from XML text (the dialogue data)
 	public System.Xml.XmlDocument XMLdoc;
-	public static LevelMission GetFromSerializedString(string xml) { LevelMission mission = new LevelMission(); mission.XMLdoc = new System.Xml.XmlDocument(); mission.XMLdoc.LoadXml(xml); return mission; }
+	public static LevelMission GetFromSerializedString(string xml)
+	{
+		LevelMission mission = new LevelMission();
+		mission.XMLdoc = new System.Xml.XmlDocument();
+		mission.XMLdoc.LoadXml(xml);
+		return mission;
+	}
 
 	public LevelMission()
 	{
