@@ -24,6 +24,8 @@ public abstract class GameTest : IDisposable
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 					if (!f.IsLiteral && !f.IsInitOnly && (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
 						f.SetValue(null, null);
+		// The same random draws on every run.
+		UnityEngine.Random.seed = 1;
 		Scenes.RegisterAll();
 	}
 
