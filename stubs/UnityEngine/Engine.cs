@@ -27,11 +27,12 @@ namespace UnityEngine
 			yield return t;
 			foreach (var c in t.children.ToList()) foreach (var d in Hierarchy(c)) yield return d;
 		}
-		internal static Component[] Typed(IEnumerable<Component> items, Type type)
+		// An array of the asked type (so a caller may cast it to T[]) holding the items.
+		internal static Array Typed(IEnumerable<Object> items, Type type)
 		{
 			var list = items.ToList();
-			var arr = (Component[])Array.CreateInstance(type, list.Count);
-			for (int i = 0; i < list.Count; i++) arr[i] = list[i];
+			var arr = Array.CreateInstance(type, list.Count);
+			for (int i = 0; i < list.Count; i++) arr.SetValue(list[i], i);
 			return arr;
 		}
 		internal static IEnumerable<Object> FindObjects(Type type)
@@ -122,7 +123,7 @@ namespace UnityEngine
 					else
 					{
 						if (mb.onEnableSent) { mb.onEnableSent = false; Send(mb, "OnDisable"); }
-						foreach (var c in coroutines) if (c.owner == mb) c.done = true;
+						mb.StopAllCoroutines();
 					}
 				}
 		}
@@ -159,7 +160,7 @@ namespace UnityEngine
 			if (mb.destroyed) return;
 			if (mb.onEnableSent) { mb.onEnableSent = false; Send(mb, "OnDisable"); }
 			if (mb.awoken) Send(mb, "OnDestroy");
-			foreach (var c in coroutines) if (c.owner == mb) c.done = true;
+			mb.StopAllCoroutines();
 			invokes.RemoveAll(i => i.owner == mb);
 			mb.destroyed = true;
 		}

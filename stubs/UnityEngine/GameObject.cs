@@ -62,12 +62,12 @@ namespace UnityEngine
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
 		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && Engine.HasTypeName(c, type));
-		public Component[] GetComponents(Type type) => Engine.Typed(components.Where(c => !c.destroyed && type.IsInstanceOfType(c)), type);
+		public Component[] GetComponents(Type type) => (Component[])Engine.Typed(components.Where(c => !c.destroyed && type.IsInstanceOfType(c)), type);
 		public T[] GetComponents<T>() where T : Component => (T[])GetComponents(typeof(T));
 		public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type).FirstOrDefault();
 		public T GetComponentInChildren<T>() where T : Component => (T)GetComponentInChildren(typeof(T));
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
-			Engine.Typed(Engine.Hierarchy(trans).Where(t => includeInactive || t.gameObject.activeInHierarchy)
+			(Component[])Engine.Typed(Engine.Hierarchy(trans).Where(t => includeInactive || t.gameObject.activeInHierarchy)
 				.SelectMany(t => t.gameObject.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)), type);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => (T[])GetComponentsInChildren(typeof(T), includeInactive);
 

@@ -43,13 +43,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
 
 		public static Object FindObjectOfType(Type type) => Engine.FindObjects(type).FirstOrDefault();
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			var list = Engine.FindObjects(type).ToList();
-			var arr = Array.CreateInstance(type, list.Count);
-			for (int i = 0; i < list.Count; i++) arr.SetValue(list[i], i);
-			return (Object[])arr;
-		}
+		public static Object[] FindObjectsOfType(Type type) => (Object[])Engine.Typed(Engine.FindObjects(type), type);
 		public static Object[] FindSceneObjectsOfType(Type type) => FindObjectsOfType(type);
 
 		// ---- Instantiate: copies a hierarchy as Unity's serialization would, remapping references into the copy.
@@ -101,15 +95,17 @@ namespace UnityEngine
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)
 		{
 			for (Type t = src.GetType(); t != null && t != typeof(Object); t = t.BaseType)
+			{
+				if (t == typeof(Component) || t == typeof(MonoBehaviour)) continue;
+				bool engineOwn = t.Assembly == typeof(Object).Assembly;
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsNotSerialized || f.IsInitOnly) continue;
-					bool engineOwn = t.Assembly == typeof(Object).Assembly;
-					if (t == typeof(Component) || t == typeof(MonoBehaviour)) continue;
 					if (!engineOwn && !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
 					if (!engineOwn && !Serializable(f.FieldType)) continue;
 					f.SetValue(dst, CopyValue(f.GetValue(src), map));
 				}
+			}
 		}
 
 		// What Unity's serializer keeps: primitives, enums, strings, engine structs, Objects, [Serializable] types, arrays and List<> of them.

@@ -107,8 +107,9 @@ namespace UnityEngine
 			public bool sphere; public Vector3 c; public float r; public Vector3[] u; public float[] e;
 		}
 
-		static IEnumerable<Collider> Colliders() =>
-			Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.Live).ToList();
+		// Live checks the object is active, so inactive objects need no filter of their own.
+		static List<Collider> Colliders() =>
+			Engine.LiveObjects().SelectMany(g => g.components.OfType<Collider>()).Where(c => c.Live).ToList();
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -231,7 +232,7 @@ namespace UnityEngine
 		{
 			var now = new Dictionary<(Collider, Collider), bool>();
 			var normals = new Dictionary<(Collider, Collider), Vector3>();
-			var list = Colliders().ToList();
+			var list = Colliders();
 			var shapes = list.Select(c => c.Shape()).ToList();
 			for (int i = 0; i < list.Count; i++)
 				for (int j = i + 1; j < list.Count; j++)
