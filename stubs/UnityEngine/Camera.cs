@@ -26,7 +26,6 @@ namespace UnityEngine
 		// The first enabled camera tagged MainCamera.
 		public static Camera main => Engine.LiveObjects().Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(Usable);
 		public static Camera mainCamera => main;
-		public static Camera[] allCameras => Engine.LiveObjects().SelectMany(g => g.components.OfType<Camera>()).Where(Usable).ToArray();
 
 		float HalfHeightAt(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 

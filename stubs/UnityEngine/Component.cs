@@ -16,7 +16,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() where T : Component => go.GetComponent<T>();
-		public Component GetComponent(string type) => go.GetComponent(type);
 		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T[] GetComponents<T>() where T : Component => go.GetComponents<T>();
 		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
@@ -35,9 +34,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
 		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => go.BroadcastMessage(methodName, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessageUpwards(methodName, value, options);
 	}
 
 	public class Behaviour : Component

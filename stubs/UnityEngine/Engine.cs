@@ -41,14 +41,6 @@ namespace UnityEngine
 			if (type.IsAssignableFrom(typeof(GameObject))) return live;
 			return live.SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c));
 		}
-		internal static bool HasTypeName(Component c, string name)
-		{
-			for (var t = c.GetType(); t != null; t = t.BaseType) if (t.Name == name) return true;
-			return false;
-		}
-		internal static Type TypeByName(string name) =>
-			AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null && typeof(Component).IsAssignableFrom(t))
-			?? throw new ArgumentException("No component type named " + name);
 
 		// ---- messages: found by name on the script's class or its bases, whatever their access.
 		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
@@ -292,7 +284,6 @@ namespace UnityEngine
 			var due = pendingDestroy.Where(p => p.time <= Time.time).Select(p => p.obj).ToList();
 			pendingDestroy.RemoveAll(p => p.time <= Time.time);
 			foreach (var o in due) DestroyNow(o);
-			Input.EndFrame();
 		}
 		static void Call(string message)
 		{

@@ -57,11 +57,9 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-		public Component AddComponent(string className) => AddComponent(Engine.TypeByName(className));
 
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
-		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && Engine.HasTypeName(c, type));
 		public Component[] GetComponents(Type type) => (Component[])Engine.Typed(components.Where(c => !c.destroyed && type.IsInstanceOfType(c)), type);
 		public T[] GetComponents<T>() where T : Component => (T[])GetComponents(typeof(T));
 		public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type).FirstOrDefault();
@@ -83,20 +81,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
 			Engine.SendMessage(this, methodName, value, options);
 		public void SendMessage(string methodName, SendMessageOptions options) => Engine.SendMessage(this, methodName, null, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			foreach (var t in Engine.Hierarchy(trans).ToList())
-				if (t.gameObject.activeInHierarchy) any |= Engine.SendMessage(t.gameObject, methodName, value, SendMessageOptions.DontRequireReceiver);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (var t = trans; t != null; t = t.parentT) any |= Engine.SendMessage(t.gameObject, methodName, value, SendMessageOptions.DontRequireReceiver);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
 
 		public static GameObject Find(string name)
 		{

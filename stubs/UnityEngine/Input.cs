@@ -7,7 +7,7 @@ namespace UnityEngine
 	{
 		internal static Touch[] touchList = new Touch[0];
 		internal static Vector3 mouse;
-		internal static bool mouseHeld, mouseWasHeld, mouseDown, mouseUp;
+		internal static bool mouseHeld, mouseWasHeld, mouseDown;
 		internal static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		internal static DeviceOrientation orientation = DeviceOrientation.Portrait;
 
@@ -15,10 +15,6 @@ namespace UnityEngine
 		public static int touchCount => touchList.Length;
 		public static Touch GetTouch(int index) => touchList[index];
 		public static Vector3 mousePosition => mouse;
-		public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
-		public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-		public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
-		public static bool GetKey(KeyCode key) => down.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool anyKeyDown => down.Count > 0 || mouseDown;
@@ -32,13 +28,11 @@ namespace UnityEngine
 			up.Clear(); up.UnionWith(down);
 			down.Clear(); down.UnionWith(queued); queued.Clear();
 			mouseDown = mouseHeld && !mouseWasHeld;
-			mouseUp = !mouseHeld && mouseWasHeld;
 			mouseWasHeld = mouseHeld;
 		}
-		internal static void EndFrame() { }
 		internal static void Reset()
 		{
-			touchList = new Touch[0]; mouse = Vector3.zero; mouseHeld = mouseWasHeld = mouseDown = mouseUp = false;
+			touchList = new Touch[0]; mouse = Vector3.zero; mouseHeld = mouseWasHeld = mouseDown = false;
 			queued.Clear(); down.Clear(); up.Clear(); orientation = DeviceOrientation.Portrait;
 		}
 	}
