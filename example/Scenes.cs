@@ -125,13 +125,8 @@ public static partial class Scenes
 	// The bring-in and dismiss hooks of a panel, as its inspector wires them to its script.
 	internal static void PanelHooks(UIPanelBase panel, Action beginIn, Action endIn, Action beginOut, Action endOut)
 	{
-		panel.AddTransitionStartDelegate((p, t) => { Action a = In(t) ? beginIn : beginOut; if (a != null) a(); });
-		panel.AddTransitionEndDelegate((p, t) => { Action a = In(t) ? endIn : endOut; if (a != null) a(); });
-	}
-
-	static bool In(EZTransition t)
-	{
-		return t.mode == UIPanelManager.SHOW_MODE.BringInForward || t.mode == UIPanelManager.SHOW_MODE.BringInBack;
+		panel.AddTransitionStartDelegate((p, t) => { Action a = t.BringsIn ? beginIn : beginOut; if (a != null) a(); });
+		panel.AddTransitionEndDelegate((p, t) => { Action a = t.BringsIn ? endIn : endOut; if (a != null) a(); });
 	}
 
 	static MeshRenderer Quad(string name, Transform parent, float x = 0, float y = 0, float z = 0)

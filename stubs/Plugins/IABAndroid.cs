@@ -12,14 +12,14 @@ public static class IABAndroid
 	// Billing is reported as supported, one frame later, as the store's answer would come.
 	public static void init(string publicKey)
 	{
-		IABAndroidManager.Queue(() => IABAndroidManager.Answer(null, true));
+		IABAndroidManager.Queue(IABAndroidManager.BillingSupported);
 	}
 
 	// The purchase answer comes one frame later: failed (unpaid), or succeeded under testPaid.
 	public static void purchaseProduct(string productId)
 	{
 		bool paid = testPaid;
-		IABAndroidManager.Queue(() => IABAndroidManager.Answer(productId, paid));
+		IABAndroidManager.Queue(() => IABAndroidManager.Purchased(productId, paid));
 	}
 }
 
@@ -34,13 +34,15 @@ public class IABAndroidManager : MonoBehaviour
 	static IABAndroidManager instance;
 	readonly List<Action> pending = new List<Action>();
 
-	// No product: billing support; otherwise the purchase's outcome.
-	internal static void Answer(string productId, bool paid)
+	internal static void BillingSupported()
 	{
-		Action<bool> supported = billingSupportedEvent;
+		if (billingSupportedEvent != null) billingSupportedEvent(true);
+	}
+
+	internal static void Purchased(string productId, bool paid)
+	{
 		Action<string> outcome = paid ? purchaseSucceededEvent : purchaseFailedEvent;
-		if (productId == null) { if (supported != null) supported(true); }
-		else if (outcome != null) outcome(productId);
+		if (outcome != null) outcome(productId);
 	}
 
 	internal static void Queue(Action answer)

@@ -55,7 +55,6 @@ namespace PreviewLabs
 		}
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void DeleteAll() { Values.Clear(); }
 
 		public static void SetInt(string key, int value) { Values[key] = value; }

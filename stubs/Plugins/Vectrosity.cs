@@ -40,7 +40,6 @@ public class VectorLine
 public static class Vector
 {
 	static Camera cam;
-	static int camDepth;
 
 	public static Camera SetCamera(Camera camera) { return SetCamera(camera, CameraClearFlags.Depth, false); }
 
@@ -52,7 +51,8 @@ public static class Vector
 
 	public static Camera GetCamera() { return cam != null ? cam : Camera.main; }
 
-	public static void SetVectorCamDepth(int depth) { camDepth = depth; }
+	// nothing is drawn, so the vector camera's depth has no effect
+	public static void SetVectorCamDepth(int depth) { }
 
 	// Fills the line's points with a Catmull-Rom spline through the given points.
 	public static void MakeSplineInLine(VectorLine line, Vector2[] splinePoints)

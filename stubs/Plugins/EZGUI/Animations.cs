@@ -118,57 +118,53 @@ public abstract class EZAnimation
 
 	protected static Color Mul(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
 	protected static Vector3 Mul(Vector3 x, Vector3 y) { return new Vector3(x.x * y.x, x.y * y.y, x.z * y.z); }
-	protected static Vector3 Add(Vector3 x, Vector3 y) { return x + y; }
 }
 
-public class FadeSprite : EZAnimation
+// Base of the fades: the colour of a sprite or of a text.
+public abstract class ColorAnimation : EZAnimation
+{
+	protected Color a, b, start, end;
+
+	protected abstract Color Current { get; set; }
+	protected override void CaptureStart() { Ends(Current, a, b, Mul, out start, out end); }
+	protected override void Apply(float t) { Current = Lerp(start, end, t); }
+
+	protected static T Fade<T>(T anim, ANIM_MODE mode, Color first, Color second, bool two, Interpolator interp, float duration, float delay, CompletionDelegate startDel, CompletionDelegate del) where T : ColorAnimation
+	{
+		anim.a = first; anim.b = second;
+		anim.Begin(mode, two, interp, duration, delay, startDel, del);
+		return anim;
+	}
+}
+
+public class FadeSprite : ColorAnimation
 {
 	SpriteRoot sprite;
-	Color a, b, start, end;
 
 	public override object GetSubject() { return sprite; }
 	protected override bool SubjectAlive() { return sprite != null; }
-	protected override void CaptureStart() { Ends(sprite.color, a, b, Mul, out start, out end); }
-	protected override void Apply(float t) { sprite.SetColor(Lerp(start, end, t)); }
+	protected override Color Current { get { return sprite.color; } set { sprite.SetColor(value); } }
 
 	public static FadeSprite Do(SpriteRoot sprite, ANIM_MODE mode, Color value, Interpolator interp, float duration, float delay, CompletionDelegate startDel, CompletionDelegate del)
-	{
-		FadeSprite f = new FadeSprite { sprite = sprite, a = value };
-		f.Begin(mode, false, interp, duration, delay, startDel, del);
-		return f;
-	}
+	{ return Fade(new FadeSprite { sprite = sprite }, mode, value, value, false, interp, duration, delay, startDel, del); }
 
 	public static FadeSprite Do(SpriteRoot sprite, ANIM_MODE mode, Color startValue, Color endValue, Interpolator interp, float duration, float delay, CompletionDelegate startDel, CompletionDelegate del)
-	{
-		FadeSprite f = new FadeSprite { sprite = sprite, a = startValue, b = endValue };
-		f.Begin(mode, true, interp, duration, delay, startDel, del);
-		return f;
-	}
+	{ return Fade(new FadeSprite { sprite = sprite }, mode, startValue, endValue, true, interp, duration, delay, startDel, del); }
 }
 
-public class FadeText : EZAnimation
+public class FadeText : ColorAnimation
 {
 	SpriteText text;
-	Color a, b, start, end;
 
 	public override object GetSubject() { return text; }
 	protected override bool SubjectAlive() { return text != null; }
-	protected override void CaptureStart() { Ends(text.color, a, b, Mul, out start, out end); }
-	protected override void Apply(float t) { text.SetColor(Lerp(start, end, t)); }
+	protected override Color Current { get { return text.color; } set { text.SetColor(value); } }
 
 	public static FadeText Do(SpriteText text, ANIM_MODE mode, Color value, Interpolator interp, float duration, float delay, CompletionDelegate startDel, CompletionDelegate del)
-	{
-		FadeText f = new FadeText { text = text, a = value };
-		f.Begin(mode, false, interp, duration, delay, startDel, del);
-		return f;
-	}
+	{ return Fade(new FadeText { text = text }, mode, value, value, false, interp, duration, delay, startDel, del); }
 
 	public static FadeText Do(SpriteText text, ANIM_MODE mode, Color startValue, Color endValue, Interpolator interp, float duration, float delay, CompletionDelegate startDel, CompletionDelegate del)
-	{
-		FadeText f = new FadeText { text = text, a = startValue, b = endValue };
-		f.Begin(mode, true, interp, duration, delay, startDel, del);
-		return f;
-	}
+	{ return Fade(new FadeText { text = text }, mode, startValue, endValue, true, interp, duration, delay, startDel, del); }
 }
 
 // Base of the animations of a GameObject's transform.

@@ -8,6 +8,8 @@ public class EZTransition
 	public UIPanelManager.SHOW_MODE mode;
 	public float duration;
 	public string name { get { return mode.ToString(); } }
+	// a bring-in (forward or back), not a dismiss
+	public bool BringsIn { get { return mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack; } }
 }
 
 // A panel comes in (its objects activated) or goes out (deactivated at the end of the transition),
@@ -30,9 +32,8 @@ public class UIPanelBase : MonoBehaviour
 	public void StartTransition(UIPanelManager.SHOW_MODE mode)
 	{
 		if (running != null) Finish();
-		bool bringIn = mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack;
-		if (bringIn) gameObject.SetActiveRecursively(true);
 		running = new EZTransition { mode = mode, duration = transitionDuration };
+		if (running.BringsIn) gameObject.SetActiveRecursively(true);
 		endTime = Time.realtimeSinceStartup + transitionDuration;
 		PanelRunner.Add(this);
 		if (startDelegates != null) startDelegates(this, running);
@@ -51,7 +52,7 @@ public class UIPanelBase : MonoBehaviour
 	{
 		EZTransition t = running;
 		running = null;
-		if (t.mode == UIPanelManager.SHOW_MODE.DismissForward || t.mode == UIPanelManager.SHOW_MODE.DismissBack)
+		if (!t.BringsIn)
 			gameObject.SetActiveRecursively(false);
 		TransitionDelegate temp = tempDelegates;
 		tempDelegates = null;
