@@ -72,9 +72,15 @@ public class FundsManager : MonoBehaviour
 		paused = false;
 	}
 	
+	// The text changes only when the whole amount does, not with each frame's income.
+	private int shown = -1;
+	
 	void ShowFunds()
 	{
-		if(fundsText != null)
-			fundsText.Text = ((int)funds).ToString();
+		if(fundsText != null && (int)funds != shown)
+		{
+			shown = (int)funds;
+			fundsText.Text = shown.ToString();
+		}
 	}
 }

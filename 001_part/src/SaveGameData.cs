@@ -140,11 +140,16 @@ public class SaveGameData
 		credits += amount;
 	}
 
-	public int GetPurchase(EPurchaseID id)
+	static int Count(Dictionary<EPurchaseID, int> counts, EPurchaseID id)
 	{
 		int count;
-		purchases.TryGetValue(id, out count);
+		counts.TryGetValue(id, out count);
 		return count;
+	}
+
+	public int GetPurchase(EPurchaseID id)
+	{
+		return Count(purchases, id);
 	}
 
 	public void AddPurchase(EPurchaseID id)
@@ -160,9 +165,7 @@ public class SaveGameData
 	// how many times the item has been used
 	public int GetUsed(EPurchaseID id)
 	{
-		int count;
-		used.TryGetValue(id, out count);
-		return count;
+		return Count(used, id);
 	}
 
 	public void WasUsed(EPurchaseID id)

@@ -78,8 +78,14 @@ public class TimerBox : MonoBehaviour
 		}
 	}
 	
+	// The text changes once a second, not every frame.
+	private int shown = -1;
+	
 	private void ShowTime(int seconds)
 	{
+		if (seconds == shown)
+			return;
+		shown = seconds;
 		TimeText.Text = string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60);
 	}
 }
