@@ -36,14 +36,12 @@ public static partial class Scenes
 		skip.MultiplierText = Text("MultiplierText", fast.transform);
 		skip.SkipButton = Button("SkipWaveButton", p1.transform, skip, "SkipWave");
 		p1.WaveSkip = fast.gameObject;
-		UIButton pause = Add<UIButton>("PauseButton", p1.transform);
-		pause.scriptWithMethodToInvoke = pause.gameObject.AddComponent<PauseButton>();
-		pause.methodToInvoke = "Clicked";
+		PauseButton pause = Scripted<UIButton, PauseButton>("PauseButton", p1.transform, "Clicked");
 		pause.gameObject.AddComponent<AudioSource>();
 		gui.Player1 = p1;
 		gui.Player2 = Add<Player2HUD>("Player2HUD", t);
 
-		gui.PauseMenu = PauseMenu(t, pause.GetComponent<PauseButton>());
+		gui.PauseMenu = PauseMenu(t, pause);
 		gui.GameOverObject = GameOver(t);
 		gui.TickerTape = Add<Ticker>("TickerTape", t);
 		gui.TickerTape.TickerText = Text("TickerText", gui.TickerTape.transform);
@@ -169,11 +167,8 @@ public static partial class Scenes
 
 	static SpecialButton Special(string name, Transform parent, EPurchaseID id)
 	{
-		UIButton b = Add<UIButton>(name, parent);
-		SpecialButton s = b.gameObject.AddComponent<SpecialButton>();
+		SpecialButton s = Scripted<UIButton, SpecialButton>(name, parent, "Execute");
 		s.SpecialID = id;
-		b.scriptWithMethodToInvoke = s;
-		b.methodToInvoke = "Execute";
 		return s;
 	}
 }

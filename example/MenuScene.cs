@@ -73,13 +73,10 @@ public static partial class Scenes
 		mp.Logo = Sprite("Logo", t);
 		mp.Logo.transform.localPosition = new Vector3(0, 100, 0);
 
-		UIButton play = Add<UIButton>("PlayButton", t, 0, -20);
-		PlayButton pb = play.gameObject.AddComponent<PlayButton>();
-		play.scriptWithMethodToInvoke = pb;
-		play.methodToInvoke = "Clicked";
-		pb.Background = Sprite("PlayBackground", play.transform);
-		Text("PlayText", play.transform, "PLAY");
-		mp.PlayButton = play.gameObject;
+		PlayButton pb = Scripted<UIButton, PlayButton>("PlayButton", t, "Clicked", 0, -20);
+		pb.Background = Sprite("PlayBackground", pb.transform);
+		Text("PlayText", pb.transform, "PLAY");
+		mp.PlayButton = pb.gameObject;
 
 		// mode: the selected radio button of group 0 picks missions or the duel
 		Button<UIRadioBtn>("MissionsButton", t, null, null, -50, -70).Value = true;
@@ -88,17 +85,9 @@ public static partial class Scenes
 		// the options, faded in and out together over whichever panel is in
 		MenuFader fader = Add<MenuFader>("Options", null, 0, -150);
 		Button("OptionsButton", fader.transform, fader, "TryFade", -90, 0);
-		GameObject audioGo = Go("AudioButton", fader.transform, -40, 0);
-		UIStateToggleBtn audio = audioGo.AddComponent<UIStateToggleBtn>();
-		AudioButton ab = audioGo.AddComponent<AudioButton>();
-		audio.scriptWithMethodToInvoke = ab;
-		audio.methodToInvoke = "Clicked";
-		UIStateToggleBtn tutorial = Add<UIStateToggleBtn>("TutorialButton", fader.transform, 0, 0);
-		tutorial.scriptWithMethodToInvoke = tutorial.gameObject.AddComponent<TutorialButton>();
-		tutorial.methodToInvoke = "Clicked";
-		UIStateToggleBtn zoom = Add<UIStateToggleBtn>("ZoomButton", fader.transform, 40, 0);
-		zoom.scriptWithMethodToInvoke = zoom.gameObject.AddComponent<ZoomButton>();
-		zoom.methodToInvoke = "Clicked";
+		UIStateToggleBtn audio = Scripted<UIStateToggleBtn, AudioButton>("AudioButton", fader.transform, "Clicked", -40, 0).GetComponent<UIStateToggleBtn>();
+		UIStateToggleBtn tutorial = Scripted<UIStateToggleBtn, TutorialButton>("TutorialButton", fader.transform, "Clicked", 0, 0).GetComponent<UIStateToggleBtn>();
+		UIStateToggleBtn zoom = Scripted<UIStateToggleBtn, ZoomButton>("ZoomButton", fader.transform, "Clicked", 40, 0).GetComponent<UIStateToggleBtn>();
 		UIButton facebook = Button("FacebookButton", fader.transform, menu, "FacebookButton", -20, -30);
 		UIButton twitter = Button("TwitterButton", fader.transform, menu, "TwitterButton", 20, -30);
 		fader.Faders = new List<SpriteRoot> { audio, tutorial, zoom, facebook, twitter };
@@ -193,11 +182,7 @@ public static partial class Scenes
 		int y = 60;
 		foreach (ECreditsPack pack in new[] { ECreditsPack.SMALL_PACK, ECreditsPack.LARGE_PACK, ECreditsPack.MEGA_PACK, ECreditsPack.FREE_PACK })
 		{
-			UIButton b = Add<UIButton>(pack.ToString(), panel.transform, 0, y -= 50);
-			BuyCreditsButton buy = b.gameObject.AddComponent<BuyCreditsButton>();
-			buy.PackType = pack;
-			b.scriptWithMethodToInvoke = buy;
-			b.methodToInvoke = "AddCash";
+			Scripted<UIButton, BuyCreditsButton>(pack.ToString(), panel.transform, "AddCash", 0, y -= 50).PackType = pack;
 		}
 		return panel;
 	}
@@ -229,12 +214,9 @@ public static partial class Scenes
 
 	static Transform MenuRocket(string name, Transform parent, Transform explosion, float x, float y)
 	{
-		UIButton b = Add<UIButton>(name, parent, x, y);
-		MenuRocket r = b.gameObject.AddComponent<MenuRocket>();
+		MenuRocket r = Scripted<UIButton, MenuRocket>(name, parent, "Clicked", x, y);
 		r.Explosion = explosion;
-		b.gameObject.AddComponent<Cloud>();
-		b.scriptWithMethodToInvoke = r;
-		b.methodToInvoke = "Clicked";
-		return b.transform;
+		r.gameObject.AddComponent<Cloud>();
+		return r.transform;
 	}
 }

@@ -72,11 +72,21 @@ public static partial class Scenes
 		return Button<UIButton>(name, parent, target, method, x, y);
 	}
 
+	// A control of type B whose own script S, added beside it, hears its presses.
+	internal static S Scripted<B, S>(string name, Transform parent, string method, float x = 0, float y = 0) where B : UIButton where S : MonoBehaviour
+	{
+		B b = Add<B>(name, parent, x, y);
+		S s = b.gameObject.AddComponent<S>();
+		b.scriptWithMethodToInvoke = s;
+		b.methodToInvoke = method;
+		return s;
+	}
+
 	// A sprite with one frame animation per name (8 frames at 16 a second) so PlayAnim and animation lengths work.
 	internal static PackedSprite Sprite(string name, Transform parent, params string[] anims)
 	{
 		PackedSprite s = Add<PackedSprite>(name, parent);
-		s.animations = Array.ConvertAll(anims, a => new UVAnimation { name = a, frameCount = 8, framerate = 16 });
+		s.animations = Anims(anims);
 		return s;
 	}
 
@@ -84,8 +94,13 @@ public static partial class Scenes
 	internal static PackedSprite PSprite(string name, params string[] anims)
 	{
 		PackedSprite s = Prefab(name).AddComponent<PackedSprite>();
-		s.animations = Array.ConvertAll(anims, a => new UVAnimation { name = a, frameCount = 8, framerate = 16 });
+		s.animations = Anims(anims);
 		return s;
+	}
+
+	static UVAnimation[] Anims(string[] names)
+	{
+		return Array.ConvertAll(names, a => new UVAnimation { name = a, frameCount = 8, framerate = 16 });
 	}
 
 	internal static GameObject Prefab(string name)
