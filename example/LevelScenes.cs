@@ -549,17 +549,18 @@ public static partial class Scenes
 			default: m = go.AddComponent<DefendSupplyPlaneMission>(); break;
 		}
 		m.First = true;
-		foreach (LevelDetail level in new LevelData().Levels)
-			foreach (LevelMission lm in level.Missions)
-				if (lm.LevelName == scene)
-				{
-					m.MainLevel = level.LevelName;
-					m.MissionTitle = lm.MissionTitle;
-					m.MissionBrief = lm.MissionBrief;
-					// beyond the first region the unit buttons show, the basic missile selected
-					m.ShowUnitHUD = level.LevelName != "level_1";
-					m.SelectedUnit = 0;
-				}
+		// the launched mission's details; a mission loaded by name is its scene's first mission
+		LevelManager manager = CoreGame.Instance.LevelManager;
+		LevelMission lm = manager.CurrentLevelMission ?? manager.FindCurrentMission();
+		if (lm != null)
+		{
+			m.MainLevel = manager.CurrentLevelName;
+			m.MissionTitle = lm.MissionTitle;
+			m.MissionBrief = lm.MissionBrief;
+			// beyond the first region the unit buttons show, the basic missile selected
+			m.ShowUnitHUD = m.MainLevel != "level_1";
+			m.SelectedUnit = 0;
+		}
 	}
 
 	// ---- duel_select: two teams facing each other on one device; the duel starts when a second player joins

@@ -81,21 +81,22 @@ public class LevelSelectTests : GameTest
 		Assert.Equal(1, ((LevelList)Object.FindObjectOfType(typeof(LevelList))).SelectedItem().LevelIndex);
 	}
 
-	// Hold Out has no dialogue: loading, then its region with the mission scene on top, then its briefing.
+	// Hunter has no dialogue: loading, then its region with the mission scene on top, then its own briefing (its
+	// scene is also Coastline's unavailable Night Hunt's).
 	[Fact]
 	public void LaunchLoadsLevelAndMissionAndShowsTheBriefing()
 	{
 		Start();
-		Levels.Data.Levels[0].SetCurrentMission(1);
-		Levels.LoadLevel(0, 1);
+		Levels.Data.Levels[0].SetCurrentMission(3);
+		Levels.LoadLevel(0, 3);
 		EngineHost.Frame();
 		Assert.Equal("loading", Application.loadedLevelName);
 		string shown = Play("wait 2", "screen");
 		log.WriteLine(shown);
 		Assert.Equal("level_1", Application.loadedLevelName);
-		Assert.NotNull(Object.FindObjectOfType(typeof(SurviveTimeMission)));
-		Assert.Contains("InfoTitle: Hold Out", shown);
-		Assert.Contains("InfoMessage: Survive until the clock runs down.", shown);
+		Assert.NotNull(Object.FindObjectOfType(typeof(KillUnitsMission)));
+		Assert.Contains("InfoTitle: Hunter", shown);
+		Assert.Contains("InfoMessage: Shoot down the marked enemy missiles.", shown);
 	}
 
 	// The first mission's dialogue: line 1 (0.2 s to 2 s) by Character1, line 2 (from 2 s) by Character2, the
