@@ -2,7 +2,9 @@
  * One side of the game. Its RocketBases sit below it (Team > HexTile > RocketBase); GetBases
  * gathers them once the game starts. ActiveBaseCount counts the bases that must be defended and
  * still stand: those on essential tiles (or on no tile) that do not start destroyed, plus each
- * base the player builds on a new tile. Losing the last of them loses the game for this team.
+ * base the player builds on a new tile, each once: a repaired base counts again, but an empty one
+ * on a tile that is not essential can't be hit and counts only once built on. Losing the last of
+ * them loses the game for this team.
  * The team also keeps its kills and lives, and its funds through fundsManager.
  */
 using UnityEngine;
@@ -63,6 +65,23 @@ public class Team : MonoBehaviour
 	{
 		if(fundsManager == null)
 			fundsManager = GetComponent<FundsManager>();
+	}
+	
+	void OnEnable()
+	{
+		RocketBase.RepairedBaseEvent += RepairedBase;
+	}
+	
+	void OnDisable()
+	{
+		RocketBase.RepairedBaseEvent -= RepairedBase;
+	}
+	
+	// BaseRepaired has counted it; an empty base off the essential tiles counts through BaseDeployed instead
+	void RepairedBase(RocketBase b)
+	{
+		if(b.MyTeam == this && !b.Deployed && !b.ParentTile.EssentialBase)
+			activeBaseCount--;
 	}
 	
 	/// <summary>
