@@ -61,7 +61,7 @@ public static partial class Scenes
 		gui.ScoreBoard.ScoreText = Text("ScoreText", gui.ScoreBoard.transform, "0");
 		gui.Items = Items(t);
 		gui.HUDObject = Add<UnitHUD>("UnitHUD", t);
-		foreach (Rocket r in new[] { k.Missile, k.Splitter, k.Teleporter, k.BigBoy })
+		foreach (Rocket r in new[] { k.Missile, k.Splitter, k.Teleporter, k.BigBoy, k.Remover })
 		{
 			UIRadioBtn b = Add<UIRadioBtn>(r.UnitName + "Button", gui.HUDObject.transform);
 			b.radioGroup = 1;

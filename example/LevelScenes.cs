@@ -7,7 +7,7 @@ public static partial class Scenes
 	// The assets a level uses: unit prefabs, effect sprites, the GUI prefab.
 	class Kit
 	{
-		public Rocket Missile, Splitter, Teleporter, BigBoy, Enemy, EnemyFast, EnemySplitter;
+		public Rocket Missile, Splitter, Teleporter, BigBoy, Remover, Enemy, EnemyFast, EnemySplitter;
 		public Warp Warp;
 		public Barrier Barrier;
 		public PackedSprite Fx, Icon, Highlight, Cooldown;
@@ -202,6 +202,8 @@ public static partial class Scenes
 		k.Teleporter.TeleportFX = Effect("TeleportFX");
 		// a tap blows it up where it is
 		k.BigBoy = RocketPrefab("BigBoy", EPurchaseID.MISSILE_5, 50, 3, Missile.ETapEffect.EXPLODE, 250, 4, 5, k);
+		// selected, a tap on a built silo takes it down for half its cost back
+		k.Remover = RocketPrefab("Remover", EPurchaseID.MISSILE_10, 0, 0, Missile.ETapEffect.NONE, 0, 0, 0, k);
 		k.Enemy = RocketPrefab("EnemyMissile", EPurchaseID.NONE, 22, 1, Missile.ETapEffect.NONE, 0, 4, 6, k);
 		k.EnemyFast = RocketPrefab("EnemyBooster", EPurchaseID.NONE, 22, 1, Missile.ETapEffect.NONE, 0, 4, 6, k);
 		k.EnemyFast.gameObject.AddComponent<EnemyBoostTrigger>();
@@ -324,7 +326,7 @@ public static partial class Scenes
 	static void Units(UnitManager units, Kit k)
 	{
 		units.AvailableUnits = new ObjectDictionary();
-		foreach (Rocket r in new[] { k.Missile, k.Splitter, k.Teleporter, k.BigBoy })
+		foreach (Rocket r in new[] { k.Missile, k.Splitter, k.Teleporter, k.BigBoy, k.Remover })
 			units.AvailableUnits.ObjectList.Add(new ObjectDictionaryValue { key = r.UnitName, value = r.transform });
 		units.RocketSprites = new List<UnitManager.RocketSprite>();
 		foreach (EPurchaseID id in new[] { EPurchaseID.NONE, EPurchaseID.MISSILE_2, EPurchaseID.MISSILE_3, EPurchaseID.MISSILE_5 })

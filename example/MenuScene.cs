@@ -155,6 +155,7 @@ public static partial class Scenes
 		StoreItem(list.transform, "Splitter", EPurchaseID.MISSILE_2, 750, true, "Splitter Missile: tap it to split it in flight.");
 		StoreItem(list.transform, "Teleporter", EPurchaseID.MISSILE_3, 1500, true, "Teleporter Missile: hold it to jump ahead.");
 		StoreItem(list.transform, "BigBoy", EPurchaseID.MISSILE_5, 2500, true, "BigBoy Missile: a blast that takes out all around it.");
+		StoreItem(list.transform, "Remover", EPurchaseID.MISSILE_10, 500, true, "Remover: tap a built silo to take it down for half its cost back.");
 		StoreItem(list.transform, "Nuke", EPurchaseID.SPECIAL_NUKE, 500, false, "Nuke: destroys every missile in the sky, once.");
 		StoreItem(list.transform, "Repair", EPurchaseID.SPECIAL_REPAIR, 300, false, "Repair: mends every base at once.");
 		StoreItem(list.transform, "Reset", EPurchaseID.SPECIAL_RESET, 300, false, "Reset: every base ready to fire again.");

@@ -198,6 +198,7 @@ public class PlayTests : GameTest
 	}
 
 	// The repair special mends every ruin at once and for free; a tap on a ruin pays for a repair that takes its time.
+	// An empty ruin off the essential tiles counts among the standing bases once built on, and once only.
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
@@ -216,16 +217,19 @@ public class PlayTests : GameTest
 		Assert.InRange(Funds.Funds, funds - (quick ? 0 : ruin.RepairCost), funds + 1);
 		Play("wait 5.5");
 		Assert.False(ruin.Nuked);
+		Assert.Equal(standing, Gm.PlayerTeam.ActiveBaseCount);
+		Assert.True(Built(4).Deployed);
 		Assert.Equal(standing + 1, Gm.PlayerTeam.ActiveBaseCount);
 	}
 
+	// With the bought remover selected in the unit buttons, a tap on a built silo takes it down.
 	[Fact]
 	public void RemovedSiloGivesHalfItsCostBack()
 	{
-		EnterLevel();
+		EnterLevel(true, "mission_destroy_defenses", "level_2", EPurchaseID.MISSILE_10);
 		RocketBase silo = Built(1);
 		float funds = Funds.Funds;
-		silo.Delete(true); // what a tap on it does while the remover unit is selected
+		Play("click RemoverButton", "touch " + At(silo.transform.position));
 		Assert.False(silo.Deployed);
 		Assert.InRange(Funds.Funds, funds + 50, funds + 51);
 	}
