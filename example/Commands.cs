@@ -1,4 +1,5 @@
-// The player's commands, one a line: click NAME, touch X,Y X,Y ..., key KEYCODE, wait SECONDS, screen, connect [client], quit.
+// The player's commands, one a line: click NAME, touch X,Y X,Y ... [+ X,Y ...], key KEYCODE, rotate ORIENTATION, wait SECONDS,
+// screen, connect [client], quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,6 +25,12 @@ public static class Commands
 				KeyCode key;
 				if (!Enum.TryParse(arg, true, out key)) { output.WriteLine("unknown key: " + arg); break; }
 				EngineHost.PressKey(key);
+				EngineHost.Frame();
+				break;
+			case "rotate":
+				DeviceOrientation orientation;
+				if (!Enum.TryParse(arg, true, out orientation)) { output.WriteLine("unknown orientation: " + arg); break; }
+				EngineHost.SetDeviceOrientation(orientation);
 				EngineHost.Frame();
 				break;
 			case "wait":
@@ -61,38 +68,41 @@ public static class Commands
 		EngineHost.Frame();
 	}
 
-	// One finger: down at the first point, moved through the rest (about 15 pixels a frame), lifted at the last.
+	// Fingers, separated by "+", that move at once: each down at its first point, moved through the rest (about 15
+	// pixels a frame), held where it ends until all are there, then all lifted.
 	static void Touch(string arg, TextWriter output)
 	{
-		List<Vector2> points = new List<Vector2>();
-		foreach (string p in arg.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+		List<List<Vector2>> fingers = new List<List<Vector2>>();
+		foreach (string finger in arg.Split('+'))
 		{
-			string[] xy = p.Split(',');
-			float x, y;
-			if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
-				|| !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
-			{ output.WriteLine("touch needs points X,Y"); return; }
-			points.Add(new Vector2(x, y));
-		}
-		if (points.Count == 0) { output.WriteLine("touch needs points X,Y"); return; }
-
-		Vector2 at = points[0];
-		EngineHost.SetTouches(new UnityEngine.Touch(0, at, TouchPhase.Began));
-		EngineHost.Frame();
-		foreach (Vector2 to in points.Skip(1))
-		{
-			Vector2 from = at;
-			int steps = Math.Max(1, (int)Math.Ceiling((to - from).magnitude / 15f));
-			for (int i = 1; i <= steps; i++)
+			List<Vector2> path = new List<Vector2>();
+			foreach (string p in finger.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
 			{
-				Vector2 next = Vector2.Lerp(from, to, (float)i / steps);
-				EngineHost.SetTouches(new UnityEngine.Touch(0, next, TouchPhase.Moved) { deltaPosition = next - at });
-				at = next;
-				EngineHost.Frame();
+				string[] xy = p.Split(',');
+				float x, y;
+				if (xy.Length != 2 || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+					|| !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+				{ output.WriteLine("touch needs points X,Y"); return; }
+				Vector2 to = new Vector2(x, y);
+				if (path.Count == 0) { path.Add(to); continue; }
+				Vector2 from = path[path.Count - 1];
+				int steps = Math.Max(1, (int)Math.Ceiling((to - from).magnitude / 15f));
+				for (int i = 1; i <= steps; i++)
+					path.Add(Vector2.Lerp(from, to, (float)i / steps));
 			}
+			if (path.Count == 0) { output.WriteLine("touch needs points X,Y"); return; }
+			fingers.Add(path);
 		}
-		EngineHost.SetTouches(new UnityEngine.Touch(0, at, TouchPhase.Ended));
-		EngineHost.Frame();
+
+		int frames = fingers.Max(f => f.Count);
+		for (int i = 0; i <= frames; i++)
+		{
+			EngineHost.SetTouches(fingers.Select((f, id) => i == 0 ? new UnityEngine.Touch(id, f[0], TouchPhase.Began)
+				: i == frames ? new UnityEngine.Touch(id, f[f.Count - 1], TouchPhase.Ended)
+				: i < f.Count ? new UnityEngine.Touch(id, f[i], TouchPhase.Moved) { deltaPosition = f[i] - f[i - 1] }
+				: new UnityEngine.Touch(id, f[f.Count - 1], TouchPhase.Stationary)).ToArray());
+			EngineHost.Frame();
+		}
 		EngineHost.SetTouches();
 		EngineHost.Frame();
 	}

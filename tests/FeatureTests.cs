@@ -186,12 +186,10 @@ public class FeatureTests : GameTest
 		Begin("level_2", "mission_destroy_defenses", () => CoreGame.Instance.GameData.AddPurchase(EPurchaseID.SPECIAL_NUKE));
 		Transform nuke = GameObject.Find("NukeButton").transform;
 		Assert.Equal(new Vector3(-60, -180, 0), nuke.localPosition);
-		EngineHost.SetDeviceOrientation(DeviceOrientation.LandscapeLeft);
-		EngineHost.Frame();
+		Play("rotate LandscapeLeft");
 		Assert.Equal(new Vector3(130, -60, 0), nuke.localPosition);
 		Assert.Contains("OrientationText: LandscapeLeft", Play("screen"));
-		EngineHost.SetDeviceOrientation(DeviceOrientation.PortraitUpsideDown);
-		EngineHost.Frame();
+		Play("rotate PortraitUpsideDown");
 		Assert.Equal(new Vector3(-60, -180, 0), nuke.localPosition);
 	}
 }

@@ -138,7 +138,7 @@ public class MenuTests : GameTest
 		Play("click StoreButton", "wait 1.5");
 		StoreItem splitter = Named<StoreItem>("Splitter");
 		Assert.StartsWith("Splitter Missile", splitter.DetailText.Text);
-		splitter.BuyButton.Click();
+		Assert.DoesNotContain("does not take input", Play("click Splitter", "click UnlockButton"));
 		Assert.Equal(0, Core.GameData.Credits);
 		Assert.Equal(0, Core.GameData.GetPurchase(EPurchaseID.MISSILE_2));
 
@@ -158,7 +158,7 @@ public class MenuTests : GameTest
 		Core.AddCredits(1000);
 		Play("click StoreButton", "wait 1.5");
 		StoreItem nuke = Named<StoreItem>("Nuke");
-		nuke.BuyButton.Click();
+		Play("click Nuke", "click UnlockButton");
 		nuke.BuyButton.Click();
 		Assert.Equal(0, Core.GameData.Credits);
 		Assert.Contains("You own 2 of these", nuke.DetailText.Text);

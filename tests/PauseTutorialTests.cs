@@ -90,18 +90,10 @@ public class PauseTutorialTests : GameTest
 	public void ThreeFingersSwipedUpSetTheTimeScaleAndItsMultiplier()
 	{
 		EnterAfterTutorial("level_1", "mission_defend_base");
-		for (int y = 400; y <= 450; y += 10)
-			Fingers(y, y == 400 ? TouchPhase.Began : TouchPhase.Moved);
-		Fingers(450, TouchPhase.Ended);
+		Play("touch 200,400 200,450 + 240,400 240,450 + 280,400 280,450");
 		// 50 pixels on a 480-wide screen are two steps up: 2^2
 		Assert.Equal(4f, Time.timeScale);
 		Assert.Contains("MultiplierText: 4x", Play("screen"));
-	}
-
-	static void Fingers(float y, TouchPhase phase)
-	{
-		EngineHost.SetTouches(new Touch(0, new Vector2(200, y), phase), new Touch(1, new Vector2(240, y), phase), new Touch(2, new Vector2(280, y), phase));
-		EngineHost.Frame();
 	}
 
 	[Fact]

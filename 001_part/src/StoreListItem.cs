@@ -85,7 +85,6 @@ public class StoreListItem : MonoBehaviour
 		{
 			bool show = locked && realState == UIButton.CONTROL_STATE.HIGHLIGHTED;
 			UnlockButton.gameObject.SetActiveRecursively(show);
-			UnlockButton.Hide(!show);
 			UnlockButton.controlIsEnabled = show && UnlockAvailable();
 		}
 	}

@@ -36,7 +36,7 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(string name) => Queue(IndexOf(name), false);
 		public static AsyncOperation LoadLevelAsync(int index) => Queue(index, false);
 
-		public static void OpenURL(string url) => EngineHost.OpenedUrls.Add(url);
+		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); Console.WriteLine("opened " + url); }
 		// Sends OnApplicationQuit to every object; the host ends the program when it sees EngineHost.QuitRequested.
 		public static void Quit()
 		{
