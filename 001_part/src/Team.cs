@@ -80,7 +80,7 @@ public class Team : MonoBehaviour
 	// BaseRepaired has counted it; an empty base off the essential tiles counts through BaseDeployed instead
 	void RepairedBase(RocketBase b)
 	{
-		if(b.MyTeam == this && !b.Deployed && !b.ParentTile.EssentialBase)
+		if(b.MyTeam == this && !b.Deployed && b.ParentTile != null && !b.ParentTile.EssentialBase)
 			activeBaseCount--;
 	}
 	
