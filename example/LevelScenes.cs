@@ -200,8 +200,10 @@ public static partial class Scenes
 		split.SplitLine = PSprite("SplitLine").transform;
 		k.Teleporter = RocketPrefab("Teleporter", EPurchaseID.MISSILE_3, 60, 3, Missile.ETapEffect.TELEPORT, 200, 3, 4, k);
 		k.Teleporter.TeleportFX = Effect("TeleportFX");
-		// a tap blows it up where it is
+		// a tap blows it up where it is, taking out all around it
 		k.BigBoy = RocketPrefab("BigBoy", EPurchaseID.MISSILE_5, 50, 3, Missile.ETapEffect.EXPLODE, 250, 4, 5, k);
+		k.BigBoy.ExplosionRadius = 40;
+		k.BigBoy.ShowExplosionRadius = true;
 		// selected, a tap on a built silo takes it down for half its cost back
 		k.Remover = RocketPrefab("Remover", EPurchaseID.MISSILE_10, 0, 0, Missile.ETapEffect.NONE, 0, 0, 0, k);
 		k.Enemy = RocketPrefab("EnemyMissile", EPurchaseID.NONE, 22, 1, Missile.ETapEffect.NONE, 0, 4, 6, k);

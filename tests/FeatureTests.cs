@@ -27,7 +27,7 @@ public class FeatureTests : GameTest
 	static void Run(float seconds) { for (float t = 0; t < seconds; t += 0.1f) EngineHost.Frame(0.1f); }
 
 	// An enemy unit of the level's waves, fired as a wave fires it.
-	static Rocket Fire(string unit, Vector3 at, Vector3 to)
+	internal static Rocket Fire(string unit, Vector3 at, Vector3 to)
 	{
 		Transform u = All<Phase>().SelectMany(p => p.UnitsToLaunch).First(c => c.Unit.name == unit).Unit;
 		Rocket r = Rocket.ActivateRocket(u.GetComponent<Rocket>(), at, 1, -1, 1f);

@@ -182,6 +182,15 @@ public class PauseTutorialTests : GameTest
 		Vector3 p = OnScreen(mine);
 		Play("touch " + (int)p.x + "," + (int)p.y);
 		Assert.Empty(All<TutorialScreen>());
+		if (unit != EPurchaseID.MISSILE_5) return;
+		// the tapped BigBoy's blast takes out an enemy missile within its radius and leaves one beyond it
+		EngineHost.Run(0.9f);
+		Vector3 at = mine.transform.position, side = Vector3.Cross(mine.Direction, Vector3.forward).normalized;
+		Rocket near = FeatureTests.Fire("EnemyMissile", at + side * 25, at + side * 25 + mine.Direction * 100);
+		Rocket far = FeatureTests.Fire("EnemyMissile", at - side * 60, at - side * 60 + mine.Direction * 100);
+		EngineHost.Run(0.4f);
+		Assert.True(mine.Exploding && near.Exploding);
+		Assert.False(far.Exploding);
 	}
 
 	[Fact]
