@@ -84,6 +84,8 @@ public static partial class Scenes
 			pairs.Add(new PhaseDurationPair { Wave = p, Duration = 12, Notify = true });
 		}
 		phases.Waves = pairs.ToArray();
+		// a challenge mission's waves never end: they grow each round until the bases fall
+		phases.SurvivalMode = Launched() != null && Launched().ChallengeMode;
 		if (!region1)
 		{
 			// an energy orb over the field: tapped, it holds back the waves' growth until it recharges
@@ -528,6 +530,13 @@ public static partial class Scenes
 
 	// ---- mission scenes: one object with that mission's script, its fields set as the level data describes it
 
+	// The mission the level manager launched; a mission loaded by name is its scene's first mission.
+	static LevelMission Launched()
+	{
+		LevelManager manager = CoreGame.Instance.LevelManager;
+		return manager.CurrentLevelMission ?? manager.FindCurrentMission();
+	}
+
 	static void MissionScene(string scene)
 	{
 		GameObject go = Go("Mission");
@@ -553,12 +562,11 @@ public static partial class Scenes
 			default: m = go.AddComponent<DefendSupplyPlaneMission>(); break;
 		}
 		m.First = true;
-		// the launched mission's details; a mission loaded by name is its scene's first mission
-		LevelManager manager = CoreGame.Instance.LevelManager;
-		LevelMission lm = manager.CurrentLevelMission ?? manager.FindCurrentMission();
+		// the launched mission's details
+		LevelMission lm = Launched();
 		if (lm != null)
 		{
-			m.MainLevel = manager.CurrentLevelName;
+			m.MainLevel = CoreGame.Instance.LevelManager.CurrentLevelName;
 			m.MissionTitle = lm.MissionTitle;
 			m.MissionBrief = lm.MissionBrief;
 			// beyond the first region the unit buttons show, the basic missile selected

@@ -178,14 +178,29 @@ public class MissionTests : GameTest
 		Assert.DoesNotContain("REWARD", screen);
 	}
 
+	// The Frontier's challenge: endless rounds, each growing its wave for its next turn, or shrinking it while the
+	// energy orb is spent; it ends when the bases fall, as a survival with the time survived.
 	[Fact]
-	public void SurvivalChallengeShowsSurvivalAndTheTimeSurvived()
+	public void ChallengeRoundsGrowOrShrinkWithTheOrbUntilTheBasesFall()
 	{
-		GameManager g = Begin(2, 0, () => Find<PhaseManager>().SurvivalMode = true);
-		Wait(10);
+		GameManager g = Begin(2, 2);
+		Func<int, int> enemies = i => g.PhaseManager.Waves[i].Wave.UnitsToLaunch[0].Count;
+		Action<int> round = n =>
+		{
+			for (int i = 0; i < 150 && g.gui.Player1.WaveLabel.Text != "Wave " + n; i++) { Intercept(g); Wait(0.2f); }
+			Assert.Equal("Wave " + n, g.gui.Player1.WaveLabel.Text);
+		};
+		round(2);
+		Wait(6);
+		int third = enemies(2), fourth = enemies(3);
+		Play("click EnergyOrb");
+		round(3);
+		Assert.Equal(third - 1, enemies(2));
+		round(4);
+		Assert.Equal(fourth + 1, enemies(3));
 		string screen = PlayOut(() => Nuke(g.PlayerTeam));
 		int t = g.gui.TimerBox.GetCounter;
-		Assert.True(t >= 10);
+		Assert.True(t >= 30);
 		Assert.Contains("GameOverText: SURVIVAL", screen);
 		Assert.Contains(string.Format("Survival Time: {0:00}:{1:00}", t / 60, t % 60), screen);
 	}
@@ -207,7 +222,7 @@ public class MissionTests : GameTest
 
 	[Theory]
 	[InlineData(1, 2, 2, 4, "BuildAllBasesMission")] // the next mission, past one not available yet
-	[InlineData(2, 1, 1, 2, "level_select")] // the region's last mission
+	[InlineData(0, 4, 4, 5, "level_select")] // the region's last mission
 	[InlineData(0, 4, 0, 0, "level_select")] // a mission behind the progress, played again
 	public void ContinueAdvancesProgressAndLoadsTheNextMission(int region, int mission, int progress, int next, string loaded)
 	{

@@ -17,6 +17,8 @@
  *                                      mission_max_time              MaxTimeMission
  *   Frontier (level_3), 5000 credits,  mission_survive_all           SurviveAllMission
  *   behind LevelLockWall               mission_defend_supply_plane   DefendSupplyPlaneMission
+ *                                      mission_defend_base           DefendBaseMission, a challenge:
+ *                                                                    endless waves (survival)
  *
  * A region with an unlock cost starts locked. Saved progress, locks and scores are put back on
  * these by SaveGameData.
@@ -57,6 +59,7 @@ public class LevelData
 		level = AddLevel("Frontier", "level_3", 5000);
 		level.AddMission(new LevelMission("mission_survive_all", "Last Stand", "Lose nothing to the attack."));
 		level.AddMission(new LevelMission("mission_defend_supply_plane", "Air Cover", "Keep the supply plane flying."));
+		level.AddMission(new LevelMission("mission_defend_base", "Siege", "Hold out against endless waves for as long as you can.")).ChallengeMode = true;
 
 		foreach (LevelDetail ld in Levels)
 		{
