@@ -85,7 +85,8 @@ public static partial class Scenes
 		}
 		phases.Waves = pairs.ToArray();
 		// a challenge mission's waves never end: they grow each round until the bases fall
-		phases.SurvivalMode = Launched() != null && Launched().ChallengeMode;
+		LevelMission launched = Launched();
+		phases.SurvivalMode = launched != null && launched.ChallengeMode;
 		if (!region1)
 		{
 			// an energy orb over the field: tapped, it holds back the waves' growth until it recharges
