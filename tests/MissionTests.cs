@@ -184,6 +184,7 @@ public class MissionTests : GameTest
 	public void ChallengeRoundsGrowOrShrinkWithTheOrbUntilTheBasesFall()
 	{
 		GameManager g = Begin(2, 2);
+		float launched = Time.time, end = 0;
 		Func<int, int> enemies = i => g.PhaseManager.Waves[i].Wave.UnitsToLaunch[0].Count;
 		Action<int> round = n =>
 		{
@@ -198,9 +199,14 @@ public class MissionTests : GameTest
 		Assert.Equal(third - 1, enemies(2));
 		round(4);
 		Assert.Equal(fourth + 1, enemies(3));
-		string screen = PlayOut(() => Nuke(g.PlayerTeam));
+		// A skipped wave starts the next round at once; the counter goes on, the time survived counts from the launch.
+		int before = g.gui.TimerBox.GetCounter;
+		Play("click SkipWaveButton");
+		round(5);
+		Assert.True(g.gui.TimerBox.GetCounter >= before);
+		string screen = PlayOut(() => { Nuke(g.PlayerTeam); end = Time.time; });
 		int t = g.gui.TimerBox.GetCounter;
-		Assert.True(t >= 30);
+		Assert.True(t >= (int)(end - launched));
 		Assert.Contains("GameOverText: SURVIVAL", screen);
 		Assert.Contains(string.Format("Survival Time: {0:00}:{1:00}", t / 60, t % 60), screen);
 	}

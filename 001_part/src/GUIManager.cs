@@ -104,7 +104,7 @@ public class GUIManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Counts up from zero, for the survival time.
+	/// Counts up from zero, for the survival time; a counter already running goes on.
 	/// </summary>
 	public void ShowCounterBox()
 	{

@@ -1,6 +1,7 @@
 /*
  * Box showing a mm:ss clock in game time: either a countdown for a time limit or a counter of the
- * time survived. It stops at zero, or when Stop or Zero is called.
+ * time survived. It stops at zero, or when Stop or Zero is called. A counter that is already running
+ * goes on counting when it is started again (a skipped survival wave restarts the rounds).
  */
 using UnityEngine;
 
@@ -37,6 +38,8 @@ public class TimerBox : MonoBehaviour
 	
 	public void StartCounter()
 	{
+		if (usingCounter && running)
+			return;
 		usingCounter = true;
 		elapsed = 0;
 		running = true;
