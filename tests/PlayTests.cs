@@ -10,14 +10,22 @@ public class PlayTests : GameTest
 	static FundsManager Funds { get { return Gm.PlayerTeam.fundsManager; } }
 
 	// A mission (by default the first region's first), loaded as the level list does, by a player who has seen the
-	// tutorials; the briefing is tapped away.
-	static void EnterLevel(bool closeBriefing = true, string mission = "mission_defend_base", string level = "level_1", EPurchaseID bought = EPurchaseID.NONE)
+	// tutorials; the briefing is tapped away. A change to the level's scene, if given, is made as it loads, before its
+	// scripts start.
+	static void EnterLevel(bool closeBriefing = true, string mission = "mission_defend_base", string level = "level_1", EPurchaseID bought = EPurchaseID.NONE, System.Action change = null)
 	{
 		Start(1);
 		CoreGame.Instance.GameData.MarkAllTutorials(true);
 		if (bought != EPurchaseID.NONE)
 			CoreGame.Instance.GameData.AddPurchase(bought);
 		CoreGame.Instance.LevelManager.LoadLevel(level, mission);
+		if (change != null)
+		{
+			// the loading scene asks for the level at the end of its first frame; the change is loaded right after it
+			while (Application.loadedLevelName != "loading") EngineHost.Frame();
+			EngineHost.RegisterScene("change", change);
+			Application.LoadLevelAdditive("change");
+		}
 		EngineHost.Run(3);
 		if (closeBriefing)
 			Play("touch 240,400", "wait 1");
@@ -93,16 +101,21 @@ public class PlayTests : GameTest
 		Assert.True((enemy.transform.position - Gm.PlayerTeam.transform.position).magnitude < before - 30);
 	}
 
-	[Fact]
-	public void DragFromSiloLaunchesMissileAlongThePath()
+	// In a scene with no object named UICamera the line is drawn with the main camera. The drawn line fades once lifted.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void DragFromSiloLaunchesMissileAlongThePath(bool uiCamera)
 	{
-		EnterLevel();
+		EnterLevel(change: uiCamera ? null : () => GameObject.Find("UICamera").name = "Camera");
 		RocketBase silo = Built(1);
 		Assert.True(silo.Pathable);
 		Play("touch " + At(silo.transform.position) + " 415,250 300,350");
 		Assert.True(silo.Cooling);
 		Missile m = Flying(0).Single();
 		Assert.True(Reaches(m, new Vector3(300, 350, 100), 4));
+		Play("wait 2.5");
+		Assert.False(Gm.GetComponent<MyLineManager>().IsInvoking("FadeCurveStep"));
 	}
 
 	[Fact]
@@ -222,16 +235,41 @@ public class PlayTests : GameTest
 		Assert.Equal(standing + 1, Gm.PlayerTeam.ActiveBaseCount);
 	}
 
-	// With the bought remover selected in the unit buttons, a tap on a built silo takes it down.
-	[Fact]
-	public void RemovedSiloGivesHalfItsCostBack()
+	// A built silo destroyed (also while it upgrades) and repaired stands deployed again, counted once, and fires.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void DestroyedBuiltSiloIsRepairedDeployedOnce(bool upgrading)
 	{
-		EnterLevel(true, "mission_destroy_defenses", "level_2", EPurchaseID.MISSILE_10);
+		EnterLevel();
+		RocketBase silo = Built(1);
+		int deployed = Gm.PlayerTeam.DeployedCount;
+		if (upgrading)
+			silo.Upgrade();
+		silo.TryNuke();
+		Gm.PlayerTeam.RepairAll();
+		Assert.True(silo.Deployed);
+		Assert.Equal(deployed, Gm.PlayerTeam.DeployedCount);
+		Play("touch " + At(silo.transform.position) + " 415,250 300,350");
+		Assert.True(silo.Cooling);
+		Assert.Single(Flying(0));
+	}
+
+	// With the bought remover selected in the unit buttons, a tap on a built silo takes it down, and the remover is
+	// deselected; also on a tile that shows no base icons.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void RemovedSiloGivesHalfItsCostBack(bool icons)
+	{
+		EnterLevel(true, "mission_destroy_defenses", "level_2", EPurchaseID.MISSILE_10,
+			icons ? null : () => GameObject.Find("PlayerTeam").transform.Find("Tile1").GetComponent<HexTile>().UseBaseIcon = false);
 		RocketBase silo = Built(1);
 		float funds = Funds.Funds;
 		Play("click RemoverButton", "touch " + At(silo.transform.position));
 		Assert.False(silo.Deployed);
 		Assert.InRange(Funds.Funds, funds + 50, funds + 51);
+		Assert.Null(Gm.gui.HUD.CurrentUnit);
 	}
 
 	// Beyond the first region the unit buttons show: the basic missile's is never pressed, the splitter's (bought)

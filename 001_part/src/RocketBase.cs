@@ -480,6 +480,8 @@ public class RocketBase : MonoBehaviour
 	
 	public void OverrideCooldown()
 	{
+		// The running timer is stopped too, so it cannot cut short a cooldown started after this.
+		StopCoroutine("StartCooldown");
 		ResetCooldown();
 		
 		if(Depleted)
@@ -832,8 +834,9 @@ public class RocketBase : MonoBehaviour
 		parentTile.MakeEssential();
 		building = false;
 		// building must be cleared before Deployed is set so the base is never both building and
-		// deployed.
-		Deployed = true;
+		// deployed. A repaired base was never undeployed, so it is counted only once.
+		if(!deployed)
+			Deployed = true;
 		ToggleHighlight(deployed, deployed);
 		if(TeamID == 0)
 		{
@@ -969,7 +972,7 @@ public class RocketBase : MonoBehaviour
 			if(unit != null)
 			{
 				StartCoroutine(UpdateCountdown(unit.CoolDownTime(CurrentLevel)));
-				StartCoroutine(StartCooldown(unit.CoolDownTime(CurrentLevel)));
+				StartCoroutine("StartCooldown", unit.CoolDownTime(CurrentLevel));
 			}
 		}
 		else
@@ -1072,11 +1075,12 @@ public class RocketBase : MonoBehaviour
         nuked = true;
         Cooling = false;
         // A base destroyed while still building loses the unit it was building; a deployed base
-        // keeps its unit so a repair can redeploy it.
+        // (also one that was upgrading) keeps its unit so a repair can redeploy it.
         if (building)
         {
             building = false;
-            unit = null;
+            if (!deployed)
+                unit = null;
         }
 
         EnableNukedVisuals();
@@ -1277,8 +1281,9 @@ public class RocketBase : MonoBehaviour
 		
 		highlightSprite.SetColor(Color.white);
 		
-		// iconSprite2 must exist here; it is dropped so the next unit builds its own icon.
-		iconSprite2.gameObject.SetActiveRecursively(false); 
+		// iconSprite2 (absent when the tile disables icons) is dropped so the next unit builds its own icon.
+		if(iconSprite2 != null)
+			iconSprite2.gameObject.SetActiveRecursively(false); 
 		iconSprite2 = null;
 		unit = null;
 		ToggleHighlight(false, false);
