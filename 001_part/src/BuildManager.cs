@@ -86,6 +86,7 @@ public class BuildManager : MonoBehaviour
     {
         if (b.AtMaxLevel())
         {
+            lastBuildStatus = EBuildStatus.MAX_LEVEL;
             return false;
         }
 

@@ -48,7 +48,7 @@ public class MyLineManager : MonoBehaviour
 		//Setup the line next to the camera.
 		//Pixel Perfect Camera
 		GameObject uiOb = GameObject.Find("UICamera");
-		Camera uiCam = uiOb.GetComponent<Camera>();
+		Camera uiCam = (uiOb != null) ? uiOb.GetComponent<Camera>() : null;
 		if (uiCam == null)
 		{
 			Debug.Log("UICamera object not found");
@@ -179,8 +179,8 @@ public class MyLineManager : MonoBehaviour
 		if (!started) {
 
 			//fade to nothing
-			if (fadeColor.a < 0){
-				// Runs once the last segment's alpha has gone below zero.
+			if (fadeColor.a <= 0){
+				// Runs once the last segment's alpha has reached zero.
 				for (int i = 0; i < paths.Count; i++){
 					CancelLine(i);
 				}
