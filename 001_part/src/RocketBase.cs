@@ -469,11 +469,12 @@ public class RocketBase : MonoBehaviour
 			ToggleHighlight(true, true);
 			
 			// Bases that are destroyed or spawn one unit per build go straight back to the dimmed
-			// state after their cooldown; iconSprite2 must exist in that case.
+			// state after their cooldown (iconSprite2 is absent when the tile disables icons).
 			if(nuked || (unit != null && unit.OneUnitPerBuild))
 			{
 				HideIcon1(true);
-				iconSprite2.SetColor(new Color(1.0f,1.0f,1.0f,0.5f));
+				if(iconSprite2 != null)
+					iconSprite2.SetColor(new Color(1.0f,1.0f,1.0f,0.5f));
 			}
 		}
 	}
