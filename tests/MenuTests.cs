@@ -131,6 +131,16 @@ public class MenuTests : GameTest
 		Assert.Equal("StorePanel", Panel);
 	}
 
+	// Back to the main panel fades the overlay out; the store brought in again before that ends keeps it on.
+	[Fact]
+	public void StoreBroughtInDuringTheFadeOutKeepsTheOverlay()
+	{
+		Start(4);
+		Play("click StoreButton", "wait 1.5", "click BackButton", "wait 0.5", "click StoreButton", "wait 1.5");
+		Assert.Equal("StorePanel", Panel);
+		Assert.True(TheMenu.ScreenOverlay.gameObject.active);
+	}
+
 	[Fact]
 	public void StoreBuysWithEnoughCreditsOnly()
 	{

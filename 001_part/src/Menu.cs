@@ -121,6 +121,7 @@ public class Menu : MonoBehaviour {
 	
 	public void SetScreenColourFadeIn(Color to, float time) {
 		iTween.Stop(ScreenOverlay.gameObject);
+		CancelInvoke("DisableOverlay");
 		ScreenOverlay.gameObject.active = true;
 		iTween.ColorTo(ScreenOverlay.gameObject, to, time);
 	}
