@@ -38,9 +38,8 @@ public class Dialogue : MonoBehaviour {
 			XmlNode node = doc.SelectSingleNode("/misson/dialogues/" + GameManager.instance.CurrentScore);
 			
 			if(node == null) {
-				// If one asset lacks this score, the rest are skipped and no line starts, but
-				// Finish is still scheduled.
-				return;
+				// An asset without this score has no lines to add; the other assets are still read.
+				continue;
 			}
 			
 			for (int i = 0; i < node.ChildNodes.Count; i++) {

@@ -102,7 +102,9 @@ public class LevelManager {
 	//reload the level
 	public void ReloadLevel()
 	{
-		LoadLevel(currentLevel, currentMission);
+		if (currentLevel < 0)
+			LoadLevel(levelOverride, missionOverride);
+		else LoadLevel(currentLevel, currentMission);
 	}
 
 	//load the currently level using the specified mission switch
