@@ -53,6 +53,7 @@ public class LevelButton : StoreListItem
             {
                 UnityEngine.Debug.Log("COST LESS THAN ZERO");
                 levelDetails.UnlockLevel();
+                locked = false;
             }
             // Selection starts at the furthest mission reached, stepped back by one if that is
             // past the last mission.
@@ -259,9 +260,9 @@ public class LevelButton : StoreListItem
                 }
                 else
                 {
-                    // Otherwise progress is measured against count-1, so reaching the last
-                    // available mission reads 100 %; an available count of 1 divides by zero.
-                    ProgressBar.Value = (float)(missionProgress) / (float)(missionStarCount-1);
+                    // Otherwise progress is measured against count-1 (at least 1), so reaching the
+                    // last available mission reads 100 %; progress past it stays at 100 %.
+                    ProgressBar.Value = UnityEngine.Mathf.Clamp01((float)(missionProgress) / (float)UnityEngine.Mathf.Max(1, missionStarCount-1));
                 }
 
                 if (thisItem.controlState == UIButton.CONTROL_STATE.HIGHLIGHTED)
@@ -349,15 +350,15 @@ public class LevelButton : StoreListItem
     {
         myColour = thisItem.color;
         LevelDetail levelDetails = CoreGame.Instance.LevelManager.Data.Levels[LevelIndex];
-        // Uses the same rule as the right arrow in UpdateMissionStatus, so a click cannot go
-        // further than the arrow allows.
+        // Uses the same rule as the right arrow in UpdateMissionStatus, and the available mission
+        // it moves to must be reached as well, so a click never goes past the progress.
         if (levelDetails!=null && 
             levelDetails.MissionDetails(selectedMission+1)!=null &&
             selectedMission+1<=levelDetails.CurrentMissionProgress)
         {
             int s = FindNextAvailableMission(levelDetails, selectedMission);
 
-            if(selectedMission != s)
+            if(selectedMission != s && s <= levelDetails.CurrentMissionProgress)
             { 
                 selectedMission = s;
                 UnityEngine.Debug.Log("NEXT MISSION = " + selectedMission);
