@@ -46,6 +46,29 @@ public class LevelSelectTests : GameTest
 		Assert.DoesNotContain("NextMissionButton", screens[2]);
 	}
 
+	// Coastline's progress stands at its unavailable Night Hunt (3): the next arrow from No Way Through may not
+	// jump to Foothold (4), which is not reached yet.
+	[Fact]
+	public void NextMissionStopsAtTheProgressPastAnUnavailableMission()
+	{
+		OpenLevelSelect(() => { Levels.Data.Levels[1].UnlockLevel(); Levels.Data.Levels[1].SetCurrentMission(3); });
+		string shown = Play("click LevelItem(Clone) 2", "click PrevMissionButton", "click NextMissionButton", "screen");
+		log.WriteLine(shown);
+		Assert.Contains("MissionText: No Way Through", shown);
+		Assert.DoesNotContain("Foothold", shown);
+	}
+
+	// A locked region that costs nothing is opened as the list shows it: no unlock offer, its progress shown.
+	[Fact]
+	public void LockedRegionOfNoCostShowsUnlocked()
+	{
+		string shown = OpenLevelSelect(() => Levels.Data.Levels[1].UnlockCost = 0) + Play("click LevelItem(Clone) 2", "screen");
+		log.WriteLine(shown);
+		Assert.False(Levels.Data.Levels[1].isLocked);
+		Assert.DoesNotContain("UnlockButton", shown);
+		Assert.Contains("ProgressBarText: 0 %", shown);
+	}
+
 	[Theory]
 	[InlineData(1500, 1500, true)]
 	[InlineData(2500, 500, false)]
@@ -99,6 +122,21 @@ public class LevelSelectTests : GameTest
 		Assert.Contains("InfoMessage: Shoot down the marked enemy missiles.", shown);
 	}
 
+	// A mission loaded by name (no region or mission index) is played again by name.
+	[Fact]
+	public void ReloadPlaysAMissionLoadedByNameAgain()
+	{
+		Start();
+		Levels.LoadLevel("level_2", "mission_destroy_defenses");
+		EngineHost.Run(2);
+		Levels.ReloadLevel();
+		EngineHost.Frame();
+		Assert.Equal("loading", Application.loadedLevelName);
+		Play("wait 2");
+		Assert.Equal("level_2", Application.loadedLevelName);
+		Assert.NotNull(Object.FindObjectOfType(typeof(DestroyDefensesMission)));
+	}
+
 	// The first mission's dialogue: line 1 (0.2 s to 2 s) by Character1, line 2 (from 2 s) by Character2, the
 	// fade at 4 s, the level 2 s later.
 	[Fact]
@@ -118,6 +156,21 @@ public class LevelSelectTests : GameTest
 		Assert.True(Camera.main.GetComponent<FadeInOut>().fading);
 		EngineHost.Run(2);
 		Assert.Equal("level_1", Application.loadedLevelName);
+	}
+
+	// A dialogue asset with no lines for this mission is passed over; the next one's lines still play.
+	[Fact]
+	public void DialogueSkipsAnAssetWithoutThisMissionsLines()
+	{
+		GameManager.instance = null;
+		Start();
+		Levels.LoadLevel(0, 0);
+		EngineHost.Frame();
+		// the scene's dialogue player replaced by one with a first asset of no lines
+		Dialogue shown = (Dialogue)Object.FindObjectOfType(typeof(Dialogue));
+		Object.Destroy(shown.gameObject);
+		new GameObject("Dialogue").AddComponent<Dialogue>().dialogues = new[] { new TextAsset("<misson><dialogues/></misson>"), shown.dialogues[0] };
+		Assert.Contains("BubbleText: Enemy missiles inbound. Man the silos!", Play("wait 0.5", "screen"));
 	}
 
 	[Theory]
