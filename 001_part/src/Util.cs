@@ -66,10 +66,11 @@ public static class Util
 
         // With append set to false, any existing file is overwritten; the serializer is built from
         // the object's runtime type.
-        StreamWriter writer = new StreamWriter(path, false);
-        XmlSerializer serializer = new XmlSerializer(obj.GetType());
-        serializer.Serialize(writer, obj);
-        writer.Close();
+        using (StreamWriter writer = new StreamWriter(path, false))
+        {
+            XmlSerializer serializer = new XmlSerializer(obj.GetType());
+            serializer.Serialize(writer, obj);
+        }
     }
 
     public static object deserializeObjectFromFile(string filename, System.Type type)
@@ -80,10 +81,11 @@ public static class Util
         object returnobj;
         // A missing file makes StreamReader throw, so fileExists can be used to test first; type
         // must match the type that was serialized.
-        StreamReader reader = new StreamReader(path);
-        XmlSerializer serializer = new XmlSerializer(type);
-        returnobj = serializer.Deserialize(reader);
-        reader.Close();
+        using (StreamReader reader = new StreamReader(path))
+        {
+            XmlSerializer serializer = new XmlSerializer(type);
+            returnobj = serializer.Deserialize(reader);
+        }
         return returnobj;
     }
 
