@@ -299,7 +299,7 @@ public class GameManager : MonoBehaviour
 	
 	public int DefaultMission = 0;
 	// the dialogue node (dialogues.xml) of the mission LevelManager is about to play
-	public string CurrentScore { get { return "dialogue" + CoreGame.Instance.LevelManager.CurrentLevelDetail.CurrentMissionDetail.DialogueIndex; } }
+	public string CurrentScore { get { return "dialogue" + CoreGame.Instance.LevelManager.CurrentLevelMission.DialogueIndex; } }
 	
 	public void CheckRepairTutorial(float time)
 	{

@@ -121,9 +121,8 @@ public class LevelManager {
 		// mission 3.
 		currentMission = (mission < 0) ? Data.Levels[currentLevel].CurrentMissionProgress :  mission;
 
-			// The dialogue choice reads the level's saved progress through CurrentMissionDetail,
-			// not the currentMission just set.
-			LevelMission lm = Data.Levels[currentLevel].CurrentMissionDetail;
+			// The dialogue choice reads the currentMission just set (null past the last mission).
+			LevelMission lm = Data.Levels[currentLevel].MissionDetails(currentMission);
 			if(lm!=null && lm.DialogueIndex>=0)
 				Application.LoadLevel("dialogue");
 			else Application.LoadLevel("loading");
