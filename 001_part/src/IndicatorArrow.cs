@@ -73,6 +73,7 @@ public class IndicatorArrow : MonoBehaviour {
 	public void SetTarget(Transform transform) {
 		target = transform;
 		dying = false;
+		CancelInvoke("TryDie");
 		if(fader != null) {
 			fader.Stop();
 			fader = null;

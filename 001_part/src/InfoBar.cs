@@ -194,8 +194,11 @@ public class InfoBar : MonoBehaviour {
 				phases = null;
 			}
 
-			// The slide-out is the point at which the mission actually starts.
-			GameManager.instance.CurrentMission.StartMission();
+			// The slide-out is the point at which the mission actually starts; a briefing from the
+			// level mission alone has no mission script to start.
+			if(GameManager.instance.CurrentMission != null) {
+				GameManager.instance.CurrentMission.StartMission();
+			}
 		}
 	}
 	

@@ -11,6 +11,8 @@ public class MessageBar : MonoBehaviour {
 	[HideInInspector]
 	public bool Moving;
 	bool moved = false;
+	// Where the bar rests while hidden; both moves aim from here, so one cut short adds no drift.
+	private Vector3 restPosition;
 	private AnimatePosition animator;
 
 	// Use this for initialization
@@ -26,15 +28,16 @@ public class MessageBar : MonoBehaviour {
 
 	/// <summary>
 	/// Calling this while already shown only swaps the text, so the bar never climbs past one
-	/// ActiveLocation offset.
+	/// ActiveLocation offset; while it is hiding, it rises again.
 	/// </summary>
 	public void Activate(string txt) {
-		Moving = false;
 		MessageText.Text = txt;
 
-		if (!moved) {
+		if (!moved || Moving) {
+			if (!moved) restPosition = gameObject.transform.position;
+			Moving = false;
 			moved = true;
-			Vector3 pos = gameObject.transform.position;
+			Vector3 pos = restPosition;
 			pos.y += ActiveLocation;
 
 			// Stopping the running animation keeps an earlier hide callback from resetting moved
@@ -66,8 +69,7 @@ public class MessageBar : MonoBehaviour {
 		MessageText.Text = string.Empty;
 
 		if (moved) {
-			Vector3 pos = gameObject.transform.position;
-			pos.y -= ActiveLocation;
+			Vector3 pos = restPosition;
 
 			Moving = true;
 

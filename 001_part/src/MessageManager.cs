@@ -38,8 +38,6 @@ public class MessageManager : MonoBehaviour {
 			CancelInvoke("HideMessage");
 			Invoke("HideMessage", message.Time);
 		}
-
-		inloop = false;
 	}
 
 	void HideMessage() {
