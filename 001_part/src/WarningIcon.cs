@@ -52,6 +52,8 @@ public class WarningIcon : MonoBehaviour
 
         // With the default values, Expire runs 2 seconds after Reset: a 1 second delay plus a 1
         // second fade.
+        // An earlier Reset's Expire is dropped, so it does not cut this warning short.
+        this.CancelInvoke("Expire");
         this.Invoke("Expire", FadeDuration + FadeDelay);
 
         GameManager.instance.Sounds.PlaySound(ESoundEffect.WARNING, audio);
