@@ -45,7 +45,8 @@ public class HudTests : GameTest
 		Assert.Equal("Cooling", Bar.GetComponent<SpriteText>().Text);
 	}
 
-	// A level mission whose scene holds no mission script: its briefing shows and slides out without a fault.
+	// A level mission whose scene holds no mission script: its briefing shows and slides out, and its supply plane
+	// comes, without a fault.
 	[Fact]
 	public void BriefingWithNoMissionScriptSlidesOut()
 	{
@@ -56,11 +57,13 @@ public class HudTests : GameTest
 		TextWriter output = Console.Out;
 		Console.SetOut(log);
 		string briefing;
-		try { briefing = Enter("mission_drill"); }
+		try { briefing = Enter("mission_drill"); EngineHost.Run(40); }
 		finally { Console.SetOut(output); }
 		Assert.Contains("Watch the sky.", briefing);
 		Assert.False(GameManager.instance.gui.Info.gameObject.active);
 		Assert.DoesNotContain("at InfoBar.", log.ToString());
+		// the supply plane of such a level comes as for any mission
+		Assert.DoesNotContain("at SupplyManager.", log.ToString());
 	}
 
 	// An arrow given a new target while it fades out stays up, on that target.

@@ -108,7 +108,9 @@ public class SupplyManager : MonoBehaviour
 
     void SpawnSupplyPlane()
     {
-        if (GameManager.instance.CurrentMission.AllowSupplyPlane == false || GameManager.instance.GameEnded)
+        // A level mission with no mission script allows the plane, as a Mission does by default.
+        Mission mission = GameManager.instance.CurrentMission;
+        if ((mission != null && mission.AllowSupplyPlane == false) || GameManager.instance.GameEnded)
         {
             return;
         }
