@@ -1,5 +1,6 @@
 // Level features (warp orbs, barriers, the explosion ring, enemy boost/split, passing zone, auto launcher), the
-// camera (pinch zoom, fitting to the screen) and the orientation layouts, tried in the example's level scenes.
+// splitter's and teleporter's taps, the camera (pinch zoom, fitting to the screen) and the orientation layouts,
+// tried in the example's level scenes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +36,17 @@ public class FeatureTests : GameTest
 		r.MoveTo(to);
 		return r;
 	}
+
+	// A missile of a bought type, built on the right-hand silo and launched along a drag from it.
+	static Missile Launch(EPurchaseID id, string button, string drag)
+	{
+		Begin("level_2", "mission_destroy_defenses", () => CoreGame.Instance.GameData.AddPurchase(id));
+		Play("click " + button, "touch 415,116", "wait 4", "touch 415,116 " + drag);
+		return All<Missile>().Single(m => m.TeamID == 0);
+	}
+
+	// The turn from angle a to angle b in degrees, from -180 to 180.
+	static float Turn(float a, float b) { return ((b - a) % 360 + 540) % 360 - 180; }
 
 	[Fact]
 	public void WarpGeneratorSpawnsOrbsThatDriftPulseTrailAndExpireAndRegrowsAfterANuke()
@@ -120,6 +132,40 @@ public class FeatureTests : GameTest
 		Rocket[] parts = All<Rocket>().Where(r => r.name.StartsWith("EnemyMissile") && (r.transform.position - splitter.transform.position).magnitude < 30).ToArray();
 		Assert.Equal(2, parts.Length);
 		Assert.Equal(60, Math.Abs(((parts[0].transform.eulerAngles.z - parts[1].transform.eulerAngles.z) % 360 + 540) % 360 - 180), 1);
+	}
+
+	// Two fingers down away from the missiles tap the last launched splitter and hold it: one aim shows, its lines
+	// swing out and back and out again, and on release the three parts fan out as wide as the lines stand.
+	[Fact]
+	public void RemotelyHeldSplitterAimsOnceAndFansOutAlongItsSwingingLines()
+	{
+		Missile m = Launch(EPurchaseID.MISSILE_2, "SplitterButton", "415,300 415,500");
+		Touch a = new Touch(0, new Vector2(100, 600), TouchPhase.Began), b = new Touch(1, new Vector2(150, 650), TouchPhase.Began);
+		Transform[] lines = null;
+		for (int i = 0; i < 150; i++, a.phase = b.phase = TouchPhase.Stationary)
+		{
+			EngineHost.SetTouches(a, b);
+			EngineHost.Frame();
+			lines = All<Transform>().Where(t => t.name == "SplitLine(Clone)").ToArray();
+		}
+		Assert.Equal(2, lines.Length);
+		float aim = lines.Max(t => Turn(0, t.localEulerAngles.z));
+		a.phase = b.phase = TouchPhase.Ended;
+		EngineHost.SetTouches(a, b);
+		EngineHost.Frame();
+		float[] fan = All<Rocket>().Where(r => r.name.StartsWith("SplitPart")).Select(r => Turn(m.transform.eulerAngles.z, r.transform.eulerAngles.z)).OrderBy(z => z).ToArray();
+		Assert.Equal(3, fan.Length);
+		Assert.True(aim < 45 && Math.Abs(fan[2] - aim) < 5 && Math.Abs(fan[0] + aim) < 5, aim + ": " + string.Join(" ", fan));
+	}
+
+	// A teleporter tapped from afar jumps toward the end of the path it flies, here round a corner.
+	[Fact]
+	public void TappedTeleporterAimsAtTheEndOfItsPath()
+	{
+		Missile m = Launch(EPurchaseID.MISSILE_3, "TeleporterButton", "415,180 445,180");
+		Vector3 end = Camera.main.ScreenToWorldPoint(new Vector3(445, 180, 0)) - m.transform.position;
+		Play("touch 100,600");
+		Assert.InRange(Turn(Mathf.Atan2(end.y, end.x) * Mathf.Rad2Deg, Mathf.Atan2(m.Direction.y, m.Direction.x) * Mathf.Rad2Deg), -3, 3);
 	}
 
 	[Fact]

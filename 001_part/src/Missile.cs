@@ -361,8 +361,9 @@ public class Missile : Unit
     private IEnumerator WaitToSplit()
     {
         yield return new WaitForSeconds(this.SplitTouchTimeThreshold);
-        // The check on this covers a missile destroyed during the wait.
-        if (this != null && this.splitTouch != null)
+        // The check on this covers a missile destroyed during the wait; a second tap during the
+        // wait starts a second wait, and only the first of them starts the split.
+        if (this != null && this.splitTouch != null && !this.splitWaiting && !this.splitting)
         {
             this.splitWaiting = true;
             GameManager.instance.TapUsed[(int)PuchaseID] = true;

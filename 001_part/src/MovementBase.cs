@@ -365,11 +365,11 @@ public class MovementBase : MonoBehaviour {
     }
 
     /// <summary>
-    /// Requires a path; throws on null and on a length of 0.
+    /// Requires a path; throws on null. pathLength is the index of the last point.
     /// </summary>
     public Vector3 GetPathEnd()
     {
-        return path[pathLength - 1];
+        return path[pathLength];
     }
 
      public void SetDirection(Vector3 dir)

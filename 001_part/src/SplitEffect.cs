@@ -8,8 +8,8 @@ public class SplitEffect : MonoBehaviour
 	public float MaxSplitAngle = 90;
 	
 	/// <summary>
-	/// The angle grows linearly from 0 to MaxSplitAngle over LineLife, based on the first line's
-	/// elapsed animation time.
+	/// The angle grows linearly from 0 to MaxSplitAngle over LineLife, based on the elapsed time
+	/// of the first line's current swing, and falls back the same way on a return swing.
 	/// </summary>
 	public float SplitAngle {
 		get {
@@ -17,7 +17,8 @@ public class SplitEffect : MonoBehaviour
 			{
 				return DefaultSplitAngle;
 			}
-			return MaxSplitAngle / LineLife * line1Anim.ElapsedTime;
+			float angle = MaxSplitAngle / LineLife * line1Anim.ElapsedTime;
+			return reversed ? MaxSplitAngle - angle : angle;
 		}
 	}
 	
@@ -98,8 +99,8 @@ public class SplitEffect : MonoBehaviour
 		// indefinitely until Stop.
 		reversed = !reversed;
 		
-		AnimateRotation.Do(line1, EZAnimation.ANIM_MODE.By, new Vector3(0, 0, reversed ? MaxSplitAngle : 0), new Vector3(0, 0, reversed ? 0 : MaxSplitAngle), EZAnimation.linear, LineLife - .1f, 0, null, BounceAnim);
-		AnimateRotation.Do(line2, EZAnimation.ANIM_MODE.By, new Vector3(0, 0, reversed ? -MaxSplitAngle : 0), new Vector3(0, 0, reversed ? 0 : -MaxSplitAngle), EZAnimation.linear, LineLife - .1f, 0, null, null);
+		line1Anim = AnimateRotation.Do(line1, EZAnimation.ANIM_MODE.By, new Vector3(0, 0, reversed ? MaxSplitAngle : 0), new Vector3(0, 0, reversed ? 0 : MaxSplitAngle), EZAnimation.linear, LineLife - .1f, 0, null, BounceAnim);
+		line2Anim = AnimateRotation.Do(line2, EZAnimation.ANIM_MODE.By, new Vector3(0, 0, reversed ? -MaxSplitAngle : 0), new Vector3(0, 0, reversed ? 0 : -MaxSplitAngle), EZAnimation.linear, LineLife - .1f, 0, null, null);
 	}
 	
 	public void Split()
