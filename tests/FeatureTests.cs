@@ -82,6 +82,24 @@ public class FeatureTests : GameTest
 		Assert.NotEmpty(All<Warp>().Except(before));
 	}
 
+	// A new orb heads for a point on the centre line; an orb swallows a player's missile even with impacts left.
+	[Fact]
+	public void WarpOrbHeadsForTheCentreLineAndSwallowsAMissileWithImpactsLeft()
+	{
+		Begin("level_3", "mission_survive_all");
+		for (int i = 0; i < 100 && All<Warp>().Length == 0; i++) EngineHost.Frame(0.1f);
+		Warp warp = All<Warp>().Single();
+		Vector3 from = warp.transform.position;
+		UnityEngine.Object.Instantiate(All<WarpGenerator>()[0].WarpPrefab, new Vector3(0, -30, 0), Quaternion.identity);
+		Rocket m = Rocket.ActivateRocket(GameManager.instance.unitManager.RocketPrefabs[0].RocketPrefab, new Vector3(-20, -30, 0), 0, -1, 1f);
+		m.ImpactCount = 1;
+		m.SetInitialDirection(Vector3.right);
+		m.MoveTo(new Vector3(100, -30, 0));
+		Run(1.5f);
+		Assert.True((warp.transform.position - from).normalized.x < -0.5f, from + " to " + warp.transform.position);
+		Assert.False(m.gameObject.active, "swallowed");
+	}
+
 	[Fact]
 	public void BarrierDarkensWithEachHitAndOnItsLastPaysRewardAndScore()
 	{

@@ -419,6 +419,8 @@ public class Missile : Unit
             if (this.transform.localScale.x <= 0.0f)
             {
                 this.transform.localScale = new Vector3(0,0,1);
+                // A warp takes the missile whatever impacts it has left.
+                this.ImpactCount = 0;
                 Explode(false);
                 warped = false;
             }

@@ -96,9 +96,8 @@ public class Warp : MonoBehaviour {
 		// Duration scales with distance, so the orb keeps about Speed units per second; e.g. 200
 		// units at Speed 2 takes 100 s.
 		float timeToTarget = (pos - gameObject.transform.position).magnitude / Speed;
-		// In By mode the target is added to the current position, so pos acts as an offset, not a
-		// world point.
-		posAnim = AnimatePosition.Do(gameObject, EZAnimation.ANIM_MODE.By, pos, EZAnimation.quadraticInOut, timeToTarget, 0.0f, null, new EZAnimation.CompletionDelegate(ReachedTarget));
+		// pos is a world point; the orb has no parent, so its local position is its world position.
+		posAnim = AnimatePosition.Do(gameObject, EZAnimation.ANIM_MODE.To, pos, EZAnimation.quadraticInOut, timeToTarget, 0.0f, null, new EZAnimation.CompletionDelegate(ReachedTarget));
 	}
 	
 	void PickRandomTarget() {
