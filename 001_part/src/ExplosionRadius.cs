@@ -57,11 +57,12 @@ public class ExplosionRadius : MonoBehaviour
 	
 	public void StartPulse(Vector3 pos, float radius, float speed, float duration)
 	{
-		// A new pulse cancels the pending stop from the previous one so the ring is not hidden
-		// early.
+		// A new pulse cancels the pending stop and the loop of the previous one, so the ring is
+		// not hidden early and only one loop sets its alpha.
 		if (pulsing)
 		{
 			CancelInvoke("StopPulse"); 
+			StopAllCoroutines();
 		}
 		Hide(false);
 		

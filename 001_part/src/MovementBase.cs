@@ -280,8 +280,8 @@ public class MovementBase : MonoBehaviour {
                 target.z = GameLayers.MISSILE_DEPTH;
                 transform.position = target;
 
-                // leftPath set together with a pathStep below pathLength means a new path arrived
-                // after the old one ran out, so the missile rejoins it.
+                // leftPath set together with a pathStep below pathLength means UpdatePath grew the
+                // path after the missile ran past its old end, so the missile rejoins it.
                 if (leftPath && pathStep < pathLength)
                 {
                     turning = 10f;
@@ -412,6 +412,7 @@ public class MovementBase : MonoBehaviour {
         pathStep = 0;
         path = _path;
         pathLength = len - 1;
+        leftPath = false;
 
 		lastPos = transform.position;
 
@@ -498,8 +499,8 @@ public class MovementBase : MonoBehaviour {
         Vector3 newDir = Vector3.Reflect(dir, collision.contacts[0].normal);
 
         Stop();
-        this.turning = 15.0f;
         MoveTo(transform.position + newDir * 2.0f * rocketSpeed);
+        this.turning = 15.0f;
     }
 
 	public void SetInitialDirection(Vector3 dir)
