@@ -197,6 +197,10 @@ public class PauseTutorialTests : GameTest
 	public void ALostSiloBringsTheRepairSlide()
 	{
 		EnterAfterTutorial("level_1", "mission_defend_base");
+		CoreGame.Instance.GameData.TutorialComplete(SaveGameData.ETutorial.SUPPLY_PLANE, true);
+		// the launch slide, the last before it, comes and goes
+		Until(() => All<LaunchTutorialScreen>().Length == 1);
+		Until(() => All<TutorialScreen>().Length == 0);
 		GameManager.instance.PlayerTeam.Bases[0].TryNuke();
 		EngineHost.Run(9);
 		Assert.Empty(All<RepairTutorialScreen>());
@@ -204,6 +208,42 @@ public class PauseTutorialTests : GameTest
 		EngineHost.Frame();
 		// a pair of arrows on each destroyed silo: the one lost and the one the region starts with
 		Assert.Equal(4, ArrowsAt("Silo"));
+		// it stays its time, though the slide before it came long ago
+		EngineHost.Run(1);
+		Assert.Single(All<RepairTutorialScreen>());
+	}
+
+	// The first crate, dropped after the game is lost, shows no slide and still goes after its time.
+	[Fact]
+	public void ACrateDroppedAfterTheGameEndedStillGoes()
+	{
+		EnterAfterTutorial("level_1", "mission_defend_base");
+		GameManager.instance.SupplyManager.CallForSupplies();
+		foreach (RocketBase b in GameManager.instance.PlayerTeam.Bases) b.TryNuke();
+		Until(() => GameManager.instance.GameEnded);
+		Assert.Empty(All<Goodies>());
+		Until(() => All<Goodies>().Length == 1);
+		EngineHost.Run(11);
+		Assert.Empty(All<Goodies>());
+		Assert.Empty(All<TutorialScreen>());
+	}
+
+	// The last missile getting through while the next mission's banner is up still fails the passing mission.
+	[Fact]
+	public void TheLastMissileThroughUnderTheNextMissionsBannerFailsTheMission()
+	{
+		EnterAfterTutorial("level_2", "mission_prevent_passing");
+		PreventPassingMission passing = All<PreventPassingMission>()[0];
+		Vector3 gate = All<PassingTigger>()[0].transform.position;
+		void Push()
+		{
+			foreach (Missile m in All<Missile>())
+				if (m.TeamID != 0 && !(m is Barrier)) m.transform.position = gate;
+		}
+		Until(() => { Push(); return GameManager.instance.gui.LifeBar.LifeCountText.Text == "1"; });
+		GameManager.instance.NextMission(new GameObject("NextMission").AddComponent<Mission>());
+		Until(() => { Push(); return passing.Status == EMissionStatus.FAILED; });
+		Assert.True(GameManager.instance.GameEnded);
 	}
 
 	[Fact]

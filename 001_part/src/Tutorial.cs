@@ -732,8 +732,7 @@ public class Tutorial : MonoBehaviour
     }
 
     /// <summary>
-    /// Relies on ShowSlide setting currentSlide now; if the slide is queued behind the info panel,
-    /// the highlight goes on the previous slide.
+    /// The highlight goes on the slide once ShowSlide has shown it (see HighlightSlide).
     /// </summary>
     public void ShowGoodiesSlide(Transform goodies)
     {
@@ -743,14 +742,42 @@ public class Tutorial : MonoBehaviour
 	        CoreGame.Instance.GameData.TutorialComplete(SaveGameData.ETutorial.GOODIES, true);
 
 	        ShowSlide(GoodiesPrefab);
-	        currentSlide.GetComponent<HighlightedTutorialScreen>().SetHighlight(goodies);
+	        HighlightSlide(delegate(HighlightedTutorialScreen slide) { slide.SetHighlight(goodies); });
         }
     }
 
     public void ShowMissionFailedSlide(Transform highlightPos, Vector2 highlightSize, string message)
     {
         ShowSlide(MissionFailedPrefab);
-        currentSlide.GetComponent<HighlightedTutorialScreen>().SetHighlight(highlightPos, highlightSize, message);
+        HighlightSlide(delegate(HighlightedTutorialScreen slide) { slide.SetHighlight(highlightPos, highlightSize, message); });
+    }
+
+    /// <summary>
+    /// Highlights the slide ShowSlide has just shown; one queued behind the info panel is
+    /// highlighted after ReadyToShowSlide, called back before this, has shown it. Once the game
+    /// has ended ShowSlide shows nothing, so nothing is highlighted.
+    /// </summary>
+    private void HighlightSlide(System.Action<HighlightedTutorialScreen> highlight)
+    {
+        if (GameManager.instance.GameEnded)
+        {
+            return;
+        }
+
+        if (GameManager.instance.gui.Info.gameObject.active == true)
+        {
+            GameManager.instance.gui.Info.ForceInterrupt(delegate
+            {
+                if (!GameManager.instance.GameEnded)
+                {
+                    highlight(currentSlide.GetComponent<HighlightedTutorialScreen>());
+                }
+            });
+        }
+        else
+        {
+            highlight(currentSlide.GetComponent<HighlightedTutorialScreen>());
+        }
     }
 
     // Used when queueing up tutorials to appear when slower tutorials are finished reading
@@ -785,8 +812,9 @@ public class Tutorial : MonoBehaviour
 
     public void ShowHighlightedMessage(Vector3 pos, Vector2 size, string msg)
     {
-        // Stop any other highlighted slides that are still waiting for an interrupt to complete
-        StopCoroutine("WaitThenHighlight");
+        // Stop any other highlighted slides that are still waiting for an interrupt to complete;
+        // WaitThenHighlight, started from an enumerator, is this script's only coroutine
+        StopAllCoroutines();
 
         if(GameManager.instance.gui.Info.gameObject.active == true)
         {
@@ -796,8 +824,8 @@ public class Tutorial : MonoBehaviour
         {
             EnableHightlight(pos, size);
 
-            // Unlike the queued path, this path checks for an empty message rather than null.
-            if(msg != string.Empty)
+            // A null or empty message shows no text.
+            if(!string.IsNullOrEmpty(msg))
             {
                 TutorialText.Hide(false);
                 TutorialText.Text = msg;
