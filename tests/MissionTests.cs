@@ -45,11 +45,11 @@ public class MissionTests : GameTest
 		return Play("screen");
 	}
 
-	// The player's interceptors: each enemy missile past the middle of the field is hit.
-	static void Intercept(GameManager g)
+	// The player's interceptors: each enemy missile past the middle of the field (or the line given) is hit.
+	static void Intercept(GameManager g, float line = 0)
 	{
 		foreach (Missile m in UnityEngine.Object.FindObjectsOfType(typeof(Missile)))
-			if (m.TeamID != g.PlayerID && !(m is Barrier) && m.transform.position.x < 0 && m.Explode(false))
+			if (m.TeamID != g.PlayerID && !(m is Barrier) && m.transform.position.x < line && m.Explode(false))
 				g.PlayerTeam.KilledUnit(m, false);
 	}
 
@@ -102,6 +102,36 @@ public class MissionTests : GameTest
 		Assert.Contains("GameOverText: VICTORY!", screen);
 		Assert.NotEqual(EMissionStatus.FAILED, m.Status);
 		Assert.Equal(beforeTheAttackEnds, g.PlayerTeam.KillCount < units);
+	}
+
+	// Waves shot down as they launch, a wave of two kinds of missile among them, count as survived.
+	[Fact]
+	public void WavesShotDownWhileStillLaunchingCountAsSurvived()
+	{
+		GameManager g = Begin(0, 2);
+		int units = g.UnitCount;
+		Assert.Contains("GameOverText: VICTORY!", PlayOut(() => Intercept(g, 1000)));
+		Assert.True(g.PlayerTeam.KillCount < units);
+	}
+
+	// An attack fired from the enemy's silos, its waves larger than the silos, comes in whole.
+	[Fact]
+	public void AttackFromTheEnemySilosComesInWhole()
+	{
+		GameManager g = Begin(2, 0, () => Find<PhaseManager>().ControlTeam = GameObject.Find("EnemyTeam").GetComponent<Team>());
+		Assert.Contains("GameOverText: VICTORY!", PlayOut(() => Intercept(g)));
+	}
+
+	// A wave skipped once the countdown to it has run out still comes, and the waves go on.
+	[Fact]
+	public void WaveSkippedAfterTheCountdownRanOutComes()
+	{
+		GameManager g = Begin(0, 0);
+		Func<string> label = () => g.gui.Player1.WaveLabel.Text;
+		for (int i = 0; i < 800 && !(label() == "2 of 4" && g.gui.Player1.CountdownText.Text == "--"); i++) { Intercept(g); Play("wait 0.05"); }
+		Play("click SkipWaveButton");
+		for (int i = 0; i < 100 && label() == "2 of 4"; i++) { Intercept(g); Wait(0.1f); }
+		Assert.Equal("3 of 4", label());
 	}
 
 	[Theory]

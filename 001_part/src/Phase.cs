@@ -55,9 +55,10 @@ public class Phase : MonoBehaviour
 	IEnumerator SpawnWithDelay(int phaseIndex, LaunchCount c, List<RocketBase> bases)
 	{
 		int spawnedCount = 0;
+		int wave = spawnCounts.Count - 1;
 		for(int i = 0; i < c.Count; i++)
 		{
-			RocketBase b = bases != null ? bases[i] : null;
+			RocketBase b = bases != null ? bases[i % bases.Count] : null;
 			Vector3 pos = transform.position;
 			if(b == null)
 			{
@@ -150,7 +151,7 @@ public class Phase : MonoBehaviour
 				yield return new WaitForSeconds(delay);
 			}
 		}
-		spawnCounts.Add(spawnedCount);
+		spawnCounts[wave] -= c.Count - spawnedCount;
 	}
 	public int UnitCount()
 	{
@@ -164,6 +165,8 @@ public class Phase : MonoBehaviour
 	}
 	public void Spawn(Team team, int phaseIndex)
 	{
+		// one count per wave, of its units still to come or alive: kills and units not launched take it down
+		spawnCounts.Add(UnitCount());
 		foreach(LaunchCount c in UnitsToLaunch)
 		{
 			StartCoroutine(SpawnWithDelay(phaseIndex, c, team == null ? null : team.Bases));
@@ -203,7 +206,7 @@ public class Phase : MonoBehaviour
 	}
 	public int SpawnedUnitCount(int index)
 	{
-		// a wave still spawning has no count yet: all of it is still to come
+		// a wave not spawned yet has no count: all of it is still to come
 		if(index<spawnCounts.Count)
 			return spawnCounts[index];
 		return UnitCount();

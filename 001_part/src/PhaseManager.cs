@@ -340,6 +340,9 @@ public class PhaseManager : MonoBehaviour
 		{
 			StopCoroutine("StartWaves");
 			StartCoroutine("StartWaves");
+			// the restart waits on the countdown from the start time: run it again if it has already ended
+			if(!updatingText)
+				StartCoroutine(UpdateText());
 		}
 	}
 	
