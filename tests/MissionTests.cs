@@ -1,5 +1,6 @@
 // Every mission type's rules, the game over screen, continue and replay: each mission loaded as the level select loads it.
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -254,6 +255,18 @@ public class MissionTests : GameTest
 		GameManager again = Started();
 		Assert.NotSame(g, again);
 		Assert.IsType<DestroyEnemyBasesMission>(again.CurrentMission);
+	}
+
+	// The repair mission played again leaves no listener of its last game behind.
+	[Fact]
+	public void RepairMissionPlayedAgainLeavesNoListenerBehind()
+	{
+		GameManager g = Begin(0, 4);
+		PlayOut(() => Win(g));
+		CoreGame.Instance.LevelManager.LoadLevel(0, 4);
+		Started();
+		Delegate repaired = (Delegate)typeof(RocketBase).GetField("RepairedBaseEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		Assert.DoesNotContain(repaired.GetInvocationList(), h => (UnityEngine.Object)h.Target == null);
 	}
 
 	[Theory]

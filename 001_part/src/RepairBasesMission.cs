@@ -39,6 +39,10 @@ public class RepairBasesMission : Mission {
 	void Update () {
 	}
 
+	void OnDestroy() {
+		RocketBase.RepairedBaseEvent -= RepairedBase;
+	}
+
 	/// <summary>
 	/// Checks every tracked base on each repair, so the order of repairs does not matter.
 	/// </summary>
