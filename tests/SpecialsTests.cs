@@ -149,6 +149,21 @@ public class SpecialsTests : GameTest
 		Assert.True(enemySupply.IsInvoking("SpawnSupplyPlane"));
 	}
 
+	// A missile takes any sprite of its team's set, the last one too.
+	[Fact]
+	public void MissileSpritesComeFromTheWholeSet()
+	{
+		InLevel("level_1", "mission_defend_base");
+		UnitManager units = GameManager.instance.unitManager;
+		UnitManager.SpriteArray set = units.RocketSprites[0].TeamSpriteArray[0];
+		set.Sprites = new[] { set.Sprites[0], set.Sprites[0], set.Sprites[0] };
+		set.InitPools(2);
+		int index = 0;
+		for (int i = 0; i < 20 && index != 2; i++)
+			units.SpawnSprite(EPurchaseID.NONE, 0, Vector3.zero, Quaternion.identity, out index);
+		Assert.Equal(2, index);
+	}
+
 	[Fact]
 	public void TappedEnergyOrbHoldsBackTheWavesUntilItRecharges()
 	{

@@ -178,7 +178,7 @@ public class UnitManager : MonoBehaviour
         // team list directly, so it must lie within TeamSpriteArray.
         SpriteArray a = spriteDictionary[id].TeamSpriteArray[teamID];
 
-        spriteIndex = Random.Range(0, a.Sprites.Length-1);
+        spriteIndex = Random.Range(0, a.Sprites.Length);
 
         // An empty sprite array returns null here, before any pool is touched.
         if (spriteIndex < 0 || a.Sprites.Length == 0)
