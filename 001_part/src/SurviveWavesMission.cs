@@ -22,6 +22,7 @@ public class SurviveWavesMission : Mission {
 	}
 
 	public void KilledUnit(Team team, Unit u) {
+		if (status != EMissionStatus.ACTIVE) return;
 		if (team.TeamId != GameManager.instance.PlayerID) return;
 
 		// One kill event can close several waves; counting stops at the current phase or the first

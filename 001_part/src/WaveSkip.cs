@@ -50,6 +50,10 @@ public class WaveSkip : MonoBehaviour {
 		TimeManager.TimeScaleChangeEvent += UpdateText;
 	}
 	
+	void OnDestroy() {
+		TimeManager.TimeScaleChangeEvent -= UpdateText;
+	}
+	
 	TouchTracker timeTracker = null;
 	// Update is called once per frame
 	void Update () {
