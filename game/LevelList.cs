@@ -4,25 +4,25 @@
 public class LevelList : StoreScrollList
 {
     public UnityEngine.GameObject LevelItem;
-    private UIScrollList myScrolllList;
+    private UIScrollList scrollList;
 
     public override void BuildList()
     {
-        myScrolllList = this.GetComponent<UIScrollList>();
+        scrollList = this.GetComponent<UIScrollList>();
 
         for (int i = 0; i < CoreGame.Instance.LevelManager.Data.Levels.Count; ++i)
         {
-            UIListItem temp = (UIListItem)myScrolllList.CreateItem(LevelItem);
+            UIListItem item = (UIListItem)scrollList.CreateItem(LevelItem);
 
-            LevelButton button = temp.gameObject.GetComponent<LevelButton>();
+            LevelButton button = item.gameObject.GetComponent<LevelButton>();
             // LevelIndex must be set before activation so Init reads the right level.
             button.LevelIndex = i;
             // All four child buttons are tied to the list; each prefab must have them, or this
             // throws.
-            button.LaunchButton.SetList(myScrolllList);
-            button.UnlockButton.SetList(myScrolllList);
-            button.NextMissionButton.SetList(myScrolllList);
-            button.PrevMissionButton.SetList(myScrolllList);
+            button.LaunchButton.SetList(scrollList);
+            button.UnlockButton.SetList(scrollList);
+            button.NextMissionButton.SetList(scrollList);
+            button.PrevMissionButton.SetList(scrollList);
             storeItems.Add(button);
         }
 
@@ -30,7 +30,7 @@ public class LevelList : StoreScrollList
 
         UpdateAll();
 
-        myScrolllList.RepositionItems();
+        scrollList.RepositionItems();
     }
 
     public void UnlockAll()
@@ -39,13 +39,13 @@ public class LevelList : StoreScrollList
 
         for (int i = 0; i < storeItems.Count; i++)
         {
-            LevelButton temp = (LevelButton)storeItems[i];
+            LevelButton button = (LevelButton)storeItems[i];
             // Passes free as true so each button unlocks without charging.
-            temp.DoUnlockItem(true);
+            button.DoUnlockItem(true);
         }
 
         UpdateAll();
-        myScrolllList.RepositionItems();
+        scrollList.RepositionItems();
     }
     #region UI Helpers
     public override void UpdateAll()
@@ -55,14 +55,14 @@ public class LevelList : StoreScrollList
 
     public LevelButton SelectedItem()
     {
-        if (myScrolllList == null)
+        if (scrollList == null)
         {
-            myScrolllList = this.GetComponent<UIScrollList>();
+            scrollList = this.GetComponent<UIScrollList>();
         }
 
-        if (myScrolllList.SelectedItem != null)
+        if (scrollList.SelectedItem != null)
         {
-            return myScrolllList.SelectedItem.gameObject.GetComponent<LevelButton>();
+            return scrollList.SelectedItem.gameObject.GetComponent<LevelButton>();
         }
 
         return null;
