@@ -48,24 +48,24 @@ public class Dialogue : MonoBehaviour {
 				DialoguePart part = new DialoguePart();
 				// Drops the first character of the attribute before looking up the speaker object
 				// by name.
-				string p = attr.Value.Remove(0, 1);
-				part.Target = FindTarget(p);
+				string targetName = attr.Value.Remove(0, 1);
+				part.Target = FindTarget(targetName);
 				// Each line's children are read by position: text, delay, duration, bounce.
-				XmlNode childNode3  = node.ChildNodes[i].ChildNodes[0];
-				part.Text = childNode3.InnerText;
-				XmlNode childNode2 = node.ChildNodes[i].ChildNodes[1];
-				part.Delay = float.Parse(childNode2.InnerText);
-				XmlNode childNode1 = node.ChildNodes[i].ChildNodes[2];
-				part.Duration = float.Parse(childNode1.InnerText);
-				XmlNode childNode4 = node.ChildNodes[i].ChildNodes[3];
-				part.UseBounce = bool.Parse(childNode4.InnerText);
+				XmlNode textNode  = node.ChildNodes[i].ChildNodes[0];
+				part.Text = textNode.InnerText;
+				XmlNode delayNode = node.ChildNodes[i].ChildNodes[1];
+				part.Delay = float.Parse(delayNode.InnerText);
+				XmlNode durationNode = node.ChildNodes[i].ChildNodes[2];
+				part.Duration = float.Parse(durationNode.InnerText);
+				XmlNode bounceNode = node.ChildNodes[i].ChildNodes[3];
+				part.UseBounce = bool.Parse(bounceNode.InnerText);
 				
 				parts.Add(part);
 				}
 				
 				if((node as XmlElement).HasAttribute("nextscene")) {
-					XmlAttribute children = (node as XmlElement).GetAttributeNode("nextscene");
-					NextScene = children.Value;
+					XmlAttribute nextSceneAttr = (node as XmlElement).GetAttributeNode("nextscene");
+					NextScene = nextSceneAttr.Value;
 					
 				}
 		}
@@ -78,9 +78,9 @@ public class Dialogue : MonoBehaviour {
 		}
 	}
 	
-	Character FindTarget(string p) {
+	Character FindTarget(string targetName) {
 	
-		return GameObject.Find(p).GetComponent<Character>();
+		return GameObject.Find(targetName).GetComponent<Character>();
 	
 	}
 	
