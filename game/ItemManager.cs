@@ -45,17 +45,17 @@ public class ItemManager : MonoBehaviour
 
 	void ShowPickupIcon(PackedSprite iconPrefab, Transform t)
 	{
-		PackedSprite nukeIcon = (PackedSprite)Instantiate(iconPrefab, t.position, Quaternion.identity);
+		PackedSprite icon = (PackedSprite)Instantiate(iconPrefab, t.position, Quaternion.identity);
 		float time = 1f;
-		AnimateScale.Do(nukeIcon.gameObject, EZAnimation.ANIM_MODE.To, new Vector3(5,5,5), new EZAnimation.Interpolator(EZAnimation.linear), time, 0f, null, null);
-		FadeSprite.Do(nukeIcon, EZAnimation.ANIM_MODE.To, Color.clear, new EZAnimation.Interpolator(EZAnimation.linear), time/2, time/2, null, null);
-		Destroy(nukeIcon.gameObject, time + 0.1f);
+		AnimateScale.Do(icon.gameObject, EZAnimation.ANIM_MODE.To, new Vector3(5,5,5), new EZAnimation.Interpolator(EZAnimation.linear), time, 0f, null, null);
+		FadeSprite.Do(icon, EZAnimation.ANIM_MODE.To, Color.clear, new EZAnimation.Interpolator(EZAnimation.linear), time/2, time/2, null, null);
+		Destroy(icon.gameObject, time + 0.1f);
 	}
 
 	public void RandomPickup(Transform t)
 	{
 		EPickupType type = (EPickupType)UnityEngine.Random.Range(0, (int)EPickupType.MAX_COUNT - 1);
-		bool CashBonus = false;
+		bool itemGiven = false;
 		switch(type)
 		{
 		case EPickupType.NUKE:
@@ -64,7 +64,7 @@ public class ItemManager : MonoBehaviour
 			{
 				ShowPickupIcon(NukeIconPrefab, t);
 				NukeButton.Activate(true);
-				CashBonus= true;
+				itemGiven= true;
 			}
 		}
 		break;
@@ -75,7 +75,7 @@ public class ItemManager : MonoBehaviour
 			{
 				ShowPickupIcon(RepairIconPrefab, t);
 				RepairButton.Activate(true);
-				CashBonus = true;
+				itemGiven = true;
 			}
 		}
 		break;
@@ -86,12 +86,12 @@ public class ItemManager : MonoBehaviour
 			{
 				ShowPickupIcon(ResetIconPrefab, t);
 				ResetButton.Activate(true);
-				CashBonus= true;
+				itemGiven= true;
 			}
 		}
 		break;
 		}
-		if(!CashBonus)
+		if(!itemGiven)
 		{
 			// Cash pickup if one of the other ones doesn't spawn..
 			GameManager.instance.Effects.ShowCost(t, CoinPickupAmount);
