@@ -70,8 +70,8 @@ public class IndicatorArrow : MonoBehaviour {
 		gameObject.SetActiveRecursively(false);
 	}
 
-	public void SetTarget(Transform transform) {
-		target = transform;
+	public void SetTarget(Transform newTarget) {
+		target = newTarget;
 		dying = false;
 		CancelInvoke("TryDie");
 		if(fader != null) {
