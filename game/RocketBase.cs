@@ -869,10 +869,10 @@ public class RocketBase : MonoBehaviour
 		}
 	}
 	
-	private void PlayLaunchFX(Transform transform)
+	private void PlayLaunchFX(Transform projectile)
 	{
-		launchSprite.transform.position = transform.position + LaunchFX.transform.position;
-		launchSprite.transform.rotation = transform.rotation * LaunchFX.transform.rotation;
+		launchSprite.transform.position = projectile.position + LaunchFX.transform.position;
+		launchSprite.transform.rotation = projectile.rotation * LaunchFX.transform.rotation;
 		launchSprite.Hide(false);
 		launchSprite.PlayAnim(0);
 		
@@ -898,11 +898,11 @@ public class RocketBase : MonoBehaviour
 	
 	public Rocket SpawnRocket(Vector3 pos, Vector3 dir, TracedPath path)
 	{
-		Transform unit = SpawnUnit(pos, dir, path);
+		Transform spawned = SpawnUnit(pos, dir, path);
 		
-		if(unit != null)
+		if(spawned != null)
 		{
-			Rocket r= unit.GetComponent<Rocket>();
+			Rocket r= spawned.GetComponent<Rocket>();
 			if(r != null && path != null)
  				r.MoveOnPath(path.curvePointsWorld, path.segCount);
 			
@@ -964,11 +964,11 @@ public class RocketBase : MonoBehaviour
 		Cooldown(transform);
 	}
 	
-	public void Cooldown(Transform transform)
+	public void Cooldown(Transform projectile)
 	{
 		if(unit != null && !unit.OneUnitPerBuild)
 		{
-			PlayLaunchFX(transform);
+			PlayLaunchFX(projectile);
 			
 			if(unit != null)
 			{
