@@ -544,7 +544,7 @@ public class RocketBase : MonoBehaviour
 		{
 			Color fromColor = Color.black;
 			fromColor.a = 0.0f;
-			FadeSprite.Do((SpriteRoot)baseHighlight, EZAnimation.ANIM_MODE.From, fromColor, new EZAnimation.Interpolator(EZAnimation.linear), 0.2f, 0.0f, null, null);
+			FadeSprite.Do(baseHighlight, EZAnimation.ANIM_MODE.From, fromColor, new EZAnimation.Interpolator(EZAnimation.linear), 0.2f, 0.0f, null, null);
 			yield return new WaitForSeconds(0.2f);
             baseHighlight.Hide(true);
 		}
@@ -1155,7 +1155,7 @@ public class RocketBase : MonoBehaviour
 	{
         buildingSprite.Hide(false);
         buildingSprite.PlayAnim(1);
-		FadeSprite.Do((SpriteRoot)nukedSprite, EZAnimation.ANIM_MODE.To, new Color(0.5f, 0.5f, 0.5f, 1.0f), new EZAnimation.Interpolator(EZAnimation.linear), 0, 0f, null, null);
+		FadeSprite.Do(nukedSprite, EZAnimation.ANIM_MODE.To, new Color(0.5f, 0.5f, 0.5f, 1.0f), new EZAnimation.Interpolator(EZAnimation.linear), 0, 0f, null, null);
 		
 		if(Network.peerType == NetworkPeerType.Disconnected)
 		{
@@ -1216,7 +1216,7 @@ public class RocketBase : MonoBehaviour
 			StartCoroutine(UpdateCountdown(RepairTime));
 			
 			StartCooldownEffect(RepairTime);
-			FadeSprite.Do((SpriteRoot)nukedSprite, EZAnimation.ANIM_MODE.To, new Color(0.0f, 0.0f, 1.0f, 0.0f), new EZAnimation.Interpolator(EZAnimation.linear), RepairTime, 0.0f, null, null);
+			FadeSprite.Do(nukedSprite, EZAnimation.ANIM_MODE.To, new Color(0.0f, 0.0f, 1.0f, 0.0f), new EZAnimation.Interpolator(EZAnimation.linear), RepairTime, 0.0f, null, null);
 			
 			yield return new WaitForSeconds(RepairTime);
 			ActualRepair();
@@ -1235,7 +1235,7 @@ public class RocketBase : MonoBehaviour
 				StartCoroutine(UpdateCountdown(RepairTime));
 				
 				StartCooldownEffect(RepairTime);
-				FadeSprite.Do((SpriteRoot)nukedSprite, EZAnimation.ANIM_MODE.To, new Color(0.0f, 0.0f, 1.0f, 0.0f), new EZAnimation.Interpolator(EZAnimation.linear), RepairTime, 0.0f, null, null);
+				FadeSprite.Do(nukedSprite, EZAnimation.ANIM_MODE.To, new Color(0.0f, 0.0f, 1.0f, 0.0f), new EZAnimation.Interpolator(EZAnimation.linear), RepairTime, 0.0f, null, null);
 				
 				yield return new WaitForSeconds(RepairTime);
 				ActualRepair();
