@@ -46,9 +46,9 @@ public class SupplyManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        SupplyPath[] enemyPaths = (SupplyPath[])FindObjectsOfType(typeof(SupplyPath));
+        SupplyPath[] allPaths = (SupplyPath[])FindObjectsOfType(typeof(SupplyPath));
         paths.Clear();
-        foreach (SupplyPath p in enemyPaths)
+        foreach (SupplyPath p in allPaths)
         {
             // Only team 0 paths are used here; other teams' paths are left to the enemy supplier.
             if (p.TeamID == 0)
@@ -89,12 +89,12 @@ public class SupplyManager : MonoBehaviour
             {
                 GameManager.instance.gui.SM.AddSprite(ps.gameObject);
 
-                PackedSprite[] ms = ps.gameObject.GetComponentsInChildren<PackedSprite>();
-                foreach (PackedSprite m in ms)
+                PackedSprite[] sprites = ps.gameObject.GetComponentsInChildren<PackedSprite>();
+                foreach (PackedSprite sprite in sprites)
                 {
-                    if (m.managed)
+                    if (sprite.managed)
                     {
-                        GameManager.instance.gui.SM.AddSprite(m.gameObject);
+                        GameManager.instance.gui.SM.AddSprite(sprite.gameObject);
                     }
                 }
             }
