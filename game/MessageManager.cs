@@ -11,7 +11,7 @@ public class MessageManager : MonoBehaviour {
 
 	Message message;
 
-	bool inloop = false;
+	bool barShown = false;
 
 	// Use this for initialization
 	void Start () {
@@ -26,14 +26,14 @@ public class MessageManager : MonoBehaviour {
 	void MessageUpdate() {
 		// While the bar is sliding down, the else branch starts a fresh slide up; otherwise the
 		// text is swapped in place.
-		if (!GameManager.instance.gui.MessageBar.Moving && inloop) {
+		if (!GameManager.instance.gui.MessageBar.Moving && barShown) {
 			GameManager.instance.gui.MessageBar.UpdateText(message.Text);
 			// Restarting the timer gives the new text its full stay time.
 			CancelInvoke("HideMessage");
 			Invoke("HideMessage", message.Time);
 		}
 		else {
-			inloop = true;
+			barShown = true;
 			GameManager.instance.gui.MessageBar.Activate(message.Text);
 			CancelInvoke("HideMessage");
 			Invoke("HideMessage", message.Time);
@@ -41,7 +41,7 @@ public class MessageManager : MonoBehaviour {
 	}
 
 	void HideMessage() {
-		inloop = false;
+		barShown = false;
 		GameManager.instance.gui.MessageBar.Hide();
 	}
 
