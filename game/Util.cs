@@ -23,7 +23,7 @@ public static class Util
     {
         // Uses dpi/326 when the platform reports a dpi, and screen width/960 otherwise. For
         // example, 163 dpi gives 0.5, and with dpi 0 a screen 480 pixels wide also gives 0.5.
-        get { return (Screen.dpi>0f?(Screen.dpi/326f):(((float)Screen.width)/960f)); }
+        get { return (Screen.dpi>0f?(Screen.dpi/326f):(Screen.width/960f)); }
     }
 
     public static Color RandomColour(EColour col, float darkness, float others)
