@@ -32,11 +32,11 @@ public static class Util
         colour = new Color();
 
         // The two channels not chosen share one random level. For example, RED with darkness 0.5
-        // and o = 0.2 gives r 0.5, g 0.1 and b 0.1.
-        float o = Random.Range(0f, others);
-        float r = (col == EColour.RED) ? 1f : o;
-        float b = (col == EColour.BLUE) ? 1f : o;
-        float g = (col == EColour.GREEN) ? 1f : o;
+        // and otherLevel = 0.2 gives r 0.5, g 0.1 and b 0.1.
+        float otherLevel = Random.Range(0f, others);
+        float r = (col == EColour.RED) ? 1f : otherLevel;
+        float b = (col == EColour.BLUE) ? 1f : otherLevel;
+        float g = (col == EColour.GREEN) ? 1f : otherLevel;
 
         colour.r = r * darkness;
         colour.g = g * darkness;
