@@ -16,7 +16,7 @@ public class NukeTutorialScreen : TutorialScreen {
 	{
 		// Both flags are cleared first so an earlier use cannot satisfy the check in Update on the
 		// first frame.
-		GameManager.instance.TapUsed[4]= false;
+		GameManager.instance.TapUsed[(int)EPurchaseID.MISSILE_5]= false;
 		GameManager.instance.NukeUsed = false;
 
 		if(MessageText != null)
