@@ -49,8 +49,8 @@ public class RepairBasesMission : Mission {
 	public void RepairedBase(RocketBase b) {
 		bool complete = true;
 
-		foreach(RocketBase a in needingRepair) {
-			if (a.Nuked) complete = false;
+		foreach(RocketBase tracked in needingRepair) {
+			if (tracked.Nuked) complete = false;
 		}
 
 		if (complete) {
