@@ -173,9 +173,9 @@ public class Missile : Unit
             myEyes.gameObject.SetActiveRecursively(false);
             this.myEyes = null;
         }
-        if (this.rocketSprite != null)
+        if (this.shadow != null)
         {
-            this.rocketSprite.Disable();
+            this.shadow.Disable();
         }
         // Children are copied to a list first because clearing each one's parent while walking
         // childCount would shift the indices and skip every other child.
@@ -230,7 +230,7 @@ public class Missile : Unit
         this.splitting = false;
         this.warped = false;
         this.currentTouch = null;
-        this.newnew = null;
+        this.pendingPath = null;
         this.wasPathing = false;
         
         
@@ -266,26 +266,26 @@ public class Missile : Unit
 
     protected PackedSprite SpawnRocketSprite(Vector3 pos, Quaternion rot, bool setup)
     {
-        PackedSprite thisSprite;
+        PackedSprite sprite;
         if (setup)
         {
             // With setup, a new sprite index is taken and kept; later calls pass it back so trails
             // and teleport ghosts reuse the same sprite type.
-            thisSprite = GameManager.instance.unitManager.SpawnSprite(this.PuchaseID, this.TeamID, pos, rot, out this.mySpriteIndex);
+            sprite = GameManager.instance.unitManager.SpawnSprite(this.PuchaseID, this.TeamID, pos, rot, out this.mySpriteIndex);
         }
         else
         {
-            thisSprite = GameManager.instance.unitManager.SpawnSprite(this.PuchaseID, this.TeamID, pos, rot, this.mySpriteIndex);
+            sprite = GameManager.instance.unitManager.SpawnSprite(this.PuchaseID, this.TeamID, pos, rot, this.mySpriteIndex);
         }
         
-        if (thisSprite.managed)
+        if (sprite.managed)
         {
             if (setup)
             {
-                this.SetSprite(thisSprite);
+                this.SetSprite(sprite);
                 // Managed children must also be registered with the sprite manager, skipping any
                 // already added, or they would not draw.
-                foreach (PackedSprite child in thisSprite.GetComponentsInChildren<PackedSprite>())
+                foreach (PackedSprite child in sprite.GetComponentsInChildren<PackedSprite>())
                 {
                     if (child.managed)
                     {
@@ -299,10 +299,10 @@ public class Missile : Unit
         {
             if (setup)
             {
-                this.SetSprite(thisSprite);
+                this.SetSprite(sprite);
             }
         }
-        return thisSprite;
+        return sprite;
     }
     
     /// <summary>
@@ -393,7 +393,7 @@ public class Missile : Unit
     }
     
     TouchTracker currentTouch;
-    TracedPath newnew;
+    TracedPath pendingPath;
 
     Vector3 oldEnd;
     bool wasPathing = false;
@@ -406,7 +406,7 @@ public class Missile : Unit
     EnemyBoostTrigger boostTrigger;
 
     TouchTracker splitTouch;
-    RocketShadow rocketSprite;
+    RocketShadow shadow;
     
     public override void Update() 
     {
@@ -471,14 +471,14 @@ public class Missile : Unit
             this.splitWaiting = true;
             base.StartCoroutine(this.Split(this.currentTouch));
         }
-        else if (currentTouch != null && newnew != null && TouchMovedOffMissile(currentTouch, newPathVariation))
+        else if (currentTouch != null && pendingPath != null && TouchMovedOffMissile(currentTouch, newPathVariation))
         {  
             if (TapEffect == ETapEffect.BOOST && !boostWaiting)
             {
                 BeginNewPathing();
             }
             
-            newnew = null;
+            pendingPath = null;
         }
 
 
@@ -490,10 +490,10 @@ public class Missile : Unit
         this.thisSprite = s;
         this.thisSprite.drawLayer = 0;
         
-        this.rocketSprite = s.gameObject.GetComponent<RocketShadow>();
-        if (this.rocketSprite != null)
+        this.shadow = s.gameObject.GetComponent<RocketShadow>();
+        if (this.shadow != null)
         {
-            this.rocketSprite.InitShadow();
+            this.shadow.InitShadow();
         }
         else
         {
@@ -807,24 +807,23 @@ public class Missile : Unit
                 yield return new WaitForEndOfFrame();
             }
 
-            Quaternion rot = this.transform.rotation;
-            Vector3 euler = rot.eulerAngles;
+            Vector3 euler = this.transform.rotation.eulerAngles;
             euler.z -= splitEffect.SplitAngle;
             // A SplitCount of 1 divides by zero here.
             float angleStep = splitEffect.SplitAngle * 2.0f / (this.SplitCount - 1);
             for (int ii = 0; ii < this.SplitCount; ii++)
             {
                 Quaternion r = Quaternion.Euler(euler);
-                Rocket o = Rocket.ActivateRocket(this.SplitPrefab, this.transform.position, this.TeamID, -1, 1f);
-                o.transform.rotation = r;
+                Rocket splitRocket = Rocket.ActivateRocket(this.SplitPrefab, this.transform.position, this.TeamID, -1, 1f);
+                splitRocket.transform.rotation = r;
                 if (this.TeamID != GameManager.instance.PlayerID)
                 {
                     GameManager.instance.UnitCount++;
                 }
-                Vector3 dir = o.transform.rotation * new Vector3(1, 0, 0);
+                Vector3 dir = splitRocket.transform.rotation * new Vector3(1, 0, 0);
                 dir.Normalize();
-                o.SetInitialDirection(dir);
-                o.MoveTo(o.transform.position + dir * 100);
+                splitRocket.SetInitialDirection(dir);
+                splitRocket.MoveTo(splitRocket.transform.position + dir * 100);
                 euler.z += angleStep;    
             }
             GameManager.instance.Sounds.PlaySound(ESoundEffect.SPLIT_MISSILE);
@@ -1021,9 +1020,9 @@ public class Missile : Unit
         SocialConduit.ReportAchievement(EAchievement.BOOSTED, 100.0f);
         GameManager.instance.TappedRocket = true;
         
-        if (newnew != null)
+        if (pendingPath != null)
         {
-            this.newnew = null;
+            this.pendingPath = null;
         }
         
         boosting = true;
@@ -1045,12 +1044,12 @@ public class Missile : Unit
     private void BeginNewPathing()
     {
         // first make a straight path
-        newnew.segs[0] = Camera.main.WorldToScreenPoint(newnew.selected.transform.position);
-        newnew.segs[1] = newnew.segs[0];
-        GameManager.instance.LineManager.UpdateCurve(newnew);
+        pendingPath.segs[0] = Camera.main.WorldToScreenPoint(pendingPath.selected.transform.position);
+        pendingPath.segs[1] = pendingPath.segs[0];
+        GameManager.instance.LineManager.UpdateCurve(pendingPath);
         
         
-        this.newnew.selected.MoveOnPath(this.newnew.curvePointsWorld, this.newnew.segCount);
+        this.pendingPath.selected.MoveOnPath(this.pendingPath.curvePointsWorld, this.pendingPath.segCount);
     }
     
     public void OnTouchBegin(TracedPath newPath)
@@ -1067,7 +1066,7 @@ public class Missile : Unit
                 this.oldEnd = this.GetPathEnd();
                 this.wasPathing = true;
             }
-            this.newnew = newPath;
+            this.pendingPath = newPath;
             
             // Boost missiles defer repathing until the finger leaves the missile, so a still hold
             // can boost instead.
@@ -1081,8 +1080,7 @@ public class Missile : Unit
 
     private bool TouchMovedOffMissile(TouchTracker tracker, float dist)
     {
-        float v = (tracker.LastTouch.position - tracker.FirstTouch.position).magnitude;
-        return v > dist;
+        return (tracker.LastTouch.position - tracker.FirstTouch.position).magnitude > dist;
     }
 
     public void OnTouchEnd(TracedPath path)
@@ -1097,16 +1095,16 @@ public class Missile : Unit
         {
             return;
         }
-        if (TapEffect == ETapEffect.TELEPORT && this.newnew != null)
+        if (TapEffect == ETapEffect.TELEPORT && this.pendingPath != null)
         {
-            this.newnew = null;
+            this.pendingPath = null;
         }
         TouchTracker saveTracker = currentTouch;
         currentTouch = null;
         // A dragged release was a repath, not a tap, unless a teleport is running.
         if (!teleporting && TouchMovedOffMissile(path.tracker, longTouchVariation))
         {
-            if (TapEffect == ETapEffect.BOOST && this.newnew != null)
+            if (TapEffect == ETapEffect.BOOST && this.pendingPath != null)
             {
                 BeginNewPathing();
             }
@@ -1248,15 +1246,15 @@ public class Missile : Unit
             return;
         }
 
-        PackedSprite thisSprite = this.SpawnRocketSprite(transform.position, transform.rotation, false);
+        PackedSprite trailSprite = this.SpawnRocketSprite(transform.position, transform.rotation, false);
         
-        if (this != null && thisSprite != null && this.thisSprite != null)
+        if (this != null && trailSprite != null && this.thisSprite != null)
         {
             // The trail copy draws one layer under the missile and fades out over a second before
             // deactivating.
-            thisSprite.SetDrawLayer(this.thisSprite.drawLayer - 1);
+            trailSprite.SetDrawLayer(this.thisSprite.drawLayer - 1);
             Color color = new Color(0,0,0,0.75f);
-            FadeSprite.Do(thisSprite, EZAnimation.ANIM_MODE.FromTo, color, Color.clear, new EZAnimation.Interpolator(EZAnimation.linear), 1.0f, 0.0f, null, DeactivateSprite);
+            FadeSprite.Do(trailSprite, EZAnimation.ANIM_MODE.FromTo, color, Color.clear, new EZAnimation.Interpolator(EZAnimation.linear), 1.0f, 0.0f, null, DeactivateSprite);
         }
     }
         
