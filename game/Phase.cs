@@ -70,22 +70,22 @@ public class Phase : MonoBehaviour
 					case EPhasePattern.CASCADE_DOWN:
 						if(!ScaleSpread)
 						{
-							pos.y -= (float)spread * (float)i;
+							pos.y -= spread * i;
 						}
 						else
 						{
-							float off = (float)i * (spread / (float)c.Count);
+							float off = i * (spread / c.Count);
 							pos.y = (transform.position.y - off);
 						}
 						break;
 					case EPhasePattern.CASCADE_UP:
 						if(!ScaleSpread)
 						{
-							pos.y += (float)spread * (float)i;
+							pos.y += spread * i;
 						}
 						else
 						{
-							float off = (float)i * (spread / (float)c.Count);
+							float off = i * (spread / c.Count);
 							pos.y = (transform.position.y + off);
 						}
 						break;
@@ -111,22 +111,22 @@ public class Phase : MonoBehaviour
 						case EPhasePattern.CASCADE_DOWN:
 							if(!ScaleSpread)
 							{
-								centre.y -= (float)targetSpread * (float)i;
+								centre.y -= targetSpread * i;
 							}
 							else
 							{
-								float off = (float)i * (targetSpread / (float)c.Count);
+								float off = i * (targetSpread / c.Count);
 								centre.y = (centre.y - off);
 							}
 							break;
 						case EPhasePattern.CASCADE_UP:
 							if(!ScaleSpread)
 							{
-								centre.y += (float)targetSpread * (float)i;
+								centre.y += targetSpread * i;
 							}
 							else
 							{
-								float off = (float)i * (targetSpread / (float)c.Count);
+								float off = i * (targetSpread / c.Count);
 								centre.y = (centre.y + off);
 							}
 							break;
