@@ -16,7 +16,7 @@ public class EnergyOrb : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		thisSprite = (PackedSprite)gameObject.GetComponent<PackedSprite>();
+		thisSprite = gameObject.GetComponent<PackedSprite>();
 
 	}
 	
@@ -35,9 +35,9 @@ public class EnergyOrb : MonoBehaviour
 	{
 		if(Active)
 		{
-			Color darkGrey = Color.white;
-			darkGrey.a = 0.5f;
-			FadeSprite.Do(thisSprite, EZAnimation.ANIM_MODE.To, darkGrey, new EZAnimation.Interpolator(EZAnimation.linear), TransitionTime, 0f, null, null);
+			Color halfFaded = Color.white;
+			halfFaded.a = 0.5f;
+			FadeSprite.Do(thisSprite, EZAnimation.ANIM_MODE.To, halfFaded, new EZAnimation.Interpolator(EZAnimation.linear), TransitionTime, 0f, null, null);
 
 			AnimateScale.Do(gameObject, EZAnimation.ANIM_MODE.To, new Vector3(DeactivationScale,DeactivationScale, DeactivationScale), new EZAnimation.Interpolator(EZAnimation.linear), TransitionTime, 0f, null, null);
 			Active = false;
