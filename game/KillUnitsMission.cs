@@ -33,7 +33,7 @@ public class KillUnitsMission : Mission {
 
 		// Without a KillID filter, the team's total kill count is used; with one, only matching
 		// kills counted here.
-		int killCount = team.KillCount; ;
+		int killCount = team.KillCount;
 
 		if (KillID != EPurchaseID.NONE) {
 			if (u.PuchaseID == KillID) {
