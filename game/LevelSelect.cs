@@ -36,9 +36,9 @@ public class LevelSelect : MonoBehaviour
             UnlockButton.gameObject.SetActiveRecursively(false);
         }
 
-        Vector3 tran = ScrollList.gameObject.transform.position;
-        tran.y = StartFinishPos.x + this.transform.position.y;
-        ScrollList.gameObject.transform.position = tran;
+        Vector3 listPos = ScrollList.gameObject.transform.position;
+        listPos.y = StartFinishPos.x + this.transform.position.y;
+        ScrollList.gameObject.transform.position = listPos;
     }
 
     void Update()
@@ -86,8 +86,8 @@ public class LevelSelect : MonoBehaviour
         CoreGame.Instance.UpdateCreditsText();
         levelList.BringIn();
 
-        Vector3 tran = ScrollList.gameObject.transform.position;
-        tran.y = StartFinishPos.y;
+        Vector3 listPos = ScrollList.gameObject.transform.position;
+        listPos.y = StartFinishPos.y;
         // After a completed mission, the last played level is reselected once, and the flag is
         // cleared.
         if (CoreGame.Instance.LevelManager.ReturnFromComplete)
@@ -106,9 +106,9 @@ public class LevelSelect : MonoBehaviour
 
     void TransitionComplete(UIPanelBase panel, EZTransition transition)
     {
-        Vector3 tran = ScrollList.gameObject.transform.position;
-        tran.y = StartFinishPos.y;
-        ScrollList.gameObject.transform.position = tran;
+        Vector3 listPos = ScrollList.gameObject.transform.position;
+        listPos.y = StartFinishPos.y;
+        ScrollList.gameObject.transform.position = listPos;
 
         if (first || bringin)
         {
@@ -135,9 +135,6 @@ public class LevelSelect : MonoBehaviour
 
     public void PanelBegin()
     {
-        Color c = Color.black;
-        c.a = 0f;
-
         Color endC = Color.black;
         endC.a = 0.9f;
         menu.SetScreenColourFadeIn(endC, 1f);
@@ -152,24 +149,24 @@ public class LevelSelect : MonoBehaviour
             UnlockButton.gameObject.SetActiveRecursively(false);
         }
        
-        Vector3 tran = ScrollList.gameObject.transform.position;
-        tran.y = StartFinishPos.x+this.transform.position.y;
-        ScrollList.gameObject.transform.position = tran;
+        Vector3 listPos = ScrollList.gameObject.transform.position;
+        listPos.y = StartFinishPos.x+this.transform.position.y;
+        ScrollList.gameObject.transform.position = listPos;
     }
 
     public void PanelEnd()
     {
         
-            Vector3 tran = ScrollList.gameObject.transform.position;
-            tran.y = StartFinishPos.x+this.transform.position.y;
-            ScrollList.gameObject.transform.position = tran;
+            Vector3 listPos = ScrollList.gameObject.transform.position;
+            listPos.y = StartFinishPos.x+this.transform.position.y;
+            ScrollList.gameObject.transform.position = listPos;
     }
 
     public void BackClicked()
     {
-        Vector3 tran = ScrollList.gameObject.transform.position;
-        tran.y = StartFinishPos.x + this.transform.position.y;
-        ScrollList.gameObject.transform.position = tran;
+        Vector3 listPos = ScrollList.gameObject.transform.position;
+        listPos.y = StartFinishPos.x + this.transform.position.y;
+        ScrollList.gameObject.transform.position = listPos;
     }
     #endregion
 
