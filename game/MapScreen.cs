@@ -27,18 +27,18 @@ public class MapScreen : MonoBehaviour {
 	}
 
 	private void InitParts(List<Transform> parts, Util.EColour colour, Vector3 colProps) {
-		foreach(Transform tr in parts) {
-			Vector3 pos = tr.position;
+		foreach(Transform part in parts) {
+			Vector3 pos = part.position;
 			pos.z = this.StartHeight;
-			tr.gameObject.transform.position = pos;
-			tr.gameObject.renderer.material.color = Util.RandomColour(colour, Random.Range(colProps.x, colProps.y), colProps.z);
+			part.gameObject.transform.position = pos;
+			part.gameObject.renderer.material.color = Util.RandomColour(colour, Random.Range(colProps.x, colProps.y), colProps.z);
 		}	
 		MoveParts(parts);
 	}
 
 	private void MoveParts(List<Transform> parts) {
-		foreach(Transform tr in parts) {
-			Vector3 pos = tr.position;
+		foreach(Transform part in parts) {
+			Vector3 pos = part.position;
 			pos.z = this.EndHeight;
 			hash["position"] = pos;
 			hash["time"] = this.MoveTime;
@@ -48,7 +48,7 @@ public class MapScreen : MonoBehaviour {
 			float delay = (Randomise ? Random.Range(0.0f, MaxDelayTime) + lastDelay : MaxDelayTime+lastDelay);
 			hash["delay"] = delay;
 			lastDelay = delay;
-			iTween.MoveTo(tr.gameObject, hash);
+			iTween.MoveTo(part.gameObject, hash);
 		}
 	}
 	
