@@ -45,9 +45,9 @@ public class PreventPassingMission : Mission {
 	}
 
 	void ShowInfo() {
-		PassingTigger t = (PassingTigger)FindObjectOfType(typeof(PassingTigger));
-		if (t != null) {
-			GameManager.instance.Tutorials.ShowHighlightedMessage(t.transform.position, HighlightSize, IntroMessage);
+		PassingTigger trigger = (PassingTigger)FindObjectOfType(typeof(PassingTigger));
+		if (trigger != null) {
+			GameManager.instance.Tutorials.ShowHighlightedMessage(trigger.transform.position, HighlightSize, IntroMessage);
 			Invoke("Disable", HighlightTime);
 		}
 	}
@@ -57,7 +57,7 @@ public class PreventPassingMission : Mission {
 		GameManager.instance.Tutorials.TutorialText.Hide(true);
 	}
 
-	public bool MissilePassed(Transform transform) {
+	public bool MissilePassed(Transform missile) {
 		// Returns false once lives are gone or the game has ended; the caller's count is then not
 		// reduced.
 		if (!GameManager.instance.GameEnded && passCount > 0) {
@@ -68,7 +68,7 @@ public class PreventPassingMission : Mission {
 			// one time.
 			if (passCount == 0 && once) {
 				//show message
-				GameManager.instance.Tutorials.ShowMissionFailedSlide(transform, new Vector2(1f, 1.5f), "Too Many Missiles Got Through...");
+				GameManager.instance.Tutorials.ShowMissionFailedSlide(missile, new Vector2(1f, 1.5f), "Too Many Missiles Got Through...");
 
 				//fail this mission
 				once = false;
