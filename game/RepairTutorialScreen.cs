@@ -17,9 +17,9 @@ public class RepairTutorialScreen : TutorialScreen {
 				HelperArrow arrow = GameManager.instance.gui.SpawnHelpArrow();
 				arrow.SetupDirection(b.transform);
 
-				HelperArrow arrow2 = GameManager.instance.gui.SpawnHelpArrow();
-				arrow2.Offset = -arrow2.Offset;
-				arrow2.SetupDirection(b.transform);
+				HelperArrow mirroredArrow = GameManager.instance.gui.SpawnHelpArrow();
+				mirroredArrow.Offset = -mirroredArrow.Offset;
+				mirroredArrow.SetupDirection(b.transform);
 
 
 			}
