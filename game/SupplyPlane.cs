@@ -43,10 +43,10 @@ public class SupplyPlane : MovementBase
             base.Start();
         }
 
-        Later();
+        AttachSprite();
     }
 
-    private void Later()
+    private void AttachSprite()
     {
         mySprite = GameManager.instance.SupplyManager.GetSprite();
         mySprite.transform.position = transform.position;
