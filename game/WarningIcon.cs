@@ -29,8 +29,8 @@ public class WarningIcon : MonoBehaviour
         gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
         sprite.Hide(false);
         sprite.SetColor(Color.white);
-        Color c = Color.black;
-        c.a = 0f;
+        Color transparentBlack = Color.black;
+        transparentBlack.a = 0f;
 
         if (fader != null)
         {
@@ -43,7 +43,7 @@ public class WarningIcon : MonoBehaviour
            sprite,
             EZAnimation.ANIM_MODE.By,
             Color.white,
-            c,
+            transparentBlack,
             EZAnimation.linear,
             FadeDuration,
             FadeDelay,
