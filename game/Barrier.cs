@@ -28,7 +28,7 @@ public class Barrier : Unit
 	// Use this for initialization
 	public override void Start()
 	{
-		thisSprite = (PackedSprite)gameObject.GetComponent<PackedSprite>();
+		thisSprite = gameObject.GetComponent<PackedSprite>();
 
 		maxHitCount = HitCount;
 
@@ -75,8 +75,8 @@ public class Barrier : Unit
 			}
 			else if(UseDamageSprites && maxHitCount > 0)
 			{
-				float percent = ((float)maxHitCount - (float)HitCount)/(float)maxHitCount;
-				int index = (int)(percent * (float)DamageSpriteCount);
+				float percent = ((float)maxHitCount - HitCount)/maxHitCount;
+				int index = (int)(percent * DamageSpriteCount);
 				index ++;
 				if(index > 0)
 				{
@@ -88,7 +88,7 @@ public class Barrier : Unit
 			}
 			else
 			{
-				float percent = 1f - ((float)HitCount/(float)maxHitCount);
+				float percent = 1f - ((float)HitCount/maxHitCount);
 				Color c = Color.Lerp( startColour, Color.black, percent);
 				thisSprite.SetColor (c);
 			}
@@ -101,9 +101,9 @@ public class Barrier : Unit
 	}
 
 	[RPC]
-	void ClientSetTeamID(int p)
+	void ClientSetTeamID(int teamID)
 	{
-		TeamId = p;
+		TeamId = teamID;
 	}
 
 	public void Init(RocketBase b)
@@ -124,16 +124,16 @@ public class Barrier : Unit
 		myBase = b;
 		TeamId = b.TeamID;
 
-		GameObject o;
+		GameObject barrierObject;
 		if(Network.peerType == NetworkPeerType.Disconnected)
-			o = (GameObject)Instantiate(gameObject, pos, Quaternion.identity);
+			barrierObject = (GameObject)Instantiate(gameObject, pos, Quaternion.identity);
 		else
-			o = (GameObject)Network.Instantiate(gameObject, pos, Quaternion.identity, 0);
+			barrierObject = (GameObject)Network.Instantiate(gameObject, pos, Quaternion.identity, 0);
 
-		Barrier barrier = o.GetComponent<Barrier>();
+		Barrier barrier = barrierObject.GetComponent<Barrier>();
 		barrier.Init(b);
 
-		return o.transform;
+		return barrierObject.transform;
 	}
 
 	public void OnTouchBegin()
