@@ -34,8 +34,8 @@ public class EffectsManager : MonoBehaviour
 	{
 		if (buildingEffect == null)
 		{
-			Transform temp = (Transform)Instantiate(BuildCostFX);
-			buildingEffect = temp.gameObject.GetComponentInChildren<BuildCostText>();
+			Transform costEffect = (Transform)Instantiate(BuildCostFX);
+			buildingEffect = costEffect.gameObject.GetComponentInChildren<BuildCostText>();
 
 			if (buildingEffect != null)
 			{
@@ -174,19 +174,16 @@ public class EffectsManager : MonoBehaviour
 		// exists.
 		GameManager.instance.UnitDestroyed(r); 
 		
-		Transform t = r.transform; 
-		Vector3 pos = t.position; 
+		Vector3 pos = r.transform.position; 
 		
 		//wait to see how many explosions happened this frame
-		int xx = explosionCount; 
+		int framesToWait = explosionCount; 
 
-		while(xx > 0)
+		while(framesToWait > 0)
 		{
 			yield return new WaitForEndOfFrame(); 
-			xx--; 
+			framesToWait--; 
 		}
-		
-		int team = r.TeamID; 
 		
 		GameManager.instance.Sounds.PlaySound(r.ExplodeSound); 
 		
@@ -245,13 +242,13 @@ public class EffectsManager : MonoBehaviour
 	
 	public void ShowNotificationIcon(Transform t)
 	{
-		Transform ti = (Transform)Instantiate(NotificationIcon, t.transform.position, Quaternion.identity); 
-		FollowTargetOffet f = ti.gameObject.GetComponent<FollowTargetOffet>();
+		Transform icon = (Transform)Instantiate(NotificationIcon, t.transform.position, Quaternion.identity); 
+		FollowTargetOffet follower = icon.gameObject.GetComponent<FollowTargetOffet>();
 		
-		f.target = t; 
+		follower.target = t; 
 		
 		// The icon lives for exactly one play of its animation clip.
-		Destroy(ti.gameObject,ti.animation.clip.length); 
+		Destroy(icon.gameObject,icon.animation.clip.length); 
 	}
 	
 	public void BeginScreenFlash(float duration, float delay)
