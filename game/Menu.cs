@@ -88,19 +88,18 @@ public class Menu : MonoBehaviour {
 
 
 	private IEnumerator getScores() {
-		string highscore_url = highscoreUrl;
-		WWW hs_get = new WWW(highscore_url);
+		WWW request = new WWW(highscoreUrl);
 
 		// Yielding on the WWW request resumes this coroutine once the download finishes or fails.
-		yield return hs_get; 
+		yield return request; 
 		
-		if(hs_get.error != null) {
+		if(request.error != null) {
 			missileCountText.Text = "<<offine>>";
 		}
 		else  {
 			// The response text is shown unchanged, while any error shows the offline label
 			// instead.
-			missileCountText.Text = hs_get.text;
+			missileCountText.Text = request.text;
 		}
 	}
 	
@@ -163,8 +162,8 @@ public class Menu : MonoBehaviour {
 	}
 
 	public void Duel() {
-		Transform tr = (Transform)Instantiate(MultiReason);
-		Destroy(tr.gameObject, 2.0f);
+		Transform reason = (Transform)Instantiate(MultiReason);
+		Destroy(reason.gameObject, 2.0f);
 	}
 
 	public void Play() {
@@ -174,13 +173,13 @@ public class Menu : MonoBehaviour {
 		}
 		else {
 			int i = 0;
-			int l = 0;
+			int lastUnlocked = 0;
 			bool complete = false;
-			// l ends up as the index of the last unlocked level, and complete reflects only that
+			// lastUnlocked ends up as the index of the last unlocked level, and complete reflects only that
 			// level; for example, with levels unlocked, unlocked, locked, level 1 is loaded.
 			foreach(LevelDetail level in CoreGame.Instance.LevelManager.Data.Levels) {
 				if(!level.isLocked) {
-					l = i;
+					lastUnlocked = i;
 					complete = level.CurrentMissionProgress >= level.Missions.Count;
 					Debug.Log("mission count = "+level.Missions.Count+" mission = "+level.CurrentMissionProgress);
 				}
@@ -189,7 +188,7 @@ public class Menu : MonoBehaviour {
 			if(complete) {
 				Debug.Log("MAYBE YOU SHOULD SELECT A NEW MISSION..............");
 			}
-			CoreGame.Instance.LevelManager.LoadLevel(l, -1);
+			CoreGame.Instance.LevelManager.LoadLevel(lastUnlocked, -1);
 		}
 	}
 
@@ -234,10 +233,10 @@ public class Menu : MonoBehaviour {
 		InputBlocker.active = true;
 		QuestionPanel.gameObject.SetActiveRecursively(true);
 		QuestionPanel.controlIsEnabled = true;
-		QuestionPanel panells = QuestionPanel.GetComponent<QuestionPanel>();
-		panells.QuestionText.Text = question;
+		QuestionPanel questionPanel = QuestionPanel.GetComponent<QuestionPanel>();
+		questionPanel.QuestionText.Text = question;
 		if(yesOnly) {
-			panells.NoButton.SetActiveRecursively(false);
+			questionPanel.NoButton.SetActiveRecursively(false);
 		}
 		Vector3 pos = QuestionPanel.transform.position;
 		pos.z = -10;
