@@ -47,9 +47,9 @@ public class SplitEffect : MonoBehaviour
 			GameObject.Destroy(line2.gameObject);
 		}
 		
-		if(splitLines != null)
+		if(spawnedCircles != null)
 		{
-			GameObject.Destroy(splitLines.gameObject);
+			GameObject.Destroy(spawnedCircles.gameObject);
 		}
 	}
 	
@@ -74,23 +74,23 @@ public class SplitEffect : MonoBehaviour
 	AnimateRotation line1Anim;
 	GameObject line2;
 	AnimateRotation line2Anim;
-	Transform splitLines;
+	Transform spawnedCircles;
 	
 	private void SummonLines()
 	{
 		Debug.Log("INITIAL ANIM");
 		
-		Transform circles = (Transform)Instantiate(SplitLine, transform.position, transform.rotation);
+		Transform line1Transform = (Transform)Instantiate(SplitLine, transform.position, transform.rotation);
 		// Only line1 carries the BounceAnim callback; line2 is restarted from it, so both lines
 		// swing in step in opposite directions.
-		line1Anim = AnimateRotation.Do(circles.gameObject, EZAnimation.ANIM_MODE.By, Vector3.zero, new Vector3(0, 0, MaxSplitAngle), EZAnimation.linear, LineLife - .1f, 0, null, BounceAnim);
-		circles.parent = this.transform;
-		line1 = circles.gameObject;
+		line1Anim = AnimateRotation.Do(line1Transform.gameObject, EZAnimation.ANIM_MODE.By, Vector3.zero, new Vector3(0, 0, MaxSplitAngle), EZAnimation.linear, LineLife - .1f, 0, null, BounceAnim);
+		line1Transform.parent = this.transform;
+		line1 = line1Transform.gameObject;
 		
-		Transform circles2 = (Transform)Instantiate(SplitLine, transform.position, transform.rotation);
-		line2Anim = AnimateRotation.Do(circles2.gameObject, EZAnimation.ANIM_MODE.By, Vector3.zero, new Vector3(0, 0, -MaxSplitAngle), EZAnimation.linear, LineLife - .1f, 0, null, null );
-		circles2.parent = this.transform;
-		line2 = circles2.gameObject;
+		Transform line2Transform = (Transform)Instantiate(SplitLine, transform.position, transform.rotation);
+		line2Anim = AnimateRotation.Do(line2Transform.gameObject, EZAnimation.ANIM_MODE.By, Vector3.zero, new Vector3(0, 0, -MaxSplitAngle), EZAnimation.linear, LineLife - .1f, 0, null, null );
+		line2Transform.parent = this.transform;
+		line2 = line2Transform.gameObject;
 	}
 	
 	public void BounceAnim(EZAnimation anim)
@@ -110,7 +110,7 @@ public class SplitEffect : MonoBehaviour
 		{
 			Transform circles = (Transform)Instantiate(SplitCircles, transform.position, transform.rotation);
 			circles.parent = this.transform;
-			splitLines = circles;
+			spawnedCircles = circles;
 		}
 	}
 	
