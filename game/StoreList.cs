@@ -10,7 +10,7 @@ public class StoreList : StoreScrollList
     /// <summary>
     /// True at start so Update does the one-time setup once, after all Start calls.
     /// </summary>
-    bool started = true;
+    bool firstUpdate = true;
 
     #region MonoBehaviour
 
@@ -26,9 +26,9 @@ public class StoreList : StoreScrollList
     #region events
     public void PanelBegin()
     {
-        Color endC = Color.black;
-        endC.a = 0.9f;
-        menu.SetScreenColourFadeIn(endC, 1f);
+        Color overlayColour = Color.black;
+        overlayColour.a = 0.9f;
+        menu.SetScreenColourFadeIn(overlayColour, 1f);
         CoreGame.Instance.UpdateCreditsText();
     }
 
@@ -45,18 +45,18 @@ public class StoreList : StoreScrollList
 
     void Update()
     {
-        if (started)
+        if (firstUpdate)
         {
-            started = false;
+            firstUpdate = false;
             thisList.SetSelectedItem(0);
             thisList.RepositionItems();
             foreach (IUIListObject item in thisList.Items)
             {
-                StoreListItem iitem = item.gameObject.GetComponent<StoreListItem>();
-                if (iitem != null)
+                StoreListItem storeItem = item.gameObject.GetComponent<StoreListItem>();
+                if (storeItem != null)
                 {
                     // Items without a StoreListItem component are skipped.
-                    storeItems.Add(iitem);
+                    storeItems.Add(storeItem);
                 }
             }
         }
