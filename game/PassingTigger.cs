@@ -29,12 +29,12 @@ public class PassingTigger : MonoBehaviour {
 		if (GameManager.instance.GodMode || GameManager.instance.GameEnded) return;
 
 		if (MissionCallback != null && collider.CompareTag("Rocket")) {
-			Rocket r = collider.gameObject.GetComponent<Rocket>();
+			Rocket rocket = collider.gameObject.GetComponent<Rocket>();
 			
 			// Only enemy rockets count; CanFocus is cleared so the rocket is not reported twice.
-			if (r != null && r.TeamID != GameManager.instance.PlayerID) {
+			if (rocket != null && rocket.TeamID != GameManager.instance.PlayerID) {
 				MissionCallback.MissilePassed(collider.transform);
-				r.CanFocus = false;
+				rocket.CanFocus = false;
 			}
 		}
 	}
