@@ -328,7 +328,7 @@ public class Tutorial : MonoBehaviour
     public void CheckLaunched()
     {
         Team team = GameManager.instance.teams[0];
-        bool canLaunch = false;
+        bool hasLaunched = false;
 
         RocketBase[] rockets = team.gameObject.GetComponentsInChildren<RocketBase>();
 
@@ -336,11 +336,11 @@ public class Tutorial : MonoBehaviour
         {
             if(rocket.Deployed && rocket.Cooling)
             {
-                canLaunch = true;
+                hasLaunched = true;
                 break;
             }
         }
-        if(!canLaunch)
+        if(!hasLaunched)
         {
             ShowLaunchSlides();
         }
@@ -485,7 +485,7 @@ public class Tutorial : MonoBehaviour
             return;
         }
 
-        if (!GameManager.instance.TapUsed[4])
+        if (!GameManager.instance.TapUsed[(int)EPurchaseID.MISSILE_5])
         {
             OneOffSlide = true;
 
@@ -504,7 +504,7 @@ public class Tutorial : MonoBehaviour
             return;
         }
 
-        if (!GameManager.instance.TapUsed[1])
+        if (!GameManager.instance.TapUsed[(int)EPurchaseID.MISSILE_2])
         {
             OneOffSlide = true;
 
@@ -523,7 +523,7 @@ public class Tutorial : MonoBehaviour
             return;
         }
 
-        if (!GameManager.instance.TapUsed[2])
+        if (!GameManager.instance.TapUsed[(int)EPurchaseID.MISSILE_3])
         {
             OneOffSlide = true;
 
@@ -614,9 +614,7 @@ public class Tutorial : MonoBehaviour
             // OneOffSlide is always false here, so this only depends on CheckBuild.
             if(!OneOffSlide && CheckBuild)
             {
-                PhaseManager pm = (PhaseManager)FindObjectOfType(typeof(PhaseManager));
-                float delay = BuildCheckTime;
-                Invoke("CheckBuildingStarted", delay);
+                Invoke("CheckBuildingStarted", BuildCheckTime);
             }
         }
         else
@@ -689,20 +687,20 @@ public class Tutorial : MonoBehaviour
 
         if(ePurchaseID == EPurchaseID.MISSILE_5 && count == 0)
         {
-            GameManager.instance.TapUsed[4] = false;
+            GameManager.instance.TapUsed[(int)EPurchaseID.MISSILE_5] = false;
             Invoke("ShowFirstNukeSlides", 1.0f);
         }
         else if(ePurchaseID == EPurchaseID.MISSILE_2 && count == 0)
         {
-            GameManager.instance.TapUsed[1] = false;
+            GameManager.instance.TapUsed[(int)EPurchaseID.MISSILE_2] = false;
             Invoke("ShowFirstSplitSlides", 1.0f);
         }
         else if (ePurchaseID == EPurchaseID.MISSILE_3 && count == 0)
         {
-            GameManager.instance.TapUsed[2] = false;
+            GameManager.instance.TapUsed[(int)EPurchaseID.MISSILE_3] = false;
             Invoke("ShowFirstTeleportSlides", 1.0f);
         }
-        else if((int)ePurchaseID == (int)(0) && count > 1  && count < 10)  // This is a hack till we can get the repair skill icon changing with team tint
+        else if(ePurchaseID == EPurchaseID.NONE && count > 1  && count < 10)  // This is a hack till we can get the repair skill icon changing with team tint
         {
             Invoke("CheckTapped", 0.5f);
         }
