@@ -67,15 +67,15 @@ public class CameraController : MonoBehaviour
             else  CameraRoot.rotation = Quaternion.identity;
         }
 
-        var t = TouchManager.Instance;
-        if(t.trackers.Count == 2)
+        var touchManager = TouchManager.Instance;
+        if(touchManager.trackers.Count == 2)
         {
-            var first = t.trackers[0].FirstTouch;
-            var second = t.trackers[1].FirstTouch;
+            var first = touchManager.trackers[0].FirstTouch;
+            var second = touchManager.trackers[1].FirstTouch;
 
             var start = (second.position - first.position).magnitude;
 
-            var now = (t.trackers[1].LastTouch.position - t.trackers[0].LastTouch.position).magnitude;
+            var now = (touchManager.trackers[1].LastTouch.position - touchManager.trackers[0].LastTouch.position).magnitude;
 
             var diff = start-now;
 
