@@ -278,8 +278,8 @@ public class GameManager : MonoBehaviour
 		}
 		
 		// start the game
-		Team[] tList = (Team[]) FindObjectsOfType(typeof(Team));
-		foreach (Team t in tList)
+		Team[] sceneTeams = (Team[]) FindObjectsOfType(typeof(Team));
+		foreach (Team t in sceneTeams)
 		{
 			// Each Team goes into the slot named by its TeamId, so the array must already be long
 			// enough for every id.
@@ -583,57 +583,57 @@ public class GameManager : MonoBehaviour
 		if (prefab == null)
 			return null;
 		
-		PackedSprite tempSprite = null;
+		PackedSprite sprite = null;
 		
 		// if the parent is not null
 		if (parent != null)
 		{
 			// if the object is not in the prefab, just do default
 			if (!instance.unitManager.SpritePools.ContainsKey(prefab))
-				tempSprite = Instantiate(prefab, parent.position + prefab.transform.position, parent.rotation) as PackedSprite;
+				sprite = Instantiate(prefab, parent.position + prefab.transform.position, parent.rotation) as PackedSprite;
 			else
 			{
 				var pool = instance.unitManager.SpritePools[prefab];
 				// Pooled sprites are reused, not created, so position and rotation must be reset
 				// each time.
-				tempSprite = pool.NextFree;
-				tempSprite.transform.position = parent.position + prefab.transform.position;
-				tempSprite.transform.rotation = parent.rotation;
+				sprite = pool.NextFree;
+				sprite.transform.position = parent.position + prefab.transform.position;
+				sprite.transform.rotation = parent.rotation;
 			}
 			
 			// for all objects, set parent
-			tempSprite.transform.parent = parent;
+			sprite.transform.parent = parent;
 		}
 		else
 		{
 			// if the object is not in the prefab, just do default
 			if (!instance.unitManager.SpritePools.ContainsKey(prefab))
-				tempSprite = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation) as PackedSprite;
+				sprite = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation) as PackedSprite;
 			else
 			{
 				var pool = instance.unitManager.SpritePools[prefab];
-				tempSprite = pool.NextFree;
-				tempSprite.transform.position = prefab.transform.position;
-				tempSprite.transform.rotation = prefab.transform.rotation;
+				sprite = pool.NextFree;
+				sprite.transform.position = prefab.transform.position;
+				sprite.transform.rotation = prefab.transform.rotation;
 			}
 			
 		}
 		
-		if (tempSprite == null)
+		if (sprite == null)
 		{
 			Debug.LogError("Unable to instatiate object " + prefab.name);
 		}
 		
-		return tempSprite;
+		return sprite;
 	}
 	
-	public void NextMission(Mission NextMission)
+	public void NextMission(Mission nextMission)
 	{
 		Debug.Log("NEXT MISSION");
 		
 		instance.TimeStuff.ResumeGame();
-		gui.Info.ShowInGame(true, NextMission, currentMission);
-		currentMission = NextMission;
+		gui.Info.ShowInGame(true, nextMission, currentMission);
+		currentMission = nextMission;
 		
 		if (gui.HUD == null && currentMission.ShowUnitHUD)
 			gui.InitUnitHUD(-1);
@@ -663,7 +663,7 @@ public class GameManager : MonoBehaviour
 			{
 				// Only enemy rockets with a PuchaseID of 0 that can focus are redirected to the
 				// supply plane.
-				if (rocket.TeamID != PlayerID && (Int32) rocket.PuchaseID == 0)
+				if (rocket.TeamID != PlayerID && rocket.PuchaseID == EPurchaseID.NONE)
 				{
 					if (rocket.CanFocus)
 					{
