@@ -42,7 +42,7 @@ public class GameOverScreen : MonoBehaviour
 	public void NiceGameFinishStuff(bool win)
 	{
 		// Spawn explosions over all targets.. 
-		Team TargetTeam = null;
+		Team targetTeam = null;
 		if(win)
 		{
 			Barrier[] barriers = (Barrier[])FindObjectsOfType(typeof(Barrier));
@@ -52,23 +52,23 @@ public class GameOverScreen : MonoBehaviour
 			}
 
 			if(GameManager.instance.teams.Length > 1)
-				TargetTeam = GameManager.instance.teams[1];
+				targetTeam = GameManager.instance.teams[1];
 		}
 		else
 		{
-			TargetTeam = GameManager.instance.PlayerTeam;
+			targetTeam = GameManager.instance.PlayerTeam;
 		}
 
-		if(TargetTeam != null)
+		if(targetTeam != null)
 		{
 			SpecialBase[] specials = (SpecialBase[])FindObjectsOfType(typeof(SpecialBase));
 			foreach(SpecialBase b in specials)
 			{
 				StartCoroutine(b.Explode());
 			}
-			for(int j = 0; j < TargetTeam.Bases.Count; j++)
+			for(int j = 0; j < targetTeam.Bases.Count; j++)
 			{
-				StartCoroutine(ExplodeBase(TargetTeam.Bases[j]));
+				StartCoroutine(ExplodeBase(targetTeam.Bases[j]));
 			}
 		}
 		Missile[] missiles = (Missile[])FindObjectsOfType(typeof(Missile));
