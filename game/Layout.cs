@@ -15,9 +15,9 @@ public class Layout : MonoBehaviour
 
 	public void print()
 	{
-		foreach (LayoutStorage i in layoutStorage)
+		foreach (LayoutStorage storage in layoutStorage)
 		{
-			Debug.Log("layout : "+i);	
+			Debug.Log("layout : "+storage);	
 		}
 	}
 
