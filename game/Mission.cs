@@ -31,11 +31,11 @@ public class Mission : MonoBehaviour {
 			MissionDetail = MissionBrief;
 		}
 
-		GameManager g = (GameManager)FindObjectOfType(typeof(GameManager));
+		GameManager gameManager = (GameManager)FindObjectOfType(typeof(GameManager));
 
 		// With no GameManager in the scene, the first mission loads MainLevel itself so it can run
 		// on its own.
-		if (First && g == null && MainLevel != string.Empty) {
+		if (First && gameManager == null && MainLevel != string.Empty) {
 			//loading level for mission test
 			Debug.Log("testing mission");
 			
