@@ -16,7 +16,7 @@ public class ScoreBoard : MonoBehaviour
 	public float ScoringPunchTime = 0.5f;
 	
 	private int score = 0;
-	private PunchScale s;
+	private PunchScale punch;
 	
 	void Start()
 	{
@@ -40,16 +40,16 @@ public class ScoreBoard : MonoBehaviour
 		ScoreText.Text = score.ToString();
 		
 		// Only one punch runs at a time, as on the life bar.
-		if (s == null)
+		if (punch == null)
 		{
-			s = PunchScale.Do(ScoreText.gameObject, new Vector3(ScoringPunch, ScoringPunch, ScoringPunch), ScoringPunchTime, 0.0f, null, FinishAnim);
+			punch = PunchScale.Do(ScoreText.gameObject, new Vector3(ScoringPunch, ScoringPunch, ScoringPunch), ScoringPunchTime, 0.0f, null, FinishAnim);
 		}
 	}
 	
 	private void FinishAnim(EZAnimation anim)
 	{
 		ScoreText.gameObject.transform.localScale = new Vector3(1, 1, 1);
-		s = null;
+		punch = null;
 	}
 	
 	/// <summary>
