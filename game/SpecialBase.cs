@@ -32,12 +32,12 @@ public class SpecialBase : MonoBehaviour {
 	/// </summary>
 	void ExplodeChildren(Transform parent) {
 		for(int i = 0; i < parent.childCount; i++) {
-			Transform p = parent.GetChild(i);
-			GameManager.instance.Effects.SpawnExplosion(p);
+			Transform child = parent.GetChild(i);
+			GameManager.instance.Effects.SpawnExplosion(child);
 
-			if (p.childCount > 0) ExplodeChildren(p);
+			if (child.childCount > 0) ExplodeChildren(child);
 
-			p.gameObject.active = false;
+			child.gameObject.active = false;
 		}
 	}
 
