@@ -49,14 +49,14 @@ public class PauseMenu : MonoBehaviour {
 		Moving = false;
 	}
 	
-	public void Show(bool p) {
+	public void Show(bool show) {
 		// A call while shutting down with help open only closes help; Update then restores the
 		// menu.
 		if(waitingToShutdown && helpActive) {
 			Debug.Log("help active");
 			helpActive = false;
 		}
-		else if(p == true) {
+		else if(show == true) {
 			GameManager.instance.TimeStuff.CanScale = false;
 			gameObject.SetActiveRecursively(true);
 			Moving = true;
@@ -118,10 +118,10 @@ public class PauseMenu : MonoBehaviour {
 			helpActive = false;
 		}
 		else {
-			RocketBase[] Bases = (RocketBase[])FindObjectsOfType(typeof(RocketBase));
-			foreach(RocketBase Base in Bases) {
+			RocketBase[] bases = (RocketBase[])FindObjectsOfType(typeof(RocketBase));
+			foreach(RocketBase rocketBase in bases) {
 				// The z of -30 places the icons in front of the bases.
-				ContextHelpButton helpBtn = (ContextHelpButton)Instantiate(this.BaseHelpButtonPrefab, new Vector3(Base.transform.position.x, Base.transform.position.y, -30.0f), Quaternion.identity);
+				ContextHelpButton helpBtn = (ContextHelpButton)Instantiate(this.BaseHelpButtonPrefab, new Vector3(rocketBase.transform.position.x, rocketBase.transform.position.y, -30.0f), Quaternion.identity);
 				helpBtn.TargetType = typeof(RocketBase);
 				helpBtn.PauseGUI = this;
 				helpIcons.Add(helpBtn);
