@@ -174,7 +174,7 @@ public class PhaseManager : MonoBehaviour
 		//update wave count
 		currentWave++;
 		player1.WaveLabel.Text = currentWave.ToString() + " of " + totalWaveCount;
-		player1.ProgressBar.Value = 1.0f - ((float)currentWave / (float)totalWaveCount);
+		player1.ProgressBar.Value = 1.0f - ((float)currentWave / totalWaveCount);
 		//send text message
 		if(currentWave == totalWaveCount)
 		{
@@ -346,12 +346,12 @@ public class PhaseManager : MonoBehaviour
 		}
 	}
 	
-	public int KilledUnitInPhase(int p)
+	public int KilledUnitInPhase(int phase)
 	{
-		if(p >= 0)
+		if(phase >= 0)
 		{
-			int phaseNum = p % Waves.Length;
-			int waveNum = (p - phaseNum) / Waves.Length;
+			int phaseNum = phase % Waves.Length;
+			int waveNum = (phase - phaseNum) / Waves.Length;
 			if(phaseNum < Waves.Length)
 			{
 				return Waves[phaseNum].Wave.KilledUnit(waveNum);
