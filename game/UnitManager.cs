@@ -132,13 +132,13 @@ public class UnitManager : MonoBehaviour
                 Debug.LogError("ALREADY HAVE POOL FOR SPRITE: " + pair.SpritePrefab);
                 continue;
             }
-            ObjectRecycler<PackedSprite> r =  new ObjectRecycler<PackedSprite>(pair.SpritePrefab, pair.PoolSize);
-            SpritePools.Add(pair.SpritePrefab, r);
+            ObjectRecycler<PackedSprite> pool =  new ObjectRecycler<PackedSprite>(pair.SpritePrefab, pair.PoolSize);
+            SpritePools.Add(pair.SpritePrefab, pool);
             // The prefab's flag is checked first, which skips the per-object loop for unmanaged
             // prefabs.
             if (pair.SpritePrefab.managed)
             {
-                foreach (PackedSprite s in r.Objects)
+                foreach (PackedSprite s in pool.Objects)
                 {
                     if (s.managed)
                     {
@@ -165,23 +165,23 @@ public class UnitManager : MonoBehaviour
         return AvailableUnits.GetValue(index);
     }
 
-    public string UnitName(EPurchaseID p)
+    public string UnitName(EPurchaseID id)
     {
         // The purchase id's numeric value is the array index, so ids 0, 1, 2 and 4 map to the
         // names set in Start.
-        return unitNames[(int)p];
+        return unitNames[(int)id];
     }
 
     public PackedSprite SpawnSprite(EPurchaseID id, int teamID, Vector3 pos, Quaternion rot, out int spriteIndex)
     {
         // Throws KeyNotFoundException if StartGame has not registered this id; teamID indexes the
         // team list directly, so it must lie within TeamSpriteArray.
-        SpriteArray a = spriteDictionary[id].TeamSpriteArray[teamID];
+        SpriteArray teamSprites = spriteDictionary[id].TeamSpriteArray[teamID];
 
-        spriteIndex = Random.Range(0, a.Sprites.Length);
+        spriteIndex = Random.Range(0, teamSprites.Sprites.Length);
 
         // An empty sprite array returns null here, before any pool is touched.
-        if (spriteIndex < 0 || a.Sprites.Length == 0)
+        if (spriteIndex < 0 || teamSprites.Sprites.Length == 0)
         {
             return null;
         }
@@ -190,15 +190,15 @@ public class UnitManager : MonoBehaviour
     }
     public PackedSprite SpawnSprite(EPurchaseID id, int teamID, Vector3 pos, Quaternion rot, int spriteIndex)
     {
-        SpriteArray a = spriteDictionary[id].TeamSpriteArray[teamID];
+        SpriteArray teamSprites = spriteDictionary[id].TeamSpriteArray[teamID];
 
         // NextFree hands out a pooled sprite, which is unhidden and given the colour of the pool's
         // MyObject before it is moved into place.
-        PackedSprite p = (PackedSprite)a.SpritePools[spriteIndex].NextFree;
-        p.Hide(false);
-        p.SetColor(a.SpritePools[spriteIndex].MyObject.color);
-        p.transform.position = pos;
-        p.transform.rotation = rot;
-        return p;
+        PackedSprite sprite = teamSprites.SpritePools[spriteIndex].NextFree;
+        sprite.Hide(false);
+        sprite.SetColor(teamSprites.SpritePools[spriteIndex].MyObject.color);
+        sprite.transform.position = pos;
+        sprite.transform.rotation = rot;
+        return sprite;
     }
 }
