@@ -54,9 +54,7 @@ public class CoreGame : MonoBehaviour
 		Debug.Log("Created CoreGame");
         DontDestroyOnLoad(gameObject);
 		
-		int frameRate = 60;
-		
-		Application.targetFrameRate = frameRate;
+		Application.targetFrameRate = 60;
 		
 		gameObject.AddComponent(typeof(SocialConduit));
         
@@ -118,8 +116,7 @@ public class CoreGame : MonoBehaviour
         {
             // PlayerPrefs are flushed to disk only when TrySave succeeds, and a null GameData is
             // skipped.
-            bool saved = GameData.TrySave();
-            if (saved)
+            if (GameData.TrySave())
             {
                 PreviewLabs.PlayerPrefs.Flush();
             }
@@ -155,7 +152,7 @@ public class CoreGame : MonoBehaviour
             Debug.Log("setting camera sizes to= " + newCameraSize);
 
             Camera[] cameras = (Camera[])FindObjectsOfType(typeof(Camera));
-            float othZ = -newCameraSize + 1f;
+            float perspectiveZ = -newCameraSize + 1f;
             foreach (Camera cam in cameras)
             {
                 if (cam.name.Equals("VectorCam"))//SPECIAL.. dont check
@@ -168,7 +165,7 @@ public class CoreGame : MonoBehaviour
                 else
                 {
                     Vector3 pos = cam.transform.position;
-                    pos.z = othZ;
+                    pos.z = perspectiveZ;
                     cam.transform.position = pos;
                 }
             }
@@ -181,7 +178,7 @@ public class CoreGame : MonoBehaviour
             Debug.Log("setting camera sizes to= " + newCameraSize);
 
             Camera[] cameras = (Camera[])FindObjectsOfType(typeof(Camera));
-            float othZ = -109f;
+            float perspectiveZ = -109f;
             foreach (Camera cam in cameras)
             {
                 if (cam.name.Equals("VectorCam"))//SPECIAL.. dont check
@@ -194,7 +191,7 @@ public class CoreGame : MonoBehaviour
                 else
                 {
                     Vector3 pos = cam.transform.position;
-                    pos.z = othZ * (1.5f / aspectRatio);
+                    pos.z = perspectiveZ * (1.5f / aspectRatio);
                     cam.transform.position = pos;
                 }
             }
