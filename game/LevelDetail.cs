@@ -48,13 +48,13 @@ public class LevelDetail
 	 */
 	public bool Loaded(bool merge, bool locked, int progress, int[] scores)
 	{
-		bool ReturnValue = false;
+		bool newlyUnlocked = false;
 		merge = false;
 		if (merge)
 		{
 			if (Locked)
 			{
-				if (!locked) ReturnValue = true;
+				if (!locked) newlyUnlocked = true;
 				Locked = locked;
 			}
 			if (progress > CurrentMission) CurrentMission = progress;
@@ -72,7 +72,7 @@ public class LevelDetail
 			Scores = scores;
 		}
 
-		return ReturnValue;
+		return newlyUnlocked;
 	}
 
 	//merge with highscores
@@ -215,8 +215,7 @@ public class LevelDetail
 		// Resets each mission and the progress, but keeps the lock state and scores.
 		for (int i = 0; i < Missions.Count; i++)
 		{
-			LevelMission mission = Missions[i];
-			mission.Reset();
+			Missions[i].Reset();
 		}
 
 		this.CurrentMission = 0;
