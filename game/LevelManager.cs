@@ -283,14 +283,14 @@ public class LevelManager {
 		Application.LoadLevel("level_select");
 	}
 
-	public int FindLevel(string p)
+	public int FindLevel(string levelName)
 	{
 		if (Data.Levels != null)
 		{
 			for (int i = 0; i < Data.Levels.Count; i++)
 			{
 				LevelDetail ld = Data.Levels[i];
-				if (ld.LevelName == p)
+				if (ld.LevelName == levelName)
 				{
 					return i;
 				}
@@ -303,11 +303,11 @@ public class LevelManager {
 	{
 		// Matches the open scene's name to a level, so a level scene started directly gets its
 		// default mission added; an out-of-range mission adds nothing.
-		int levelName = this.FindLevel(Application.loadedLevelName);
-		if (levelName >= 0 && Data.Levels != null)
+		int levelIndex = this.FindLevel(Application.loadedLevelName);
+		if (levelIndex >= 0 && Data.Levels != null)
 		{
-			this.currentLevel = levelName;
-			LevelDetail ld = Data.Levels[levelName];
+			this.currentLevel = levelIndex;
+			LevelDetail ld = Data.Levels[levelIndex];
 			if (defaultMission < ld.Missions.Count)
 			{
 				this.currentMission = defaultMission;
