@@ -22,7 +22,7 @@ public class MyLineManager : MonoBehaviour
 	private float segDist  = 20.0f; // minimum distance (from last point) required to place new segment
 
 	private const float minDistance = 10;
-	private int loc;
+	private int fadedSegments;
 
 	public float LineWidth = 20.0f;
 	
@@ -37,9 +37,9 @@ public class MyLineManager : MonoBehaviour
 	{
 		// Pixel distances are tuned for a reference resolution and scaled so spacing and thickness
 		// look the same on denser screens.
-		float k = Util.PixelScaleRatio;
-		segDist = segDist * k;
-		LineWidth = LineWidth * k;
+		float pixelScale = Util.PixelScaleRatio;
+		segDist = segDist * pixelScale;
+		LineWidth = LineWidth * pixelScale;
 		
 		Transform ArrowClone = (Transform)Instantiate (Arrow);
 		ArrowSprite = ArrowClone.gameObject.GetComponent<PackedSprite>();
@@ -81,8 +81,8 @@ public class MyLineManager : MonoBehaviour
 			{
 				float distance;
 
-				Vector3 p;
-				Vector3 n;
+				Vector3 previousPoint;
+				Vector3 lastPoint;
 				Vector3 dir;
 
 				Touch fingertip = path.tracker.LastTouch;
@@ -106,11 +106,11 @@ public class MyLineManager : MonoBehaviour
 						// we are forming a path, but we haven't selected the rocket yet
 						// (could do this at start of drag, but wait until they try to actually cut a path)
 
-						p = path.curvePointsWorld[path.segCount-2];
+						previousPoint = path.curvePointsWorld[path.segCount-2];
 						// Launch direction comes from the last two curve points; segCount > 2
 						// ensures at least one real move past the two duplicated start points.
-						n = path.curvePointsWorld[path.segCount-1];
-						dir = n - p;
+						lastPoint = path.curvePointsWorld[path.segCount-1];
+						dir = lastPoint - previousPoint;
 						dir.Normalize ();
 						path.selected = path.rocketBase.SpawnRocket( path.curvePointsWorld[0], dir, path );	
 					}
@@ -167,7 +167,7 @@ public class MyLineManager : MonoBehaviour
 	}
 
 	void StartFade() {
-		loc = 0;
+		fadedSegments = 0;
 		started = false;
 		fadeColor = Color.white;
 		// Waits one second, then steps every 0.05 s; each step blanks two more colour segments
@@ -198,7 +198,7 @@ public class MyLineManager : MonoBehaviour
 		}
 		
 		for (int i = 0; i < colors.Length ; i++) {
-			if (i >= loc) {
+			if (i >= fadedSegments) {
 				colors[i] = Color.white;
 			} else {
 				colors[i].a = 0.0f;
@@ -208,7 +208,7 @@ public class MyLineManager : MonoBehaviour
 		// line has faded.
 		fadeColor = colors[colors.Length-1];
 		Vector.SetColorsSmooth(line, colors);
-		loc+=2;
+		fadedSegments+=2;
 	}
 	
 	TracedPath BeginPath( TouchTracker t, bool canPath )
@@ -285,8 +285,7 @@ public class MyLineManager : MonoBehaviour
 				// the local player's team.
 				bool accept = (( GameManager.instance.GameMode == EGameMode.GRAVITY_TENNIS && Network.peerType == NetworkPeerType.Disconnected ) || GameManager.instance.PlayerID == rocketBase.TeamID); 				
 				if ( accept ) {
-					TracedPath path = null;
-					path = BeginPath( t, rocketBase.Pathable );
+					TracedPath path = BeginPath( t, rocketBase.Pathable );
 					path.rocketBase = rocketBase;
 					rocketBase.OnTouchBegin(path);
 				} else {
@@ -367,14 +366,14 @@ public class MyLineManager : MonoBehaviour
 		{
 			return;
 		}
-		Vector2[] a = new Vector2[path.segCount];
+		Vector2[] points = new Vector2[path.segCount];
 		for (int i = 0; i<path.segCount; i++)
 		{
-			a[i]=path.segs[i];
+			points[i]=path.segs[i];
 		}
 		Vector.SetVectorCamDepth (1);
 		line.vectorObject.active = true;
-		Vector.MakeSplineInLine(line, a);
+		Vector.MakeSplineInLine(line, points);
 		Vector.DrawLine(line);
 		Vector.SetTextureScale(line, 1.0f);
 		Vector.SetColor(line, Color.white);
@@ -421,21 +420,21 @@ public class MyLineManager : MonoBehaviour
 			}
 		}
 		// Needs segCount >= 2; paths begun with canPath always start with two points.
-		Vector3 p = path.curvePointsWorld[path.segCount-1]-path.curvePointsWorld[path.segCount-2];
-		p.Normalize();
+		Vector3 lastDirection = path.curvePointsWorld[path.segCount-1]-path.curvePointsWorld[path.segCount-2];
+		lastDirection.Normalize();
 		
 		if (path.segCount > 2) 
 		{
 			ArrowSprite.Hide(false);
 			ArrowSprite.transform.position = path.curvePointsWorld[path.segCount-1];
 			// Radians to degrees, so the arrow points along the last segment.
-			float angle = Mathf.Atan2 (p.y, p.x) * 57.29578f;
+			float angle = Mathf.Atan2 (lastDirection.y, lastDirection.x) * 57.29578f;
 			ArrowSprite.transform.eulerAngles = new Vector3(0, 0, angle);
 		}
 	}		
 	
-	public void CancelLine(int p){
-		paths[p] = null;
+	public void CancelLine(int fingerId){
+		paths[fingerId] = null;
 		ArrowSprite.Hide(true);
 	}
 }
