@@ -111,8 +111,7 @@ public class Warp : MonoBehaviour {
 			Vector3 dir = target - transform.position;
 			dir.Normalize();
 			
-			Vector3 newTarget = transform.position - dir * 50;
-			target = newTarget;
+			target = transform.position - dir * 50;
 		}
 		else {
 			target.x = Random.Range(-TargetLocationRange.x, TargetLocationRange.x);
