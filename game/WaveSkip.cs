@@ -31,10 +31,8 @@ public class WaveSkip : MonoBehaviour {
 		
 		TouchManager.Instance.EndedTouchEvent += EndTouchCallback;
 		
-		float pixeltoworldRatio = Util.PixelScaleRatio;
-		
 		// Converts the 50-pixel swipe length per speed step into world units.
-		parLength = parLength * pixeltoworldRatio;
+		parLength = parLength * Util.PixelScaleRatio;
 	}
 	
 	public void StartGame() {
@@ -63,8 +61,7 @@ public class WaveSkip : MonoBehaviour {
 				// A swipe of one parLength changes the exponent by 1; clamped to 0..4 it gives
 				// time scales from 1x to 16x.
 				float floatScale = startScale + (delta.y / parLength);
-				float clampScale = Mathf.Clamp(floatScale, 0.0f, SpeedupCount);
-				currentSpeed = (clampScale);
+				currentSpeed = Mathf.Clamp(floatScale, 0.0f, SpeedupCount);
 				
 				GameManager.instance.TimeStuff.SelectTimeScale(Mathf.Pow(2, currentSpeed));
 			}
