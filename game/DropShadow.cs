@@ -27,8 +27,7 @@ public void Update()
 		if (shadow == null)	
 		CreateShadow();
 	
-    Vector3 pos = transform.position + drop;
-	shadow.transform.position=pos;                  
+	shadow.transform.position=transform.position + drop;
 
 }
 
