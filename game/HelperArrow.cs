@@ -34,14 +34,9 @@ public class HelperArrow : MonoBehaviour {
 	    	dir.z = 0;
 	    	dir.Normalize();
 
-	    	Vector3 startPos = Target.transform.position;
-	    	startPos.z = 0;
-
-	    	Vector3 dir2 = Offset;
-	    	dir2.Normalize();
-			minOffset = MinDistance*dir2;
-
-	    	Vector3 finalOffset = Offset-minOffset;
+	    	Vector3 offsetDir = Offset;
+	    	offsetDir.Normalize();
+			minOffset = MinDistance*offsetDir;
 
 	    	// The arrow faces along -Offset, back at the target, so an Offset of (0,4) gives -90
 	    	// degrees.
