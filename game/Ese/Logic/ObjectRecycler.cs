@@ -51,9 +51,9 @@ public class ObjectRecycler<T> where T : Component
 	
 	T Add()
 	{
-		T o = (T)Object.Instantiate(myObject);
-		o.gameObject.SetActiveRecursively(false);
-		objects.Add(o);
-		return o;
+		T copy = (T)Object.Instantiate(myObject);
+		copy.gameObject.SetActiveRecursively(false);
+		objects.Add(copy);
+		return copy;
 	}
 }
