@@ -173,11 +173,11 @@ public class LayoutManager : MonoBehaviour
 			{
 				layout.ApplyLayoutItemsToScene();
 				// apply extra objects
-				foreach (LayoutStorage i in Extras)
+				foreach (LayoutStorage storage in Extras)
 				{
-					if (i != null)
+					if (storage != null)
 					{
-						i.ApplyStoredData(layout.LayoutID);
+						storage.ApplyStoredData(layout.LayoutID);
 					}
 				}
 			}
