@@ -10,10 +10,10 @@ public class SupplyTutorialScreen : TutorialScreen {
 	public override void Start()
 	{
 		// Just mark it
-		SupplyPlane sp = (SupplyPlane)FindObjectOfType(typeof(SupplyPlane));
-		if(sp != null && Highlighter != null )
+		SupplyPlane plane = (SupplyPlane)FindObjectOfType(typeof(SupplyPlane));
+		if(plane != null && Highlighter != null )
 		{
-			Highlighter.transform.position = sp.transform.position;
+			Highlighter.transform.position = plane.transform.position;
 		}
 		base.Start();
 	}
