@@ -18,25 +18,24 @@ public class ExplosionRadius : MonoBehaviour
 	void Start () 
 	{	
 		// Create empty Vector points for the circle
-		Vector2[] p = new Vector2[Segments+1];
+		Vector2[] points = new Vector2[Segments+1];
 		
-		float PixelScale = Util.PixelScaleRatio; 
 		// Width is scaled to the screen's pixel ratio once, when the line is built.
-		LineWidth *= PixelScale; 
-		line = new VectorLine("Line", p, LineMaterial, LineWidth, LineType.Continuous);
+		LineWidth *= Util.PixelScaleRatio; 
+		line = new VectorLine("Line", points, LineMaterial, LineWidth, LineType.Continuous);
 		
 		//figure out what the center pos without the parent
-		Vector3 vecPos = Camera.main.WorldToScreenPoint(new Vector3(xRadius,0));
+		Vector3 radiusScreenPos = Camera.main.WorldToScreenPoint(new Vector3(xRadius,0));
 		// The circle is built once in screen pixels at xRadius, measured from the screen's centre
 		// column.
-		float vecXR = vecPos.x - Screen.width/2; 
+		float screenRadius = radiusScreenPos.x - Screen.width/2; 
 		
-		Vector3 op = Camera.main.WorldToScreenPoint(transform.position); 
-		origin = op;
+		Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position); 
+		origin = screenPos;
 		
 		
 		
-		Vector.MakeCircleInLine(line, op, vecXR, Segments, PointRotation);
+		Vector.MakeCircleInLine(line, screenPos, screenRadius, Segments, PointRotation);
 		
 		Vector.DrawLine(line);
 		// The ring stays hidden until StartPulse.
@@ -48,10 +47,10 @@ public class ExplosionRadius : MonoBehaviour
 		
 	}
 
-	private void Hide(bool val)
+	private void Hide(bool hidden)
 	{
-		line.vectorObject.active = !val;
-		gameObject.SetActiveRecursively(!val);
+		line.vectorObject.active = !hidden;
+		gameObject.SetActiveRecursively(!hidden);
 	}
 	
 	
@@ -67,17 +66,17 @@ public class ExplosionRadius : MonoBehaviour
 		Hide(false);
 		
 		//convert worldspace to screenspace
-		Vector3 op = Camera.main.WorldToScreenPoint(pos); 
+		Vector3 screenPos = Camera.main.WorldToScreenPoint(pos); 
 		
 		// The ring is scaled rather than rebuilt, so a radius of 60 with xRadius 120 halves it.
 		float scale = radius/xRadius; 
 		line.vectorObject.transform.localScale = new Vector3(scale,scale,1); 
 		
-		Vector3 camTransform = Vector.GetCamera().transform.position * -scale; 
+		Vector3 cameraOffset = Vector.GetCamera().transform.position * -scale; 
 		
-		op += camTransform; 
-		op.z = 0; 
-		line.vectorObject.transform.position = op; 
+		screenPos += cameraOffset; 
+		screenPos.z = 0; 
+		line.vectorObject.transform.position = screenPos; 
 		StartCoroutine(Pulse(speed, duration)); 
 	}
 	
