@@ -15,11 +15,11 @@ public class EnemySupplyManager : MonoBehaviour
 
     private void Start()
     {
-        SupplyPath[] tempPaths = (SupplyPath[])FindObjectsOfType(typeof(SupplyPath));
+        SupplyPath[] allPaths = (SupplyPath[])FindObjectsOfType(typeof(SupplyPath));
 
         paths.Clear();
 
-        foreach(SupplyPath path in tempPaths)
+        foreach(SupplyPath path in allPaths)
         {
             if(path.TeamID != 0)
             {
