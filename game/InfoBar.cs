@@ -94,17 +94,17 @@ public class InfoBar : MonoBehaviour {
 
 
 		GameManager.instance.gui.ScreenOverlay.gameObject.SetActiveRecursively(false);
-		Mission cm = GameManager.instance.CurrentMission;
-		if(cm != null) {
-			Go(cm.MissionTitle, cm.MissionDetail);
+		Mission currentMission = GameManager.instance.CurrentMission;
+		if(currentMission != null) {
+			Go(currentMission.MissionTitle, currentMission.MissionDetail);
 		}
 		else {
-			LevelMission lm = CoreGame.Instance.LevelManager.CurrentLevelMission;
-			if(lm == null) {
-				lm = CoreGame.Instance.LevelManager.FindCurrentMission();
+			LevelMission levelMission = CoreGame.Instance.LevelManager.CurrentLevelMission;
+			if(levelMission == null) {
+				levelMission = CoreGame.Instance.LevelManager.FindCurrentMission();
 			}
-			if(lm != null) {
-				Go(lm.MissionTitle, lm.MissionDetail);
+			if(levelMission != null) {
+				Go(levelMission.MissionTitle, levelMission.MissionDetail);
 				Show(true);
 			}
 			else {
