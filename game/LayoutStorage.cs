@@ -70,9 +70,9 @@ public class LayoutStorage : MonoBehaviour
 	{
 		// Dictionary.Add throws on a repeated key, so ids in storageList must be unique.
 		storedDataMap.Clear();
-		foreach (Storage i in storageList)
+		foreach (Storage storage in storageList)
 		{
-			storedDataMap.Add(i.id, i);
+			storedDataMap.Add(storage.id, storage);
 		}
 	}
 
@@ -147,13 +147,13 @@ public class LayoutStorage : MonoBehaviour
 			// neither leaves the object where it is.
 			if (storageList != null)
 			{
-				foreach (Storage i in storageList)
+				foreach (Storage storage in storageList)
 				{
-					if (i != null)
+					if (storage != null)
 					{
-						if (i.id == id)
+						if (storage.id == id)
 						{
-							ApplyStored(i);
+							ApplyStored(storage);
 							return;
 						}
 					}
