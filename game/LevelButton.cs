@@ -356,11 +356,11 @@ public class LevelButton : StoreListItem
             levelDetails.MissionDetails(selectedMission+1)!=null &&
             selectedMission+1<=levelDetails.CurrentMissionProgress)
         {
-            int s = FindNextAvailableMission(levelDetails, selectedMission);
+            int nextMission = FindNextAvailableMission(levelDetails, selectedMission);
 
-            if(selectedMission != s && s <= levelDetails.CurrentMissionProgress)
+            if(selectedMission != nextMission && nextMission <= levelDetails.CurrentMissionProgress)
             { 
-                selectedMission = s;
+                selectedMission = nextMission;
                 UnityEngine.Debug.Log("NEXT MISSION = " + selectedMission);
                 UpdateMissionStatus();
                 // Not forced, so the refresh is skipped while the item is pressed.
@@ -376,11 +376,11 @@ public class LevelButton : StoreListItem
         LevelDetail levelDetails = CoreGame.Instance.LevelManager.Data.Levels[LevelIndex];
         if (levelDetails != null && selectedMission > 0)
         {
-            int s = FindPreviousAvailableMission(levelDetails, selectedMission);
+            int previousMission = FindPreviousAvailableMission(levelDetails, selectedMission);
 
-            if (selectedMission != s)
+            if (selectedMission != previousMission)
             {
-                selectedMission = s;
+                selectedMission = previousMission;
                 UnityEngine.Debug.Log("PREVIOUS MISSION = " + selectedMission);
                 UpdateMissionStatus();
                 UpdateStatus(false);
