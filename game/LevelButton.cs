@@ -256,13 +256,13 @@ public class LevelButton : StoreListItem
                 if (missionProgress < missionStarCount &&
                     missionHidden != 0)
                 {
-                    ProgressBar.Value = ((float)(missionProgress * step) / (float)missionStarCount);
+                    ProgressBar.Value = ((float)(missionProgress * step) / missionStarCount);
                 }
                 else
                 {
                     // Otherwise progress is measured against count-1 (at least 1), so reaching the
                     // last available mission reads 100 %; progress past it stays at 100 %.
-                    ProgressBar.Value = UnityEngine.Mathf.Clamp01((float)(missionProgress) / (float)UnityEngine.Mathf.Max(1, missionStarCount-1));
+                    ProgressBar.Value = UnityEngine.Mathf.Clamp01((float)(missionProgress) / UnityEngine.Mathf.Max(1, missionStarCount-1));
                 }
 
                 if (thisItem.controlState == UIButton.CONTROL_STATE.HIGHLIGHTED)
