@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class LifeBar : MonoBehaviour {
 	public SpriteText LifeCountText;
-	private PunchScale s;
+	private PunchScale punch;
 	public float ScoringPunch = 0.25f;
 	public float ScoringPunchTime = 0.5f;
 	private Vector3 ScoringPunchMag = new Vector3(0.25f, 0.25f, 0.25f);
@@ -22,15 +22,15 @@ public class LifeBar : MonoBehaviour {
 
 	public void UpdateLife(int life) {
 		LifeCountText.Text = life.ToString();
-		// Only one punch runs at a time; FinishAnim resets the scale to 1 and clears s so the next
+		// Only one punch runs at a time; FinishAnim resets the scale to 1 and clears punch so the next
 		// change can punch again.
-		if(s == null) {
-			s = PunchScale.Do(LifeCountText.gameObject, ScoringPunchMag, ScoringPunchTime, 0.0f, null, FinishAnim);
+		if(punch == null) {
+			punch = PunchScale.Do(LifeCountText.gameObject, ScoringPunchMag, ScoringPunchTime, 0.0f, null, FinishAnim);
 		}
 	}
 
 	private void FinishAnim(EZAnimation anim) {
 		LifeCountText.gameObject.transform.localScale = new Vector3(1, 1, 1);
-		s = null;
+		punch = null;
 	}
 }
