@@ -79,7 +79,7 @@ public class MovementBase : MonoBehaviour {
 	/// Starts high so the first distance check counts as closing in and turning does not grow on
 	/// the first frame; Reset copies the prefab's value back.
 	/// </summary>
-	private float lastD = 10000f;
+	private float lastDistance = 10000f;
 	
 	private void Awake()
     {
@@ -142,7 +142,7 @@ public class MovementBase : MonoBehaviour {
         startPos = Vector3.zero;
         targetDistance = 0;
 		leftPath=false;
-		lastD = r.lastD;
+		lastDistance = r.lastDistance;
 		teleporting=false;
 		boosting=false;
 
@@ -178,8 +178,7 @@ public class MovementBase : MonoBehaviour {
                     //Head towards it
                     Vector3 desiredDirection = targetMissile.transform.position - transform.position;
                     desiredDirection.Normalize();
-                    Vector3 rotation = Vector3.RotateTowards(direction, desiredDirection, TurnRate * Time.deltaTime, 0f);
-                    direction = rotation;
+                    direction = Vector3.RotateTowards(direction, desiredDirection, TurnRate * Time.deltaTime, 0f);
 
                     // 57.29578 is degrees per radian; the sprite's local X axis points along the
                     // heading.
@@ -233,12 +232,12 @@ public class MovementBase : MonoBehaviour {
 
                 Vector3 targetPos = new Vector3(this.target.x, this.target.y, GameLayers.MISSILE_DEPTH);
                 Vector3 diff = (targetPos - currentPos);
-                float d = diff.magnitude;
+                float distance = diff.magnitude;
 
                 // While the distance grows, turning climbs by 0.2 each frame; while it shrinks, it
                 // decays by 0.05 down to TurnRate. An overshooting missile therefore curls back
                 // more and more tightly.
-                if (d > lastD)
+                if (distance > lastDistance)
                 {
                     turning = turning + .2f;
                 }
@@ -250,35 +249,34 @@ public class MovementBase : MonoBehaviour {
 
                 if (pathable)
                 {
-                    Vector3 diffClone = diff;
-                    diffClone.Normalize();
+                    Vector3 desiredDirection = diff;
+                    desiredDirection.Normalize();
 
 
                     // The turn rate is scaled by (1 - cos angle): 0 when already aimed at the
                     // target, 2 × turning when facing directly away.
-                    float rotSpeed = turning * (1f - Vector3.Dot(direction, diffClone));
-                    Vector3 dir = Vector3.RotateTowards(direction, diffClone, rotSpeed * Time.deltaTime, 0f);
-                    direction = dir;
+                    float rotSpeed = turning * (1f - Vector3.Dot(direction, desiredDirection));
+                    direction = Vector3.RotateTowards(direction, desiredDirection, rotSpeed * Time.deltaTime, 0f);
 
                     float angle = Mathf.Atan2(direction.y, direction.x) * 57.29578f;
                     transform.eulerAngles = new Vector3(0, 0, angle);
                 }
 
-                Vector3 target = transform.position;
+                Vector3 newPos = transform.position;
 
                 // Snaps onto the target when this frame's step would pass it, so a fast missile
                 // cannot oscillate around the point.
-                if (d <= rocketSpeed * Time.deltaTime)
+                if (distance <= rocketSpeed * Time.deltaTime)
                 {
-                    target = new Vector3(targetPos.x, targetPos.y, transform.position.z);
+                    newPos = new Vector3(targetPos.x, targetPos.y, transform.position.z);
                 }
                 else
                 {
-                    target += direction * rocketSpeed * Time.deltaTime;
+                    newPos += direction * rocketSpeed * Time.deltaTime;
                 }
 
-                target.z = GameLayers.MISSILE_DEPTH;
-                transform.position = target;
+                newPos.z = GameLayers.MISSILE_DEPTH;
+                transform.position = newPos;
 
                 // leftPath set together with a pathStep below pathLength means UpdatePath grew the
                 // path after the missile ran past its old end, so the missile rejoins it.
@@ -288,30 +286,29 @@ public class MovementBase : MonoBehaviour {
                     OnComplete();
                 }
                
-                if (d < TargetReachedThreshold)
+                if (distance < TargetReachedThreshold)
                 {
                     OnComplete();
                 }
 
-                lastD = d;
+                lastDistance = distance;
             }
         }
     }
 
     /// <summary>
-    /// The parameter hides Component.transform, which is why this.transform is used for the icon.
     /// Repeating the current target does nothing, so the notification is not shown again.
     /// </summary>
-    public void SeekTarget(Transform transform)
+    public void SeekTarget(Transform newTarget)
     {
-        if (targetMissile == transform)
+        if (targetMissile == newTarget)
         {
             return;
         }
 
         GameManager.instance.Effects.ShowNotificationIcon(this.transform);
 
-        targetMissile = transform;
+        targetMissile = newTarget;
         canSearch = false;
         PathType = EPathType.SEEKER;
         pathable = false;
@@ -495,8 +492,7 @@ public class MovementBase : MonoBehaviour {
             return;
         }
 
-        Vector3 dir = Direction;
-        Vector3 newDir = Vector3.Reflect(dir, collision.contacts[0].normal);
+        Vector3 newDir = Vector3.Reflect(Direction, collision.contacts[0].normal);
 
         Stop();
         MoveTo(transform.position + newDir * 2.0f * rocketSpeed);
@@ -518,8 +514,8 @@ public class MovementBase : MonoBehaviour {
         while (targetMissile == null)
         {
             searching = true;
-            Rocket r = Rocket.GetClosestRocket(transform.position, teamID);
-            targetMissile = r != null ? r.transform : null;
+            Rocket closest = Rocket.GetClosestRocket(transform.position, teamID);
+            targetMissile = closest != null ? closest.transform : null;
 
             yield return new WaitForSeconds(searchInterval);
         }
