@@ -86,31 +86,31 @@ public class Rocket : Missile
     public static Rocket ActivateRocket(Rocket prefab, Vector3 pos, int team, int phase, float speedScale)
     {
         Rocket rocketPrefab;
-        Rocket r = null;
+        Rocket rocket = null;
 
         if (!GameManager.instance.unitManager.RocketPools.ContainsKey(prefab))
         {
-            r = (Rocket)Instantiate(prefab, pos, Quaternion.identity);
+            rocket = (Rocket)Instantiate(prefab, pos, Quaternion.identity);
             rocketPrefab = prefab;
         }
         else
         {
             ObjectRecycler<Rocket> pool = GameManager.instance.unitManager.RocketPools[prefab];
-            r = pool.NextFree;
-            r.transform.position = pos;
-            r.transform.rotation = Quaternion.identity;
+            rocket = pool.NextFree;
+            rocket.transform.position = pos;
+            rocket.transform.rotation = Quaternion.identity;
             rocketPrefab = pool.MyObject;
         }
 
-        r.TeamID = team;
+        rocket.TeamID = team;
 
-        r.Init(team, phase);
+        rocket.Init(team, phase);
 
-        r.Reset(rocketPrefab);
+        rocket.Reset(rocketPrefab);
 
-        r.RocketSpeed = r.RocketSpeed * speedScale;
+        rocket.RocketSpeed = rocket.RocketSpeed * speedScale;
 
-        return r;
+        return rocket;
     }
 
     public override Transform Fire(RocketBase b, Vector3 pos, Vector3 d, TracedPath path)
@@ -118,31 +118,31 @@ public class Rocket : Missile
         //Notify the CoreGame that this equipment has been used, so it doesn't exist between stages
         CoreGame.Instance.CheckUsed(PuchaseID);
         //FIRE
-        Team t = GameManager.instance.teams[b.TeamID];
+        Team team = GameManager.instance.teams[b.TeamID];
 
         Rocket rocket = ActivateRocket(this, pos, b.TeamID, -1, 1f);
 
 		Vector3 dir = d;
-        Vector3 lp = Vector3.zero;
-        if (t.LaunchPoint == null)
+        Vector3 launchPoint = Vector3.zero;
+        if (team.LaunchPoint == null)
         {
-            lp = GameManager.instance.transform.position;
+            launchPoint = GameManager.instance.transform.position;
         }
         else
         {
-            lp = t.LaunchPoint.position;
+            launchPoint = team.LaunchPoint.position;
         }
         // Only the launch point's x is used, so a missile fired with a zero direction d launches
         // horizontally toward or away from it.
-        lp.z = rocket.transform.position.z;
-        lp.y = rocket.transform.position.y;
+        launchPoint.z = rocket.transform.position.z;
+        launchPoint.y = rocket.transform.position.y;
 
         if (dir.sqrMagnitude <= 0)
         {
-            dir = lp - rocket.transform.position;
+            dir = launchPoint - rocket.transform.position;
             dir.Normalize();
 
-            if (t.ReverseLaunchDirection)
+            if (team.ReverseLaunchDirection)
             {
                 dir = -dir;
             }
@@ -188,9 +188,9 @@ public class Rocket : Missile
     }
 
     [RPC]
-    private void ClientSetTeamID(int p)
+    private void ClientSetTeamID(int teamID)
     {
-        TeamID = p;
+        TeamID = teamID;
         Transform missileSprite = SpawnRocketSprite(Vector3.zero, Quaternion.identity, true).transform;
         missileSprite.parent = this.transform;
         missileSprite.localPosition = Vector3.zero;
