@@ -71,7 +71,7 @@ public class SpecialButton : MonoBehaviour {
 		Rocket[] rockets = (Rocket[]) GameObject.FindObjectsOfType(typeof(Rocket));
 		
 		foreach (Rocket rocket in rockets)
-		{(rocket as Rocket).Explode(false);}
+		{rocket.Explode(false);}
 	}
 	
 	void SpawnIcon(PackedSprite prefab, Vector3 pos, float dur) {
