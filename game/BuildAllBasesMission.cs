@@ -29,7 +29,7 @@ public class BuildAllBasesMission : Mission {
 	IEnumerator WaitThenHighlight(float time) {
 		yield return new WaitForSeconds(time);
 
-		GameManager.instance.Tutorials.EnableHightlight(GameManager.instance.PlayerTeam.transform.position, HighlightSize);
+		GameManager.instance.Tutorials.EnableHighlight(GameManager.instance.PlayerTeam.transform.position, HighlightSize);
 		Invoke("Disable", HighlightTime);
 	}
 

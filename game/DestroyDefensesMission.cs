@@ -47,7 +47,7 @@ public class DestroyDefensesMission : Mission {
 	}
 
 	void ShowInfo() {
-		GameManager.instance.Tutorials.EnableHightlight(transform.position, HighlightSize);
+		GameManager.instance.Tutorials.EnableHighlight(transform.position, HighlightSize);
 		Invoke("Disable", HighlightTime);
 	}
 

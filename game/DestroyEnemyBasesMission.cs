@@ -36,7 +36,7 @@ public class DestroyEnemyBasesMission : Mission {
 		GameManager.instance.Tutorials.TutorialText.Text = "Destroy All Bases";
 
 		foreach(RocketBase b in GameManager.instance.teams[1].Bases) {
-			GameManager.instance.Tutorials.EnableHightlight(b.transform.position, HighlightSize);
+			GameManager.instance.Tutorials.EnableHighlight(b.transform.position, HighlightSize);
 			yield return new WaitForSeconds(HighlightTime);
 		}
 

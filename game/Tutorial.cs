@@ -799,7 +799,7 @@ public class Tutorial : MonoBehaviour
         }
 
         // Do the actual highlight enable
-        EnableHightlight(pos, size);
+        EnableHighlight(pos, size);
 
         if(msg != null)
         {
@@ -820,7 +820,7 @@ public class Tutorial : MonoBehaviour
         }
         else
         {
-            EnableHightlight(pos, size);
+            EnableHighlight(pos, size);
 
             // A null or empty message shows no text.
             if(!string.IsNullOrEmpty(msg))
@@ -831,7 +831,7 @@ public class Tutorial : MonoBehaviour
         }
     }
 
-    public void EnableHightlight(Vector3 pos, Vector2 size)
+    public void EnableHighlight(Vector3 pos, Vector2 size)
     {
         Overlay.renderer.material.mainTexture = HighlightTexture;
         Overlay.gameObject.SetActiveRecursively(true);
